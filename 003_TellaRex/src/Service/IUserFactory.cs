@@ -1,0 +1,10 @@
+namespace TellaRex.Service
+{
+    /// <summary>
+    /// Creates empty users that are filled during login.
+    /// </summary>
+    public interface IUserFactory
+    {
+        IUser CreateInstance();
+    }
+}

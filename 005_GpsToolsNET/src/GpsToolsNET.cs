@@ -1,0 +1,1842 @@
+using Microsoft.Win32;
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace GpsToolsNET
+{
+
+    public partial class Position
+    {
+        /// <summary>
+        /// Every public member calls m_check_error after the native call, so errors reported by
+        /// gtPosition surface from that call.
+        /// </summary>
+        private gtPosition m_gtPosition;
+        internal Position(gtPosition a)
+        {
+            m_gtPosition = a;
+        }
+        /// <summary>
+        /// Deep copy: the new Position owns its own gtPosition, and later changes to objPosition do
+        /// not affect it.
+        /// </summary>
+        public Position(Position objPosition)
+        {
+            gtPosition a = objPosition.m_gtPosition;
+            m_gtPosition = a.Copy();
+        }
+        public Position()
+        {
+            // The false argument is passed straight to gtPosition; its meaning is set there.
+            m_gtPosition = new gtPosition(false);
+        }
+        public void LatitudeDMS(out short Degrees, out short Minutes, out double Seconds, out string Hemisphere)
+        {
+            gtString a = null;
+            Degrees = 0;
+            Minutes = 0;
+            Seconds = 0;
+            m_gtPosition.GetLatitudeDMS(ref Degrees, ref Minutes, ref Seconds, ref a);
+            // The hemisphere comes back as a gtString filled in by reference.
+            Hemisphere = a.NETGetString();
+            m_check_error();
+        }
+        public void LongitudeDMS(out short Degrees, out short Minutes, out double Seconds, out string Hemisphere)
+        {
+            gtString a = null;
+            Degrees = 0;
+            Minutes = 0;
+            Seconds = 0;
+            m_gtPosition.GetLongitudeDMS(ref Degrees, ref Minutes, ref Seconds, ref a);
+            Hemisphere = a.NETGetString();
+            m_check_error();
+        }
+        public string LatitudeString(short frm)
+        {
+            gtString a;
+            a = m_gtPosition.GetLatitudeString(frm);
+            m_check_error();
+            return a.NETGetString();
+        }
+        public string LongitudeString(short frm)
+        {
+            gtString a;
+            a = m_gtPosition.GetLongitudeString(frm);
+            m_check_error();
+            return a.NETGetString();
+        }
+        public double Altitude(short frm)
+        {
+            double a;
+            a = m_gtPosition.GetAltitude(frm);
+            m_check_error();
+            return a;
+        }
+        public void SetLatitudeDMS(double Degrees, double Minutes, double Seconds, string Hemisphere)
+        {
+            m_gtPosition.SetLatitudeDMS(Degrees, Minutes, Seconds, new gtString(Hemisphere));
+            m_check_error();
+        }
+        public void SetLongitudeDMS(double Degrees, double Minutes, double Seconds, string Hemisphere)
+        {
+            m_gtPosition.SetLongitudeDMS(Degrees, Minutes, Seconds, new gtString(Hemisphere));
+            m_check_error();
+        }
+        public void SetAltitude(double Alt, short frm)
+        {
+            m_gtPosition.SetAltitude(Alt, frm);
+            m_check_error();
+        }
+        public double LatitudeRads
+        {
+            get
+            {
+                double a;
+                a = m_gtPosition.GetLatitudeRads();
+                m_check_error();
+                return a;
+            }
+            set
+            {
+                m_gtPosition.SetLatitudeRads(value);
+                m_check_error();
+            }
+        }
+        public double LongitudeRads
+        {
+            get
+            {
+                double a;
+                a = m_gtPosition.GetLongitudeRads();
+                m_check_error();
+                return a;
+            }
+            set
+            {
+                m_gtPosition.SetLongitudeRads(value);
+                m_check_error();
+            }
+        }
+        public double Northing
+        {
+            get
+            {
+                double a;
+                a = m_gtPosition.GetNorthing();
+                m_check_error();
+                return a;
+            }
+            set
+            {
+                m_gtPosition.SetNorthing(value);
+                m_check_error();
+            }
+        }
+        public double Easting
+        {
+            get
+            {
+                double a;
+                a = m_gtPosition.GetEasting();
+                m_check_error();
+                return a;
+            }
+            set
+            {
+                m_gtPosition.SetEasting(value);
+                m_check_error();
+            }
+        }
+        public string Zone
+        {
+            get
+            {
+                gtString a;
+                a = m_gtPosition.GetZoneStr();
+                m_check_error();
+                return a.NETGetString();
+            }
+            set
+            {
+                gtString a = new gtString(value);
+                m_gtPosition.SetZoneStr(a);
+                m_check_error();
+            }
+        }
+        public Datum Datum
+        {
+            get
+            {
+                short a;
+                a = m_gtPosition.GetDatum();
+                m_check_error();
+                return (Datum)a;
+            }
+            set
+            {
+                m_gtPosition.SetDatum((short)value);
+                m_check_error();
+            }
+        }
+        public Grid Grid
+        {
+            get
+            {
+                short a;
+                a = m_gtPosition.GetGrid();
+                m_check_error();
+                return (Grid)a;
+            }
+            set
+            {
+                m_gtPosition.SetGrid((short)value);
+                m_check_error();
+            }
+        }
+        public double Latitude
+        {
+            get
+            {
+                double a;
+                // Converts radians to degrees, e.g. 1 rad * 180 / pi = 57.2958.
+                a = m_gtPosition.GetLatitudeRads() * 180.0 / Math.PI;
+                m_check_error();
+                return a;
+            }
+            set
+            {
+                // Degrees are converted to radians before storing, e.g. 90 becomes pi / 2 =
+                // 1.5708.
+                m_gtPosition.SetLatitudeRads(value / 180.0 * Math.PI);
+                m_check_error();
+            }
+        }
+        public double Longitude
+        {
+            get
+            {
+                double a;
+                a = m_gtPosition.GetLongitudeRads() * 180.0 / Math.PI;
+                m_check_error();
+                return a;
+            }
+            set
+            {
+                m_gtPosition.SetLongitudeRads(value / 180.0 * Math.PI);
+                m_check_error();
+            }
+        }
+        public Position Copy()
+        {
+            gtPosition a;
+            a = m_gtPosition.Copy();
+            m_check_error();
+            Position b;
+            if (a != null)
+            {
+                b = new Position(a);
+            }
+            else
+            {
+                b = null;
+            }
+            return b;
+        }
+        public double Distance(Position Position2, DistanceMethod Method)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            double b;
+            b = m_gtPosition.Distance(a, (int)Method);
+            m_check_error();
+            return b;
+        }
+        public double Distance(Position Position2, int Method)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            double b;
+            b = m_gtPosition.Distance(a, Method);
+            m_check_error();
+            return b;
+        }
+        public double Bearing(Position Position2, int Method)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            double b;
+            b = m_gtPosition.BearingDeg(a, Method);
+            m_check_error();
+            return b;
+        }
+        public double Bearing(Position Position2, DistanceMethod Method)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            double b;
+            b = m_gtPosition.BearingDeg(a, (int)Method);
+            m_check_error();
+            return b;
+        }
+        public void Move(double Distance, double Bearing, DistanceMethod Method)
+        {
+            m_gtPosition.MoveDeg(Distance, Bearing, (int)Method);
+            m_check_error();
+        }
+        public void Move(double Distance, double Bearing, int Method)
+        {
+            m_gtPosition.MoveDeg(Distance, Bearing, Method);
+            m_check_error();
+        }
+        public int ModifiedCount
+        {
+            get
+            {
+                int a;
+                {
+                    a = m_gtPosition.GetModifiedCount();
+                }
+                return a;
+            }
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsSameGrid(Position Position2)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            bool b;
+            b = m_gtPosition.IsSameGrid(a);
+            m_check_error();
+            return b;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsSameDatum(Position Position2)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            bool b;
+            b = m_gtPosition.IsSameDatum(a);
+            m_check_error();
+            return b;
+        }
+        public void MakeSameGrid(Position Position2)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            m_gtPosition.MakeSameGrid(a);
+            m_check_error();
+        }
+        public void MakeSameDatum(Position Position2)
+        {
+            gtPosition a;
+            if (Position2 != null)
+            {
+                a = Position2.m_gtPosition;
+            }
+            else
+            {
+                a = null;
+            }
+            m_gtPosition.MakeSameDatum(a);
+            m_check_error();
+        }
+        public CustomDatum CustomDatum
+        {
+            set
+            {
+                gtCustomDatum a;
+                if (value != null)
+                {
+                    a = value.GetGtCustomDatum();
+                }
+                else
+                {
+                    a = null;
+                }
+                m_gtPosition.SetCustomDatum(a);
+                m_check_error();
+            }
+        }
+        public CustomGrid CustomGrid
+        {
+            set
+            {
+                gtCustomGrid a;
+                if (value != null)
+                {
+                    a = value.GetGtCustomGrid();
+                }
+                else
+                {
+                    a = null;
+                }
+                m_gtPosition.SetCustomGrid(a);
+                m_check_error();
+            }
+        }
+        internal gtPosition GetGtPosition()
+        {
+            return m_gtPosition;
+        }
+    }
+
+    public partial class GpsFix
+    {
+        private gtGpsFix m_pGpsFix;
+        public Position Position
+        {
+            get
+            {
+                gtPosition a;
+                a = m_pGpsFix.GetPosition();
+                m_check_error();
+                return new Position(a);
+            }
+        }
+        public DateTime UTC
+        {
+            get
+            {
+                DateTime result;
+                gtDateTime a;
+                a = m_pGpsFix.GetUTC();
+                m_check_error();
+                // A fix without a time yields the default DateTime value rather than null.
+                if (a != null)
+                {
+                    result = a.GetDateTimeNET();
+                }
+                else
+                {
+                    DateTime b = new DateTime();
+                    result = b;
+                }
+                return result;
+            }
+        }
+        public int FixType
+        {
+            get
+            {
+                int r;
+                r = m_pGpsFix.GetFixType();
+                m_check_error();
+                return r;
+            }
+        }
+        internal GpsFix(gtGpsFix a)
+        {
+            m_pGpsFix = a;
+        }
+    }
+
+    internal class gtLicense : gtObject
+    {
+        private static gtLicense m_unload_stopper;
+        private static bool m_license_key_valid;
+        public gtLicense()
+        {
+        }
+        private sbyte m_de_char(sbyte encoded, sbyte chiffer)
+        {
+            sbyte t;
+            sbyte v = default;
+            sbyte result = default;
+            if (encoded >= 48 && encoded <= 57)
+            {
+                t = (sbyte)(encoded - 48);
+            }
+            else if (encoded >= 65 && encoded <= 90)
+            {
+                t = (sbyte)(encoded - 55);
+            }
+            else if (encoded >= 97 && encoded <= 122)
+            {
+                t = (sbyte)(encoded - 61);
+            }
+            else
+            {
+                t = 0;
+            }
+            t = (sbyte)((t + chiffer) % 62);
+            if (t >= 0 && t <= 9)
+            {
+                v = (sbyte)(t + 48);
+            }
+            else if (t >= 10 && t <= 35)
+            {
+                v = (sbyte)(t + 55);
+            }
+            else if (t >= 36 && t <= 61)
+            {
+                v = (sbyte)(t + 61);
+            }
+            result = v;
+            return result;
+        }
+        private sbyte m_en_char(sbyte plain, sbyte chiffer)
+        {
+            sbyte t;
+            sbyte v = default;
+            sbyte result = default;
+            if (plain >= 48 && plain <= 57)
+            {
+                t = (sbyte)(plain - 48);
+            }
+            else if (plain >= 65 && plain <= 90)
+            {
+                t = (sbyte)(plain - 55);
+            }
+            else if (plain >= 97 && plain <= 122)
+            {
+                t = (sbyte)(plain - 61);
+            }
+            else
+            {
+                t = 0;
+            }
+            t = (sbyte)((t - chiffer + 62) % 62);
+            if (t >= 0 && t <= 9)
+            {
+                v = (sbyte)(t + 48);
+            }
+            else if (t >= 10 && t <= 35)
+            {
+                v = (sbyte)(t + 55);
+            }
+            else if (t >= 36 && t <= 61)
+            {
+                v = (sbyte)(t + 61);
+            }
+            result = v;
+            return result;
+        }
+        private short m_array_to_short(sbyte[] arr, short start, short len)
+        {
+            short v = 0;
+            short result;
+            if (len == 4)
+            {
+                v = (short)(arr[start + 3] + (short)((short)((arr[start + 1] - 48) * 100 + (short)((arr[start] - 48) * 1000)) +
+                    (arr[start + 2] - 48) * 10) - 48);
+            }
+            else if (len == 2)
+            {
+                v = (short)((short)((arr[start] - 48) * 10) + arr[start + 1] - 48);
+            }
+            result = v;
+            return result;
+        }
+        public void DestroyLicense()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    public class License
+    {
+        private gtLicense m_pLicense;
+        public License()
+        {
+            m_pLicense = new gtLicense();
+        }
+        public void GateLicense(string Email, string Key)
+        {
+            gtString a;
+            if (Key != null)
+            {
+                a = new gtString(Key);
+            }
+            else
+            {
+                a = null;
+            }
+            gtString b;
+            if (Email != null)
+            {
+                b = new gtString(Email);
+            }
+            else
+            {
+                b = null;
+            }
+            gtNmeaSerial.GateLicense(b, a);
+        }
+    }
+
+    internal class gtNmeaParser : gtObject
+    {
+        /// <summary>
+        /// Ring buffer of 512 bytes. m_buf_start and m_buf_end are running ushort counters that are
+        /// only ever reduced modulo 512 when indexing.
+        /// </summary>
+        private sbyte[] m_buf;
+        private ushort m_buf_end;
+        private ushort m_sentence_end;
+        private ushort m_buf_start;
+        private ushort m_sentence_start;
+        private bool m_checksum_manatory;
+        public gtNmeaParser()
+        {
+            bool a = false;
+            try
+            {
+                // Checksums are mandatory by default; SetChecksumMandatory(false) also accepts
+                // sentences that carry no '*' field.
+                m_checksum_manatory = true;
+                m_buf = new sbyte[512];
+                m_buf_end = 0;
+                m_buf_start = 0;
+                m_sentence_end = 0;
+                m_sentence_start = 0;
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        /// <summary>
+        /// Drops all buffered data; it does not change the checksum setting.
+        /// </summary>
+        public void Reset()
+        {
+            m_buf_end = 0;
+            m_buf_start = 0;
+            m_sentence_end = 0;
+            m_sentence_start = 0;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool Parse()
+        {
+            m_clear_err();
+            ushort a, by;
+            int ck;
+            by = m_buf_end;
+            // Indexes are ushort and wrap at 65536, a multiple of 512, so "index % 512" stays
+            // consistent across the wrap. ck is the ring slot the next write will fill, i.e. the
+            // end of the data.
+            ck = by % 512;
+            while (true)
+            {
+                sbyte[] buf2;
+                int buf_startMod;
+                sbyte prevChar;
+                ushort buf_start;
+                buf_start = m_buf_start;
+                buf_startMod = buf_start % 512;
+                if (buf_startMod == ck)
+                {
+                    return false;
+                }
+                // Bytes before a '$' belong to no sentence and are skipped one by one.
+                if (m_buf[buf_startMod] != 36)
+                {
+                    m_buf_start = (ushort)(buf_start + 1);
+                    continue;
+                }
+                a = m_buf_start;
+                prevChar = 0;
+                buf2 = m_buf;
+                while (true)
+                {
+                    int tt;
+                    sbyte ch;
+                    ushort e;
+                    tt = (ushort)((a) % 512);
+                    // The sentence is not terminated yet; wait for more data rather than judging
+                    // it.
+                    if (tt == ck)
+                    {
+                        return false;
+                    }
+                    ch = buf2[tt];
+                    if (prevChar == 13 && ch == 10)
+                    {
+                        break;
+                    }
+                    // A later '$' restarts the sentence, so a line cut short by a new '$' is
+                    // dropped in favour of the newer one.
+                    if (ch == 36)
+                    {
+                        m_buf_start = a;
+                    }
+                    e = (ushort)(a);
+                    a = (ushort)(e + 1);
+                    prevChar = ch;
+                }
+                if (m_check_checksum((short)m_buf_start))
+                {
+                    m_sentence_start = m_buf_start;
+                    // Step past the LF so the next search starts after this sentence.
+                    a += 1;
+                    m_sentence_end = a;
+                    m_buf_start = a;
+                    return true;
+                }
+                // On a failed checksum the whole line up to and including the LF is discarded.
+                m_buf_start = (ushort)(a + 1);
+            }
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool Write(gtString a)
+        {
+            m_clear_err();
+            short by;
+            sbyte ch;
+            short i;
+            bool result = false;
+            i = a.Len();
+            by = 0;
+            if (0 < i)
+            {
+                do
+                {
+                    ch = a.GetChar(by);
+                    m_buf[m_buf_end % 512] = ch;
+                    m_buf_end = (ushort)(m_buf_end + 1);
+                    if (ch == 10)
+                    {
+                        result = true;
+                    }
+                    by = (short)(by + 1);
+                }
+                while (by < i);
+            }
+            return result;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool Write(sbyte* buf, int len)
+        {
+            m_clear_err();
+            short t;
+            sbyte at;
+            bool result = false;
+            t = 0;
+            if (0 < len)
+            {
+                do
+                {
+                    at = buf[t];
+                    m_buf[m_buf_end % 512] = at;
+                    m_buf_end = (ushort)(m_buf_end + 1);
+                    if (at == 10)
+                    {
+                        result = true;
+                    }
+                    t = (short)(t + 1);
+                }
+                while (t < len);
+            }
+            return result;
+        }
+        public void SetChecksumMandatory([MarshalAs(UnmanagedType.U1)] bool v)
+        {
+            m_checksum_manatory = v;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool m_check_checksum(short inx)
+        {
+            ushort cx, inxp1p1;
+            sbyte ch, l, h;
+            sbyte[] buf;
+            sbyte checksum = 0;
+            inxp1p1 = (ushort)(inx + 1);
+            buf = m_buf;
+            cx = (ushort)((inxp1p1) % 512);
+            ch = (sbyte)(buf[cx]);
+            inxp1p1 = (ushort)(inxp1p1 + 1);
+            if (ch != 42)
+            {
+                do
+                {
+                    if (ch == 13)
+                    {
+                        // Missing '*' means no checksum field: reject when mandatory, accept
+                        // otherwise.
+                        return (sbyte)(m_checksum_manatory ? 0 : 1) !=
+                            0;
+                    }
+                    checksum = (sbyte)((ch ^ checksum));
+                    cx = (ushort)((inxp1p1) % 512);
+                    ch = (sbyte)(buf[cx]);
+                    inxp1p1 = (ushort)(inxp1p1 + 1);
+                }
+                while (ch != 42);
+            }
+            cx = (ushort)((inxp1p1) % 512);
+            ch = (sbyte)(buf[cx]);
+            // Digits map to 0..9 and anything else is taken as an uppercase hex letter ('A' - 55 =
+            // 10).
+            if (ch >= 48 && ch <= 57)
+            {
+                l = (sbyte)((ch - 48));
+            }
+            else
+            {
+                l = (sbyte)((ch - 55));
+            }
+            cx = (ushort)((inxp1p1 + 1) % 512);
+            ch = (sbyte)(buf[cx]);
+            if (ch >= 48 && ch <= 57)
+            {
+                h = (sbyte)((ch - 48));
+            }
+            else
+            {
+                h = (sbyte)((ch - 55));
+            }
+            return (sbyte)((sbyte)(h +
+                16 * l) == checksum ? 1 : 0) != 0;
+        }
+        private short m_sentence_len()
+        {
+            short result;
+            short sentence_startMod = (short)(m_sentence_start % 512);
+            short sentence_endMod = (short)(m_sentence_end % 512);
+            if (sentence_endMod > sentence_startMod)
+            {
+                return (short)(sentence_endMod - sentence_startMod - 2);
+            }
+            result = (short)(sentence_endMod - sentence_startMod + 510);
+            return result;
+        }
+        public void DestroyParser()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    internal class gtEvent : gtObject
+    {
+        private bool m_state;
+        private ManualResetEvent m_event;
+        private int m_source;
+        private int m_type;
+        public gtEvent(int source_handle, int type)
+        {
+            bool a = false;
+            try
+            {
+                m_source = 0;
+                m_type = 0;
+                m_event = new ManualResetEvent(false);
+                m_source = source_handle;
+                m_type = type;
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public gtEvent()
+        {
+            bool a = false;
+            try
+            {
+                m_source = 0;
+                m_type = 0;
+                m_event = new ManualResetEvent(false);
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public void Set()
+        {
+            m_event.Set();
+        }
+        public void Reset()
+        {
+            m_event.Reset();
+        }
+        public void Wait()
+        {
+            m_event.WaitOne();
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool WaitTimeout(int timeout)
+        {
+            bool result;
+            // Returns false if the timeout elapses before the event is set. The event is
+            // manual-reset, so it stays set until Reset.
+            result = m_event.WaitOne(timeout, false);
+            return result;
+        }
+        public void SetSourceHandle(int handle)
+        {
+            m_source = handle;
+        }
+        public int GetSourceHandle()
+        {
+            return m_source;
+        }
+        public void SetType(int type)
+        {
+            m_type = type;
+        }
+        public int GetType()
+        {
+            int r;
+            {
+                r = m_type;
+            }
+            return r;
+        }
+        public IntPtr GetNativeHandle()
+        {
+            IntPtr result;
+            result = m_event.Handle;
+            return result;
+        }
+        public ManualResetEvent GetNETObject()
+        {
+            return m_event;
+        }
+        private void m_init()
+        {
+            m_source = 0;
+            m_type = 0;
+            m_event = new ManualResetEvent(false);
+        }
+        public void DestroyEvent()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    internal class gtDataObject : gtObject
+    {
+        private unsafe void* m_data;
+        private int m_len;
+        public unsafe gtDataObject(gtString a)
+        {
+            bool by = false;
+            try
+            {
+                m_data = ((void*)0);
+                m_len = 0;
+                int t, v;
+                sbyte* i;
+                if (a != null)
+                {
+                    v = a.Len();
+                }
+                else
+                {
+                    v = 0;
+                }
+                m_len = v;
+                i = (sbyte*)Module1.@new((uint)v);
+                m_data = ((void*)(i));
+                t = 0;
+                if (0 < m_len)
+                {
+                    do
+                    {
+                        *(i + t) = (sbyte)(a.GetChar(t));
+                        t = t + 1;
+                    }
+                    while (!(t >= m_len));
+                }
+                by = true;
+            }
+            finally
+            {
+                if (!by)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        /// <summary>
+        /// The buffer is allocated but not initialised.
+        /// </summary>
+        public unsafe gtDataObject(int len)
+        {
+            bool v = false;
+            try
+            {
+                m_data = ((void*)0);
+                m_len = 0;
+                sbyte* i = (sbyte*)Module1.@new((uint)len);
+                m_data = ((void*)(i));
+                m_len = len;
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public unsafe gtDataObject(void* data, int len)
+        {
+            bool t = false;
+            try
+            {
+                m_data = ((void*)0);
+                m_len = 0;
+                sbyte* ct;
+                sbyte* src;
+                int i;
+                sbyte* o = (sbyte*)Module1.@new((uint)len);
+                m_data = ((void*)(o));
+                m_len = len;
+                i = 0;
+                if (0 < len)
+                {
+                    ct = o;
+                    src = (sbyte*)data;
+                    do
+                    {
+                        *ct = *src;
+                        i = i + 1;
+                        ct = ct + 1;
+                        src = src + 1;
+                    }
+                    while (!(i >= m_len));
+                }
+                t = true;
+            }
+            finally
+            {
+                if (!t)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public unsafe void* GetData()
+        {
+            void* result;
+            {
+                result = ((void*)(m_data));
+            }
+            return result;
+        }
+        public int GetLen()
+        {
+            int r;
+            {
+                r = m_len;
+            }
+            return r;
+        }
+        private unsafe void m_init()
+        {
+            m_data = ((void*)0);
+            m_len = 0;
+        }
+        public void DestroyDataObject()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    internal class gtThread : gtObject
+    {
+        private Thread m_native_thread;
+        private gtObject m_callback;
+        private gtObject m_param;
+        private bool m_running;
+        public gtThread()
+        {
+            bool a;
+            a = false;
+            try
+            {
+                m_callback = null;
+                m_param = null;
+                m_running = false;
+                m_native_thread = null;
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public void Open(gtObject callback, gtObject param)
+        {
+            Thread a;
+            gtObject b, px1;
+            if (m_native_thread == null)
+            {
+                m_running = true;
+                m_callback = callback;
+                if (param != null)
+                {
+                    param.AddReference();
+                }
+                px1 = m_param;
+                if (px1 != null)
+                {
+                    // ReleaseObject returning 0 means this was the last reference, so the object
+                    // is destroyed here.
+                    if (px1.ReleaseObject() == 0)
+                    {
+                        b = m_param;
+                        if (b != null)
+                        {
+                            b.DestroyObject();
+                        }
+                    }
+                }
+                m_param = null;
+                m_param = param;
+                // The thread runs m_thread_stub, which hands this thread and param to the
+                // callback's Callback method.
+                m_native_thread = a = new Thread(new ThreadStart(m_thread_stub));
+                a.Start();
+            }
+        }
+        public void Open(gtObject callback)
+        {
+            Open(callback, null);
+        }
+        public override void Close()
+        {
+            gtObject b, px1;
+            Thread px;
+            px = m_native_thread;
+            if (px != null)
+            {
+                px.Join();
+                m_native_thread = null;
+            }
+            px1 = m_param;
+            if (px1 != null)
+            {
+                if (px1.ReleaseObject() == 0)
+                {
+                    b = m_param;
+                    if (b != null)
+                    {
+                        b.DestroyObject();
+                    }
+                }
+            }
+            m_param = null;
+            m_callback = null;
+            m_running = false;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsOpened()
+        {
+            bool result;
+            {
+                // Reports true from Open until Close, even after the callback itself has returned.
+                result = m_running;
+            }
+            return result;
+        }
+        private void m_thread_stub()
+        {
+            m_callback.Callback(this, m_param);
+        }
+        public void DestroyThread()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    internal class gtFifoList : gtObject
+    {
+        private gtLinkedList m_linked_list;
+        public gtFifoList()
+        {
+            bool a;
+            a = false;
+            try
+            {
+                m_linked_list = new gtLinkedList();
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public override void Close()
+        {
+            m_linked_list.Close();
+        }
+        public void Insert(gtObject a)
+        {
+            // -1 as the position appends at the end, so items leave in insertion order.
+            m_linked_list.Insert(a, -1, false);
+        }
+        public gtObject Peek()
+        {
+            gtObject result;
+            // First inserted item; it stays in the queue, unlike Get.
+            result = m_linked_list.First();
+            return result;
+        }
+        public gtObject Get()
+        {
+            gtObject a;
+            a = m_linked_list.First();
+            if (a != null)
+            {
+                m_linked_list.Remove(a.GetHandle());
+            }
+            return a;
+        }
+        public int Count()
+        {
+            int r;
+            {
+                r = m_linked_list.Count();
+            }
+            return r;
+        }
+        public void DestroyFifoList()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    internal class gtVariant : gtObject
+    {
+        /// <summary>
+        /// Type codes: 0 empty, 1 string, 2 int, 3 double, 4 data object, 5 bool.
+        /// </summary>
+        private int m_type;
+        private gtString m_string;
+        private double m_double;
+        private int m_int;
+        private gtDataObject m_data;
+        private bool m_bool;
+        public gtVariant([MarshalAs(UnmanagedType.U1)] bool a)
+        {
+            bool v = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                // Close runs on the freshly zeroed fields, so it only resets them; the same holds
+                // in the other constructors.
+                Close();
+                m_type = 5;
+                m_bool = a;
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public unsafe gtVariant(sbyte* a)
+        {
+            bool v = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                SetString(a);
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public gtVariant(gtDataObject a)
+        {
+            bool v = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                SetDataObject(a);
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public gtVariant(double a)
+        {
+            bool v = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                Close();
+                m_type = 3;
+                m_double = a;
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public gtVariant(int a)
+        {
+            bool v = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                Close();
+                m_type = 2;
+                m_int = a;
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public gtVariant(gtString a)
+        {
+            bool v = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                SetString(a);
+                v = true;
+            }
+            finally
+            {
+                if (!v)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public gtVariant()
+        {
+            bool a = false;
+            try
+            {
+                m_string = null;
+                m_data = null;
+                m_double = 0.0;
+                m_int = 0;
+                m_bool = false;
+                m_type = 0;
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public override void Close()
+        {
+            m_double = 0.0;
+            m_int = 0;
+            gtDataObject px, px1;
+            gtString px2, px3;
+            px2 = m_string;
+            if (px2 != null)
+            {
+                if (px2.ReleaseObject() == 0)
+                {
+                    px3 = m_string;
+                    if (px3 != null)
+                    {
+                        px3.DestroyString();
+                    }
+                }
+                m_string = null;
+            }
+            px = m_data;
+            if (px != null)
+            {
+                if (px.ReleaseObject() == 0)
+                {
+                    px1 = m_data;
+                    if (px1 != null)
+                    {
+                        px1.DestroyDataObject();
+                    }
+                }
+                m_data = null;
+            }
+            m_bool = false;
+            m_type = 0;
+        }
+        public int GetType()
+        {
+            int r;
+            {
+                r = m_type;
+            }
+            return r;
+        }
+        public gtString GetString()
+        {
+            gtString a;
+            a = m_string;
+            if (a != null)
+            {
+                a.AddReference();
+            }
+            return m_string;
+        }
+        public int GetInt()
+        {
+            int r;
+            {
+                r = m_int;
+            }
+            return r;
+        }
+        public double GetDouble()
+        {
+            double r;
+            {
+                r = m_double;
+            }
+            return r;
+        }
+        public gtDataObject GetDataObject()
+        {
+            gtDataObject a;
+            a = m_data;
+            if (a != null)
+            {
+                a.AddReference();
+            }
+            return m_data;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool GetBool()
+        {
+            bool r;
+            {
+                r = m_bool;
+            }
+            return r;
+        }
+        public unsafe void SetString(sbyte* v)
+        {
+            Close();
+            m_type = 1;
+            gtString px, px1;
+            px = m_string;
+            if (px != null)
+            {
+                if (px.ReleaseObject() == 0)
+                {
+                    px1 = m_string;
+                    if (px1 != null)
+                    {
+                        px1.DestroyString();
+                    }
+                }
+                m_string = null;
+            }
+            m_string = new gtString(v);
+        }
+        public void SetString(gtString v)
+        {
+            Close();
+            m_type = 1;
+            if (v != null)
+            {
+                v.AddReference();
+            }
+            gtString px;
+            gtString px1;
+            px = m_string;
+            if (px != null)
+            {
+                if (px.ReleaseObject() == 0)
+                {
+                    px1 = m_string;
+                    if (px1 != null)
+                    {
+                        px1.DestroyString();
+                    }
+                }
+                m_string = null;
+            }
+            m_string = v;
+        }
+        public void SetInt(int v)
+        {
+            Close();
+            m_type = 2;
+            m_int = v;
+        }
+        public void SetDouble(double v)
+        {
+            Close();
+            m_type = 3;
+            m_double = v;
+        }
+        public void SetDataObject(gtDataObject v)
+        {
+            Close();
+            m_type = 4;
+            if (v != null)
+            {
+                v.AddReference();
+            }
+            gtDataObject px;
+            gtDataObject px1;
+            px = m_data;
+            if (px != null)
+            {
+                if (px.ReleaseObject() == 0)
+                {
+                    px1 = m_data;
+                    if (px1 != null)
+                    {
+                        px1.DestroyDataObject();
+                    }
+                }
+                m_data = null;
+            }
+            m_data = v;
+        }
+        public void SetBool([MarshalAs(UnmanagedType.U1)] bool v)
+        {
+            Close();
+            m_type = 5;
+            m_bool = v;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsString()
+        {
+            bool result;
+            {
+                result = (sbyte)(m_type == 1 ? 1 : 0) != 0;
+            }
+            return result;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsInt()
+        {
+            bool result;
+            {
+                result = (sbyte)(m_type == 2 ? 1 : 0) != 0;
+            }
+            return result;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsDouble()
+        {
+            bool result;
+            {
+                result = (sbyte)(m_type == 3 ? 1 : 0) != 0;
+            }
+            return result;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsData()
+        {
+            bool result;
+            {
+                result = (sbyte)(m_type == 4 ? 1 : 0) != 0;
+            }
+            return result;
+        }
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsBool()
+        {
+            bool result;
+            {
+                result = (sbyte)(m_type == 5 ? 1 : 0) != 0;
+            }
+            return result;
+        }
+        private void m_init()
+        {
+            m_string = null;
+            m_data = null;
+            m_double = 0.0;
+            m_int = 0;
+            m_bool = false;
+            m_type = 0;
+        }
+        public void DestroyVariant()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+
+    internal partial class gtRegKey : gtObject
+    {
+        private RegistryKey m_hkey;
+        public gtRegKey(RegistryKey hkey)
+        {
+            bool a = false;
+            try
+            {
+                m_hkey = hkey;
+                a = true;
+            }
+            finally
+            {
+                if (!a)
+                {
+                    DestroyObject();
+                }
+            }
+        }
+        public override void Close()
+        {
+            m_clear_err();
+            RegistryKey px;
+            px = m_hkey;
+            if (px != null)
+            {
+                px.Close();
+            }
+        }
+        public RegistryKey Detach()
+        {
+            RegistryKey px;
+            px = m_hkey;
+            m_hkey = null;
+            return px;
+        }
+        public void Attach(RegistryKey hkey)
+        {
+            Close();
+            m_hkey = hkey;
+        }
+        public unsafe gtRegKey CreateSubKey(sbyte* key_name)
+        {
+            gtString a;
+            gtRegKey result;
+            a = new gtString(key_name);
+            result = CreateSubKey(a);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+            return result;
+        }
+        public unsafe void DeleteSubKey(sbyte* key_name)
+        {
+            gtString a;
+            a = new gtString(key_name);
+            DeleteSubKey(a);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+        }
+        public unsafe void DeleteSubKeyTree(sbyte* key_name)
+        {
+            gtString a;
+            a = new gtString(key_name);
+            DeleteSubKey(a);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+        }
+        public unsafe void DeleteValue(sbyte* value_name)
+        {
+            gtString a;
+            a = new gtString(value_name);
+            DeleteValue(a);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+        }
+        public unsafe gtVariant GetValue(sbyte* value_name)
+        {
+            gtString a;
+            gtVariant result;
+            a = new gtString(value_name);
+            result = GetValue(a);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+            return result;
+        }
+        public gtRegKey OpenSubKey(gtString key_name)
+        {
+            gtRegKey result;
+            result = OpenSubKey(key_name, false);
+            return result;
+        }
+        public unsafe gtRegKey OpenSubKey(sbyte* key_name, [MarshalAs(UnmanagedType.U1)] bool read_only)
+        {
+            gtString a;
+            gtRegKey result;
+            a = new gtString(key_name);
+            result = OpenSubKey(a, read_only);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+            return result;
+        }
+        public unsafe gtRegKey OpenSubKey(sbyte* key_name)
+        {
+            gtString a;
+            gtRegKey result;
+            a = new gtString(key_name);
+            result = OpenSubKey(a, false);
+            if (a != null)
+            {
+                if (a.ReleaseObject() == 0)
+                {
+                    a.DestroyString();
+                }
+            }
+            return result;
+        }
+        public void CopyKey(gtRegKey src_key)
+        {
+            CopyKey(src_key, false);
+        }
+        public void DestroyRegKey()
+        {
+            GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+}

@@ -1,0 +1,195 @@
+using System;
+namespace GpsToolsNET
+{
+    /// <summary>
+    /// Holds a source, a parameter and a numeric ID. It keeps one reference to each object and
+    /// releases both in Close.
+    /// </summary>
+    class gtMessage : gtObject
+    {
+        private gtObject m_source;
+        private gtObject m_param;
+        private int m_message_id;
+        public gtMessage(gtObject src, gtObject param, int msg_id)
+        {
+            bool b_cleanup = false;
+            try
+            {
+                m_source = null;
+                if (src != null)
+                {
+                    src.AddReference();
+                }
+                gtObject oldpos2;
+                if (m_source != null)
+                {
+                    if (m_source.ReleaseObject() == 0)
+                    {
+                        oldpos2 = m_source;
+                        if (oldpos2 != null)
+                        {
+                            oldpos2.kk();
+                        }
+                    }
+                    m_source = null;
+                }
+                // src gets its reference before being stored; m_source was just set to null, so
+                // nothing earlier is released.
+                m_source = src;
+                m_param = null;
+                if (param != null)
+                {
+                    param.AddReference();
+                }
+                gtObject oldpos1;
+                if (m_param != null)
+                {
+                    if (m_param.ReleaseObject() == 0)
+                    {
+                        oldpos1 = m_param;
+                        if (oldpos1 != null)
+                        {
+                            oldpos1.kk();
+                        }
+                    }
+                    m_param = null;
+                }
+                m_param = param;
+                m_message_id = msg_id;
+                b_cleanup = true;
+            }
+            finally
+            {
+                if (!b_cleanup)
+                {
+                    kk();
+                }
+            }
+        }
+        public gtMessage()
+        {
+            bool b_cleanup = false;
+            try
+            {
+                m_source = null;
+                m_param = null;
+                m_message_id = 0;
+                b_cleanup = true;
+            }
+            finally
+            {
+                if (!b_cleanup)
+                {
+                    kk();
+                }
+            }
+        }
+        public override void Close()
+        {
+            gtObject oldpos2;
+            if (m_source != null)
+            {
+                if (m_source.ReleaseObject() == 0)
+                {
+                    oldpos2 = m_source;
+                    if (oldpos2 != null)
+                    {
+                        oldpos2.kk();
+                    }
+                }
+                m_source = null;
+            }
+            gtObject oldpos1;
+            if (m_param != null)
+            {
+                if (m_param.ReleaseObject() == 0)
+                {
+                    oldpos1 = m_param;
+                    if (oldpos1 != null)
+                    {
+                        oldpos1.kk();
+                    }
+                }
+                m_param = null;
+            }
+        }
+        /// <summary>
+        /// The caller gets a new reference and must release it; GetParam works the same way.
+        /// </summary>
+        public gtObject GetSource()
+        {
+            if (m_source != null)
+            {
+                m_source.AddReference();
+            }
+            return (m_source);
+        }
+        /// <summary>
+        /// The new object gets its reference before the old one is released, so setting the same
+        /// object again keeps it alive. SetParam follows the same order.
+        /// </summary>
+        public void SetSource(gtObject v)
+        {
+            if (v != null)
+            {
+                v.AddReference();
+            }
+            gtObject oldpos1;
+            if (m_source != null)
+            {
+                if (m_source.ReleaseObject() == 0)
+                {
+                    oldpos1 = m_source;
+                    if (oldpos1 != null)
+                    {
+                        oldpos1.kk();
+                    }
+                }
+                m_source = null;
+            }
+            m_source = v;
+        }
+        public gtObject GetParam()
+        {
+            if (m_param != null)
+            {
+                m_param.AddReference();
+            }
+            return (m_param);
+        }
+        public void SetParam(gtObject v)
+        {
+            if (v != null)
+            {
+                v.AddReference();
+            }
+            gtObject oldpos1;
+            if (m_param != null)
+            {
+                if (m_param.ReleaseObject() == 0)
+                {
+                    oldpos1 = m_param;
+                    if (oldpos1 != null)
+                    {
+                        oldpos1.kk();
+                    }
+                }
+                m_param = null;
+            }
+            m_param = v;
+        }
+        public int GetMessageID()
+        {
+            return (m_message_id);
+        }
+        public void SetMessageID(int v)
+        {
+            m_message_id = v;
+        }
+        public void ls()
+        {
+            System.GC.SuppressFinalize(this);
+            Finalize();
+        }
+    }
+}
