@@ -255,6 +255,7 @@ namespace TellaRex.Gui
             // tlBrMainForm
             // 
             this.tlBrMainForm.Buttons.Add(this.tlBrBtnExit);
+            this.tlBrMainForm.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.tlBrMainForm.Name = "tlBrMainForm";
             // 
             // tlBrBtnExit

@@ -292,6 +292,7 @@ namespace TellaRex.Storage
 						lParticipant.Name = lReader.GetString(lReader.GetOrdinal("NAME"));
 						lParticipant.FirstName = lReader.GetString(lReader.GetOrdinal("FIRSTNAME"));
 						lParticipant.Password = lReader.GetString(lReader.GetOrdinal("PASSWORD"));
+						lParticipant.AppointmentStatus = AppointmentStatus.FromInt(lReader.GetInt32(lReader.GetOrdinal("STATUS")));
 
 						// INDATE and OUTDATE may be NULL; the property then keeps whatever default
 						// the factory instance has.
