@@ -27,7 +27,7 @@ namespace GpsShapeNET
 			// SetSentence has taken its own.
 			if (l_sentence != null)
 				if (l_sentence.ReleaseObject() == 0)
-					l_sentence.Delete();
+					l_sentence.Destroy();
 		}
 
 		public unsafe gtNmeaSentence(sbyte* data)
@@ -41,7 +41,7 @@ namespace GpsShapeNET
 			SetSentence(l_data_str);
 			if (l_data_str != null)
 				if (l_data_str.ReleaseObject() == 0)
-					l_data_str.Delete();
+					l_data_str.Destroy();
 		}
 
 		public gtNmeaSentence()
@@ -56,28 +56,28 @@ namespace GpsShapeNET
 			if (m_sentence != null)
 			{
 				if (m_sentence.ReleaseObject() == 0)
-					m_sentence.Delete();
+					m_sentence.Destroy();
 				m_sentence = null;
 			}
 
 			if (m_sentence_crlf != null)
 			{
 				if (m_sentence_crlf.ReleaseObject() == 0)
-					m_sentence_crlf.Delete();
+					m_sentence_crlf.Destroy();
 				m_sentence_crlf = null;
 			}
 
 			if (m_cmd_str != null)
 			{
 				if (m_cmd_str.ReleaseObject() == 0)
-					m_cmd_str.Delete();
+					m_cmd_str.Destroy();
 				m_cmd_str = null;
 			}
 
 			if (m_full_cmd_str != null)
 			{
 				if (m_full_cmd_str.ReleaseObject() == 0)
-					m_full_cmd_str.Delete();
+					m_full_cmd_str.Destroy();
 				m_full_cmd_str = null;
 			}
 
@@ -101,7 +101,7 @@ namespace GpsShapeNET
 			SetSentence(l_sentence);
 			if (l_sentence != null)
 				if (l_sentence.ReleaseObject() == 0)
-					l_sentence.Delete();
+					l_sentence.Destroy();
 		}
 
 		public void SetSentence(gtString sentence)
@@ -127,7 +127,7 @@ namespace GpsShapeNET
 			if (m_sentence != null)
 			{
 				if (m_sentence.ReleaseObject() == 0)
-					m_sentence.Delete();
+					m_sentence.Destroy();
 				m_sentence = null;
 			}
 
@@ -156,7 +156,7 @@ namespace GpsShapeNET
 			SetField(inx, l_field);
 			if (l_field != null)
 				if (l_field.ReleaseObject() == 0)
-					l_field.Delete();
+					l_field.Destroy();
 		}
 
 		public void SetField(int inx, int v)
@@ -165,7 +165,7 @@ namespace GpsShapeNET
 			SetField(inx, l_field);
 			if (l_field != null)
 				if (l_field.ReleaseObject() == 0)
-					l_field.Delete();
+					l_field.Destroy();
 		}
 
 		public unsafe void SetField(int inx, sbyte* field)
@@ -174,7 +174,7 @@ namespace GpsShapeNET
 			SetField(inx, l_field);
 			if (l_field != null)
 				if (l_field.ReleaseObject() == 0)
-					l_field.Delete();
+					l_field.Destroy();
 		}
 
 		public void SetField(int inx, gtString field)
@@ -228,7 +228,7 @@ namespace GpsShapeNET
 			SetCmdStr(cmd_str);
 			if (cmd_str != null)
 				if (cmd_str.ReleaseObject() == 0)
-					cmd_str.Delete();
+					cmd_str.Destroy();
 		}
 
 		public gtString GetFullCmdStr()
@@ -239,6 +239,105 @@ namespace GpsShapeNET
 				m_full_cmd_str.AddReference();
 
 			return m_full_cmd_str;
+		}
+
+		/// <summary>
+		/// Field 0 is the address ("$GPGGA"), field n the text after the n-th comma, with the
+		/// "*hh" checksum cut from the last one. The field comes back with an added reference, or
+		/// null when the sentence has no such field.
+		/// </summary>
+		public gtString GetField(int inx)
+		{
+			m_clear_err();
+			m_populate_fields();
+			return (gtString)m_fields.GetByHandle(inx);
+		}
+
+		/// <summary>
+		/// Sentence code from the three letters after the talker, which is ignored: RMC 1, GLL 2,
+		/// GGA 3, GSV 4, GSA 5, VTG 6, anything else 0.
+		/// </summary>
+		public int GetCmd()
+		{
+			m_clear_err();
+			if (m_cmd_str == null)
+				return 0;
+
+			switch (m_cmd_str.TString())
+			{
+				case "RMC": return 1;
+				case "GLL": return 2;
+				case "GGA": return 3;
+				case "GSV": return 4;
+				case "GSA": return 5;
+				case "VTG": return 6;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// After SetField or SetCmdStr the text is rebuilt from the fields with a fresh "*hh"
+		/// checksum; otherwise it is the text as set. With crlf the text ends in CR LF. The caller
+		/// gets an added reference, or null when there is no sentence.
+		/// </summary>
+		public gtString GetSentence(bool crlf)
+		{
+			m_clear_err();
+			if (m_sentence_dirty)
+				m_build_sentence();
+
+			if (m_sentence == null)
+				return null;
+
+			if (!crlf)
+			{
+				m_sentence.AddReference();
+				return m_sentence;
+			}
+
+			if (m_sentence_crlf == null)
+				m_sentence_crlf = new gtString(m_sentence.TString() + "\r\n");
+			m_sentence_crlf.AddReference();
+			return m_sentence_crlf;
+		}
+
+		/// <summary>
+		/// Takes the full command ("GPGGA") or only the sentence code ("GGA"), which keeps the
+		/// present talker ("GP" when there is none), and makes "$" plus the full command field 0.
+		/// </summary>
+		public void SetCmdStr(gtString cmd)
+		{
+			string l_talker = "GP";
+			string l_full;
+			gtString l_address;
+
+			m_clear_err();
+			if (cmd == null)
+				return;
+
+			if (m_full_cmd_str != null && m_full_cmd_str.Len() >= 2)
+				l_talker = m_full_cmd_str.TString().Substring(0, 2);
+
+			if (cmd.Len() <= 3)
+				l_full = l_talker + cmd.TString();
+			else
+				l_full = cmd.TString();
+
+			if (m_cmd_str != null)
+				if (m_cmd_str.ReleaseObject() == 0)
+					m_cmd_str.Destroy();
+
+			if (m_full_cmd_str != null)
+				if (m_full_cmd_str.ReleaseObject() == 0)
+					m_full_cmd_str.Destroy();
+
+			m_full_cmd_str = new gtString(l_full);
+			m_cmd_str = m_full_cmd_str.Mid(2, 3);
+
+			l_address = new gtString("$" + l_full);
+			SetField(0, l_address);
+			if (l_address.ReleaseObject() == 0)
+				l_address.Destroy();
 		}
 
 		/// <summary>
@@ -268,6 +367,86 @@ namespace GpsShapeNET
 			degrees = l_degrees;
 			minutes = l_minutes;
 			seconds = l_seconds;
+		}
+
+		/// <summary>
+		/// Splits the text at the commas into fields whose handle is their index; the last field
+		/// ends at "*" (the checksum) or at CR LF.
+		/// </summary>
+		private void m_populate_fields()
+		{
+			string[] l_parts;
+			string l_last;
+			int l_end;
+			int i;
+
+			if (m_fields_populated)
+				return;
+
+			m_fields.Close();
+			m_fields_populated = true;
+			if (m_sentence == null)
+				return;
+
+			l_parts = m_sentence.TString().Split(',');
+			l_last = l_parts[l_parts.Length - 1];
+			l_end = l_last.IndexOfAny(new char[] { '*', '\r', '\n' });
+			if (l_end >= 0)
+				l_parts[l_parts.Length - 1] = l_last.Substring(0, l_end);
+
+			for (i = 0; i < l_parts.Length; i++)
+			{
+				gtString l_field = new gtString(l_parts[i]);
+				l_field.SetHandle(i);
+				m_fields.Insert(l_field, -1, false);
+				if (l_field.ReleaseObject() == 0)
+					l_field.Destroy();
+			}
+		}
+
+		/// <summary>
+		/// Joins fields 0 to the field count with commas (a field never set stays empty) and adds
+		/// "*" and the checksum: the XOR of every character between "$" and "*", as two hex digits.
+		/// </summary>
+		private void m_build_sentence()
+		{
+			System.Text.StringBuilder l_text = new System.Text.StringBuilder();
+			int l_checksum = 0;
+			int i;
+
+			m_sentence_dirty = false;
+			m_populate_fields();
+			if (m_fields.Count() == 0)
+				return;
+
+			for (i = 0; i <= m_fields_count; i++)
+			{
+				gtString l_field = (gtString)m_fields.GetByHandle(i);
+				if (i > 0)
+					l_text.Append(',');
+				if (l_field != null)
+				{
+					l_text.Append(l_field.TString());
+					if (l_field.ReleaseObject() == 0)
+						l_field.Destroy();
+				}
+			}
+
+			for (i = (l_text[0] == '$') ? 1 : 0; i < l_text.Length; i++)
+				l_checksum ^= l_text[i];
+			l_text.Append('*').Append(l_checksum.ToString("X2"));
+
+			if (m_sentence != null)
+				if (m_sentence.ReleaseObject() == 0)
+					m_sentence.Destroy();
+			m_sentence = new gtString(l_text.ToString());
+
+			if (m_sentence_crlf != null)
+			{
+				if (m_sentence_crlf.ReleaseObject() == 0)
+					m_sentence_crlf.Destroy();
+				m_sentence_crlf = null;
+			}
 		}
 
 		private void m_init()

@@ -27,7 +27,7 @@ namespace GpsToolsNET
     /// passed to the Callback* delegates, directly when multi-threading is enabled and through the
     /// form synchronization object otherwise.
     /// </summary>
-    class gtEngine : gtObject
+    partial class gtEngine : gtObject
     {
         public fpGeneric CallbackGeneric;
         public fpGGA CallbackGGA;
@@ -437,7 +437,7 @@ namespace GpsToolsNET
 //  first check for event before entering event loop
 
                 EnterLock();
-                msg = m_ef_msg_list.Get();
+                msg = (gtMessage)m_ef_msg_list.Get();
                 ExitLock();
 
 //  wait for an event until a message arrives or stop is set
@@ -463,7 +463,7 @@ namespace GpsToolsNET
                         // again and is not lost.
                         m_ef_new_ev.Reset();
                         EnterLock();
-                        msg = m_ef_msg_list.Get();
+                        msg = (gtMessage)m_ef_msg_list.Get();
                         ExitLock();
                     }
 

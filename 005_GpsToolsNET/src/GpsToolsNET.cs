@@ -480,7 +480,7 @@ namespace GpsToolsNET
         }
     }
 
-    internal class gtLicense : gtObject
+    internal partial class gtLicense : gtObject
     {
         private static gtLicense m_unload_stopper;
         private static bool m_license_key_valid;
@@ -580,11 +580,11 @@ namespace GpsToolsNET
         public void DestroyLicense()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 
-    public class License
+    public partial class License
     {
         private gtLicense m_pLicense;
         public License()
@@ -615,7 +615,7 @@ namespace GpsToolsNET
         }
     }
 
-    internal class gtNmeaParser : gtObject
+    internal partial class gtNmeaParser : gtObject
     {
         /// <summary>
         /// Ring buffer of 512 bytes. m_buf_start and m_buf_end are running ushort counters that are
@@ -646,7 +646,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -858,7 +858,7 @@ namespace GpsToolsNET
         public void DestroyParser()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 
@@ -884,7 +884,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -902,7 +902,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -966,7 +966,7 @@ namespace GpsToolsNET
         public void DestroyEvent()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 
@@ -1010,7 +1010,7 @@ namespace GpsToolsNET
             {
                 if (!by)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1033,7 +1033,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1070,7 +1070,7 @@ namespace GpsToolsNET
             {
                 if (!t)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1098,7 +1098,7 @@ namespace GpsToolsNET
         public void DestroyDataObject()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 
@@ -1124,7 +1124,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1150,7 +1150,7 @@ namespace GpsToolsNET
                         b = m_param;
                         if (b != null)
                         {
-                            b.DestroyObject();
+                            b.Destroy();
                         }
                     }
                 }
@@ -1184,7 +1184,7 @@ namespace GpsToolsNET
                     b = m_param;
                     if (b != null)
                     {
-                        b.DestroyObject();
+                        b.Destroy();
                     }
                 }
             }
@@ -1209,7 +1209,7 @@ namespace GpsToolsNET
         public void DestroyThread()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 
@@ -1229,7 +1229,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1270,7 +1270,7 @@ namespace GpsToolsNET
         public void DestroyFifoList()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 
@@ -1307,7 +1307,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1329,7 +1329,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1351,7 +1351,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1375,7 +1375,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1399,7 +1399,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1421,7 +1421,7 @@ namespace GpsToolsNET
             {
                 if (!v)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1442,7 +1442,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    DestroyObject();
+                    Destroy();
                 }
             }
         }
@@ -1460,7 +1460,7 @@ namespace GpsToolsNET
                     px3 = m_string;
                     if (px3 != null)
                     {
-                        px3.DestroyString();
+                        px3.Destroy();
                     }
                 }
                 m_string = null;
@@ -1547,7 +1547,7 @@ namespace GpsToolsNET
                     px1 = m_string;
                     if (px1 != null)
                     {
-                        px1.DestroyString();
+                        px1.Destroy();
                     }
                 }
                 m_string = null;
@@ -1572,7 +1572,7 @@ namespace GpsToolsNET
                     px1 = m_string;
                     if (px1 != null)
                     {
-                        px1.DestroyString();
+                        px1.Destroy();
                     }
                 }
                 m_string = null;
@@ -1679,164 +1679,7 @@ namespace GpsToolsNET
         public void DestroyVariant()
         {
             GC.SuppressFinalize(this);
-            Finalize();
-        }
-    }
-
-    internal partial class gtRegKey : gtObject
-    {
-        private RegistryKey m_hkey;
-        public gtRegKey(RegistryKey hkey)
-        {
-            bool a = false;
-            try
-            {
-                m_hkey = hkey;
-                a = true;
-            }
-            finally
-            {
-                if (!a)
-                {
-                    DestroyObject();
-                }
-            }
-        }
-        public override void Close()
-        {
-            m_clear_err();
-            RegistryKey px;
-            px = m_hkey;
-            if (px != null)
-            {
-                px.Close();
-            }
-        }
-        public RegistryKey Detach()
-        {
-            RegistryKey px;
-            px = m_hkey;
-            m_hkey = null;
-            return px;
-        }
-        public void Attach(RegistryKey hkey)
-        {
-            Close();
-            m_hkey = hkey;
-        }
-        public unsafe gtRegKey CreateSubKey(sbyte* key_name)
-        {
-            gtString a;
-            gtRegKey result;
-            a = new gtString(key_name);
-            result = CreateSubKey(a);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-            return result;
-        }
-        public unsafe void DeleteSubKey(sbyte* key_name)
-        {
-            gtString a;
-            a = new gtString(key_name);
-            DeleteSubKey(a);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-        }
-        public unsafe void DeleteSubKeyTree(sbyte* key_name)
-        {
-            gtString a;
-            a = new gtString(key_name);
-            DeleteSubKey(a);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-        }
-        public unsafe void DeleteValue(sbyte* value_name)
-        {
-            gtString a;
-            a = new gtString(value_name);
-            DeleteValue(a);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-        }
-        public unsafe gtVariant GetValue(sbyte* value_name)
-        {
-            gtString a;
-            gtVariant result;
-            a = new gtString(value_name);
-            result = GetValue(a);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-            return result;
-        }
-        public gtRegKey OpenSubKey(gtString key_name)
-        {
-            gtRegKey result;
-            result = OpenSubKey(key_name, false);
-            return result;
-        }
-        public unsafe gtRegKey OpenSubKey(sbyte* key_name, [MarshalAs(UnmanagedType.U1)] bool read_only)
-        {
-            gtString a;
-            gtRegKey result;
-            a = new gtString(key_name);
-            result = OpenSubKey(a, read_only);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-            return result;
-        }
-        public unsafe gtRegKey OpenSubKey(sbyte* key_name)
-        {
-            gtString a;
-            gtRegKey result;
-            a = new gtString(key_name);
-            result = OpenSubKey(a, false);
-            if (a != null)
-            {
-                if (a.ReleaseObject() == 0)
-                {
-                    a.DestroyString();
-                }
-            }
-            return result;
-        }
-        public void CopyKey(gtRegKey src_key)
-        {
-            CopyKey(src_key, false);
-        }
-        public void DestroyRegKey()
-        {
-            GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

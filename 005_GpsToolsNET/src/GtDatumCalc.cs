@@ -57,7 +57,7 @@ internal partial class gtDatumCalc : gtObject
         finally
         {
             if (!local_bool) {
-                DisposeObject();
+                Destroy();
             }
         }
     }
@@ -112,7 +112,7 @@ internal partial class gtDatumCalc : gtObject
     /// <summary>
     /// Creates an empty custom grid when none exists, so this never returns null. The returned
     /// object carries an extra reference, which the caller must release (ReleaseObject, then
-    /// DisposeCustomGrid at zero).
+    /// Destroy at zero).
     /// </summary>
     public gtCustomGrid GetCustomGrid()
     {
@@ -139,7 +139,7 @@ internal partial class gtDatumCalc : gtObject
         if ((m_custom_grid != null) && (m_custom_grid.ReleaseObject() == 0))
         {
             if (m_custom_grid != null) {
-                m_custom_grid.DisposeCustomGrid();
+                m_custom_grid.Destroy();
             }
             m_custom_grid = null;
         }
@@ -179,7 +179,7 @@ internal partial class gtDatumCalc : gtObject
         if ((m_custom_datum != null) && (m_custom_datum.ReleaseObject() == 0))
         {
             if (m_custom_datum != null) {
-                m_custom_datum.DisposeCustomDatum();
+                m_custom_datum.Destroy();
             }
             m_custom_datum = null;
         }
@@ -293,7 +293,7 @@ internal partial class gtDatumCalc : gtObject
     public void DisposeDatumCalc()
     {
         System.GC.SuppressFinalize(this);
-        Finalize();
+        OnFinalize();
     }
 }
 

@@ -56,7 +56,7 @@ internal partial class gtPosition : gtObject
         finally
         {
             if (!local_bool) {
-                DisposeObject();
+                Destroy();
             }
         }
     }
@@ -117,7 +117,7 @@ internal partial class gtPosition : gtObject
         finally
         {
             if (!local_bool) {
-                DisposeObject();
+                Destroy();
             }
         }
     }
@@ -140,7 +140,7 @@ internal partial class gtPosition : gtObject
         finally
         {
             if (!local_bool) {
-                DisposeObject();
+                Destroy();
             }
         }
     }
@@ -156,7 +156,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
 
@@ -184,7 +184,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         // Converts grid back to latitude/longitude only when the grid side was set last. If the
@@ -203,7 +203,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_recalc_lonlat();
@@ -225,7 +225,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -263,7 +263,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -290,7 +290,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -306,7 +306,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete(m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         // Easting is recalculated only when latitude/longitude changed last. On an error the flag
@@ -331,7 +331,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         if (m_grid_dirty)
@@ -358,7 +358,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -375,7 +375,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -392,7 +392,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         // Grid index 0 has no zone to refresh, so the recalculation is skipped.
@@ -414,7 +414,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((void*)m_err_desc);
+            Module1.delete((void*)m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -439,7 +439,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         if (pos == null)
@@ -461,10 +461,10 @@ internal partial class gtPosition : gtObject
                 same_grid = local_custom_grid.Compare(pos_custom_grid);
                 // Both Get calls added references, so both are released here.
                 if ((pos_custom_grid != null) && (pos_custom_grid.ReleaseObject() == 0)) {
-                    pos_custom_grid.DisposeCustomGrid();
+                    pos_custom_grid.Destroy();
                 }
                 if ((local_custom_grid != null) && (local_custom_grid.ReleaseObject() == 0)) {
-                    local_custom_grid.DisposeCustomGrid();
+                    local_custom_grid.Destroy();
                 }
             }
             else if (m_pDatumCalc.gridInx == pos.GetGrid())
@@ -481,7 +481,7 @@ internal partial class gtPosition : gtObject
                     same_grid = true;
                 }
                 if ((local_zone_str != null) && (local_zone_str.ReleaseObject() == 0)) {
-                    local_zone_str.DisposeString();
+                    local_zone_str.Destroy();
                 }
             }
         }
@@ -497,7 +497,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         if (pos == null)
@@ -520,10 +520,10 @@ internal partial class gtPosition : gtObject
             ExitLock();
             same_datum = local_custom_datum1.Compare( local_custom_datum2);
             if ((local_custom_datum2 != null) && (local_custom_datum2.ReleaseObject() == 0)) {
-                local_custom_datum2.DisposeCustomDatum();
+                local_custom_datum2.Destroy();
             }
             if ((local_custom_datum1 != null) && (local_custom_datum1.ReleaseObject() == 0)) {
-                local_custom_datum1.DisposeCustomDatum();
+                local_custom_datum1.Destroy();
             }
         }
         else if (m_pDatumCalc.datumInx == pos.GetDatum())
@@ -545,7 +545,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         if ((pos == null) || (pos.GetGrid() == 0))
@@ -563,7 +563,7 @@ internal partial class gtPosition : gtObject
                 // Releases the reference taken by GetCustomGrid. SetCustomGrid took its own
                 // reference, so the grid remains held.
                 if ((local_custom_grid != null) && (local_custom_grid.ReleaseObject() == 0)) {
-                    local_custom_grid.DisposeCustomGrid();
+                    local_custom_grid.Destroy();
                 }
             }
             else
@@ -574,7 +574,7 @@ internal partial class gtPosition : gtObject
                 // the zone within it.
                 SetZoneStr(local_zone_str);
                 if ((local_zone_str != null) && (local_zone_str.ReleaseObject() == 0)) {
-                    local_zone_str.DisposeString();
+                    local_zone_str.Destroy();
                 }
             }
             ExitLock();
@@ -591,7 +591,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            NativeHeap.delete((sbyte*)m_err_desc);
+            Module1.delete((sbyte*)m_err_desc);
             m_err_desc = null;
         }
         if (pos == null)
@@ -607,7 +607,7 @@ internal partial class gtPosition : gtObject
                 pos.ExitLock();
                 SetCustomDatum(local_custom_datum);
                 if ((local_custom_datum != null) && (local_custom_datum.ReleaseObject() == 0)) {
-                    local_custom_datum.DisposeCustomDatum();
+                    local_custom_datum.Destroy();
                 }
             }
             else
@@ -786,7 +786,7 @@ internal partial class gtPosition : gtObject
                 m_copy_err(license);
             }
             if ((license != null) && (license.ReleaseObject() == 0)) {
-                license.DisposeLicense();
+                license.DestroyLicense();
             }
         }
         return m_license_valid;
@@ -835,7 +835,7 @@ internal partial class gtPosition : gtObject
     public void DisposePosition()
     {
         System.GC.SuppressFinalize(this);
-        Finalize();
+        OnFinalize();
     }
 }
 

@@ -30,7 +30,7 @@ internal class gtComStatus : gtObject
         finally
         {
             if (!local_bool) {
-                DisposeObject();
+                Destroy();
             }
         }
     }
@@ -48,7 +48,7 @@ internal class gtComStatus : gtObject
         finally
         {
             if (!local_bool) {
-                DisposeObject();
+                Destroy();
             }
         }
     }
@@ -122,7 +122,7 @@ internal class gtComStatus : gtObject
     public void DisposeComStatus()
     {
         System.GC.SuppressFinalize(this);
-        Finalize();
+        OnFinalize();
     }
 
     private int m_baud_rate;

@@ -341,17 +341,6 @@ namespace GpsToolsNET
 		}
 	}
 
-	// Callback handler function declarations
-	unsafe internal delegate void fpGeneric(void* p0, gtNmeaSentence p1);
-	unsafe internal delegate void fpGGA(void* p0, gtNmeaSentence p1);
-	unsafe internal delegate void fpGLL(void* p0, gtNmeaSentence p1);
-	unsafe internal delegate void fpRMC(void* p0, gtNmeaSentence p1);
-	unsafe internal delegate void fpGpsFix(void* p0, gtGpsFix p1);
-	unsafe internal delegate void fpSatellites(void* p0, gtSatellites p1);
-	unsafe internal delegate void fpMovement(void* p0, gtMovement p1);
-	unsafe internal delegate void fpQuality(void* p0, gtQuality p1);
-	unsafe internal delegate void fpComStatus(void* p0, gtComStatus p1);
-
 	/// <summary>
 	/// Public event signatures. Each one receives a managed wrapper around the engine object.
 	/// </summary>
@@ -800,7 +789,7 @@ private OnComStatus OnComStatus_Renamed;
 					if (pWork.ReleaseObject() == 0)
 					{
 						pWork = m_pEngine;
-						if (pWork != null) pWork.gtEngine_release();
+						if (pWork != null) pWork.Destroy();
 					}
 					m_pEngine = null;
 				}

@@ -23,5 +23,9 @@ namespace GpsToolsNET {
             GC.SuppressFinalize(this);
             OnFinalize();
         }
+        /// <summary>
+        /// Nothing is held beyond the Monitor, so there is nothing to free.
+        /// </summary>
+        private void OnFinalize() {}
     }
 }

@@ -71,7 +71,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -95,7 +95,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -106,7 +106,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -117,7 +117,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -131,7 +131,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -149,7 +149,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -160,7 +160,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -171,7 +171,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -182,7 +182,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -193,7 +193,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -204,7 +204,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -215,7 +215,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -226,7 +226,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -237,7 +237,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -248,7 +248,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -259,7 +259,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -270,7 +270,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -284,7 +284,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -295,7 +295,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -306,7 +306,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -317,7 +317,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -329,7 +329,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -340,7 +340,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -351,7 +351,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -362,7 +362,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }

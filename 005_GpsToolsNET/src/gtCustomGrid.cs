@@ -8,7 +8,7 @@ namespace GpsToolsNET {
     /// Grid projection settings: a datum index or a custom datum, an algorithm code, origin, false
     /// offsets, scale, and two standard parallels kept in radians.
     /// </summary>
-    class gtCustomGrid : gtObject {
+    partial class gtCustomGrid : gtObject {
         private short m_datum_inx;
         private gtCustomDatum m_custom_datum;
         private int m_algorithm;
@@ -78,7 +78,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -121,7 +121,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -137,7 +137,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -161,7 +161,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -188,7 +188,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -199,7 +199,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -210,7 +210,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -221,7 +221,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -232,7 +232,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -243,7 +243,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -254,7 +254,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -265,7 +265,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -276,7 +276,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -287,7 +287,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -298,7 +298,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -309,7 +309,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -320,7 +320,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -331,7 +331,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -342,7 +342,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -354,7 +354,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -365,7 +365,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -377,7 +377,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -388,7 +388,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -399,7 +399,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -414,7 +414,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -425,7 +425,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -436,7 +436,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }
@@ -447,7 +447,7 @@ namespace GpsToolsNET {
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
-                    Global.delete(desc);
+                    Module1.delete(desc);
                     m_err_desc = null;
                 }
             }

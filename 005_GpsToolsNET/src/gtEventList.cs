@@ -20,7 +20,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -63,7 +63,7 @@ namespace GpsToolsNET
             {
                 do
                 {
-                    ev = m_events.GetByIndex(i);
+                    ev = (gtEvent)m_events.GetByIndex(i);
                     // Only the handles are kept, and each event's own reference is released
                     // straight away.
                     wh[(i - 1)] = ev.GetNETObject();
@@ -71,7 +71,7 @@ namespace GpsToolsNET
                     {
                         if (ev.ReleaseObject() == 0)
                         {
-                            ev.kz();
+                            ev.DestroyEvent();
                         }
                     }
                     i = (i + 1);
@@ -93,14 +93,14 @@ namespace GpsToolsNET
             }
             else
             {
-                ev = m_events.GetByIndex((wait_count + 1));
+                ev = (gtEvent)m_events.GetByIndex((wait_count + 1));
             }
             return (ev);
         }
         public void lu()
         {
             System.GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

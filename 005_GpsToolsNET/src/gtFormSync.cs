@@ -29,7 +29,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -82,7 +82,7 @@ namespace GpsToolsNET
                     {
                         if (msg.ReleaseObject() == 0)
                         {
-                            msg.ks();
+                            msg.Destroy();
                         }
                     }
                     ExitLock();
@@ -103,7 +103,7 @@ namespace GpsToolsNET
             gtObject to_sync;
             gtObject sync_caller;
             gtObject sync_param;
-            gtLinkedList p = m_sync_list.First();
+            gtLinkedList p = (gtLinkedList)m_sync_list.First();
             if (p != null)
             {
                 to_sync = p.GetByIndex(1);
@@ -112,7 +112,7 @@ namespace GpsToolsNET
                 m_sync_list.Remove(p.GetHandle());
                 if (p.ReleaseObject() == 0)
                 {
-                    p.ks();
+                    p.Destroy();
                 }
                 // The lock is released before the callback runs, so a callback can call Post
                 // without blocking on this lock.
@@ -123,7 +123,7 @@ namespace GpsToolsNET
                     {
                         if (sync_caller.ReleaseObject() == 0)
                         {
-                            sync_caller.kk();
+                            sync_caller.Destroy();
                         }
                     }
                     sync_caller = null;
@@ -136,7 +136,7 @@ namespace GpsToolsNET
                     {
                         if (sync_param.ReleaseObject() == 0)
                         {
-                            sync_param.kk();
+                            sync_param.Destroy();
                         }
                     }
                     sync_param = null;
@@ -146,21 +146,21 @@ namespace GpsToolsNET
                     to_sync.Callback(sync_caller, sync_param);
                     if (to_sync.ReleaseObject() == 0)
                     {
-                        to_sync.kk();
+                        to_sync.Destroy();
                     }
                 }
                 if (sync_caller != null)
                 {
                     if (sync_caller.ReleaseObject() == 0)
                     {
-                        sync_caller.kk();
+                        sync_caller.Destroy();
                     }
                 }
                 if (sync_param != null)
                 {
                     if (sync_param.ReleaseObject() == 0)
                     {
-                        sync_param.kk();
+                        sync_param.Destroy();
                     }
                 }
             }
@@ -172,7 +172,7 @@ namespace GpsToolsNET
         public void lr()
         {
             System.GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace GpsToolsNET
 {
-	internal class gtL : gtObject
+	internal partial class gtL : gtObject
 	{
 		/// <summary>
 		/// The handle fields are not used by any code in this class.

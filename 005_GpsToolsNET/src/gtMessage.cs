@@ -28,7 +28,7 @@ namespace GpsToolsNET
                         oldpos2 = m_source;
                         if (oldpos2 != null)
                         {
-                            oldpos2.kk();
+                            oldpos2.Destroy();
                         }
                     }
                     m_source = null;
@@ -49,7 +49,7 @@ namespace GpsToolsNET
                         oldpos1 = m_param;
                         if (oldpos1 != null)
                         {
-                            oldpos1.kk();
+                            oldpos1.Destroy();
                         }
                     }
                     m_param = null;
@@ -62,7 +62,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -80,7 +80,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace GpsToolsNET
                     oldpos2 = m_source;
                     if (oldpos2 != null)
                     {
-                        oldpos2.kk();
+                        oldpos2.Destroy();
                     }
                 }
                 m_source = null;
@@ -107,7 +107,7 @@ namespace GpsToolsNET
                     oldpos1 = m_param;
                     if (oldpos1 != null)
                     {
-                        oldpos1.kk();
+                        oldpos1.Destroy();
                     }
                 }
                 m_param = null;
@@ -142,7 +142,7 @@ namespace GpsToolsNET
                     oldpos1 = m_source;
                     if (oldpos1 != null)
                     {
-                        oldpos1.kk();
+                        oldpos1.Destroy();
                     }
                 }
                 m_source = null;
@@ -171,7 +171,7 @@ namespace GpsToolsNET
                     oldpos1 = m_param;
                     if (oldpos1 != null)
                     {
-                        oldpos1.kk();
+                        oldpos1.Destroy();
                     }
                 }
                 m_param = null;
@@ -189,7 +189,7 @@ namespace GpsToolsNET
         public void ls()
         {
             System.GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

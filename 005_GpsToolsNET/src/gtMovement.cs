@@ -6,14 +6,14 @@ namespace GpsToolsNET
 	/// Holds ground speed, heading, magnetic variation and a validity flag, filled from an RMC or
 	/// VTG sentence or copied from another instance.
 	/// </summary>
-	class gtMovement : gtObject
+	partial class gtMovement : gtObject
 {
 public gtMovement() {
 // If initialisation throws, the partly built object is disposed before the exception is rethrown.
 try {
 	m_init();
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 
@@ -30,7 +30,7 @@ try {
 	m_valid = that.m_valid;
 	m_ground_speed = that.GetGroundSpeed(0);
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 
@@ -68,7 +68,7 @@ try {
 	}
 
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 

@@ -15,7 +15,7 @@ try {
 	m_init();
 	SetSentence(p_sentence, datum_inx);
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 
@@ -23,7 +23,7 @@ public gtNmeaGGA() {
 try {
 	m_init();
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 

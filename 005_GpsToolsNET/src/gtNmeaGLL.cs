@@ -14,7 +14,7 @@ try {
 	m_init();
 	SetSentence(p_sentence, datum_inx);
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 
@@ -22,7 +22,7 @@ public gtNmeaGLL() {
 try {
 	m_init();
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 

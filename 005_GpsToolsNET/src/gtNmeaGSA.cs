@@ -27,7 +27,7 @@ namespace GpsToolsNET
 			}
 			finally
 			{
-				if (fail) gtObject_constructor();
+				if (fail) Destroy();
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace GpsToolsNET
 				if (pWork.ReleaseObject() == 0)
 				{
 					pWork = m_sentence;
-					if (pWork != null) pWork.gtNmeaSentence_release();
+					if (pWork != null) pWork.Destroy();
 				}
 				m_sentence = null;
 			}

@@ -18,7 +18,7 @@ namespace GpsToolsNET
         private gtNmeaSentence m_sentence;
         private bool m_sentence_dirty;
         /// <summary>
-        /// If m_init or SetSentence throws, b_cleanup stays false and the finally block calls kk on
+        /// If m_init or SetSentence throws, b_cleanup stays false and the finally block calls Destroy on
         /// the half-built object before the exception leaves the constructor.
         /// </summary>
         public gtNmeaRMC(gtNmeaSentence p_sentence, short datum_inx)
@@ -34,7 +34,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -50,7 +50,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace GpsToolsNET
                     oldpos3 = m_position;
                     if (oldpos3 != null)
                     {
-                        oldpos3.kp();
+                        oldpos3.DisposePosition();
                     }
                 }
                 m_position = null;
@@ -82,7 +82,7 @@ namespace GpsToolsNET
                     oldpos2 = m_utc;
                     if (oldpos2 != null)
                     {
-                        oldpos2.kv();
+                        oldpos2.Destroy();
                     }
                 }
                 m_utc = null;
@@ -95,7 +95,7 @@ namespace GpsToolsNET
                     oldpos1 = m_sentence;
                     if (oldpos1 != null)
                     {
-                        oldpos1.kt();
+                        oldpos1.Destroy();
                     }
                 }
                 m_sentence = null;
@@ -242,7 +242,7 @@ namespace GpsToolsNET
                     oldpos1 = m_utc;
                     if (oldpos1 != null)
                     {
-                        oldpos1.kv();
+                        oldpos1.Destroy();
                     }
                 }
                 m_utc = null;
@@ -327,7 +327,7 @@ namespace GpsToolsNET
                     oldpos1 = m_position;
                     if (oldpos1 != null)
                     {
-                        oldpos1.kp();
+                        oldpos1.DisposePosition();
                     }
                 }
                 m_position = null;
@@ -361,7 +361,7 @@ namespace GpsToolsNET
                             oldpos1 = m_sentence;
                             if (oldpos1 != null)
                             {
-                                oldpos1.kt();
+                                oldpos1.Destroy();
                             }
                         }
                         m_sentence = null;
@@ -375,7 +375,7 @@ namespace GpsToolsNET
                         m_valid = is_valid;
                         if (status.ReleaseObject() == 0)
                         {
-                            status.kl();
+                            status.Destroy();
                         }
                     }
                     gtString speed = m_sentence.GetField(7);
@@ -384,7 +384,7 @@ namespace GpsToolsNET
                         m_ground_speed = speed.ToDouble();
                         if (speed.ReleaseObject() == 0)
                         {
-                            speed.kl();
+                            speed.Destroy();
                         }
                     }
                     gtString heading = m_sentence.GetField(8);
@@ -393,7 +393,7 @@ namespace GpsToolsNET
                         m_heading = heading.ToDouble();
                         if (heading.ReleaseObject() == 0)
                         {
-                            heading.kl();
+                            heading.Destroy();
                         }
                     }
                     // Field 10 holds the size of the variation and field 11 its direction; a 'W'
@@ -405,7 +405,7 @@ namespace GpsToolsNET
                         m_magnetic_variation = variation.ToDouble();
                         if (variation.ReleaseObject() == 0)
                         {
-                            variation.kl();
+                            variation.Destroy();
                         }
                     }
                     gtString mag_var = m_sentence.GetField(11);
@@ -417,7 +417,7 @@ namespace GpsToolsNET
                         }
                         if (mag_var.ReleaseObject() == 0)
                         {
-                            mag_var.kl();
+                            mag_var.Destroy();
                         }
                     }
                     // Field 9 holds the date and field 1 the time; gtDateTime receives both, even
@@ -429,14 +429,14 @@ namespace GpsToolsNET
                     {
                         if (tm.ReleaseObject() == 0)
                         {
-                            tm.kl();
+                            tm.Destroy();
                         }
                     }
                     if (date != null)
                     {
                         if (date.ReleaseObject() == 0)
                         {
-                            date.kl();
+                            date.Destroy();
                         }
                     }
                     // Latitude and longitude come with their N/S and E/W letters; no altitude is
@@ -450,28 +450,28 @@ namespace GpsToolsNET
                     {
                         if (lat.ReleaseObject() == 0)
                         {
-                            lat.kl();
+                            lat.Destroy();
                         }
                     }
                     if (lon != null)
                     {
                         if (lon.ReleaseObject() == 0)
                         {
-                            lon.kl();
+                            lon.Destroy();
                         }
                     }
                     if (ns != null)
                     {
                         if (ns.ReleaseObject() == 0)
                         {
-                            ns.kl();
+                            ns.Destroy();
                         }
                     }
                     if (ew != null)
                     {
                         if (ew.ReleaseObject() == 0)
                         {
-                            ew.kl();
+                            ew.Destroy();
                         }
                     }
                 }
@@ -504,7 +504,7 @@ namespace GpsToolsNET
         public void lp()
         {
             System.GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

@@ -50,7 +50,7 @@ namespace GpsToolsNET
 			}
 			catch
 			{
-				kk();
+				Destroy();
 				throw;
 			}
 		}
@@ -115,7 +115,7 @@ namespace GpsToolsNET
 			{
 				if (m_gate_email.ReleaseObject() == 0)
 				{
-					m_gate_email.kl();
+					m_gate_email.Destroy();
 				}
 				m_gate_email = null;
 			}
@@ -126,7 +126,7 @@ namespace GpsToolsNET
 			if (m_gate_key != null)
 			{
 				if (m_gate_key.ReleaseObject() == 0)
-					m_gate_key.kl();
+					m_gate_key.Destroy();
 				m_gate_key = null;
 			}
 
@@ -227,20 +227,20 @@ namespace GpsToolsNET
 							l.SetLicense(m_gate_email, m_gate_key, 30);
 							if (l != null)
 							{
-								if (l.ReleaseObject() == 0) l.mg();
+								if (l.ReleaseObject() == 0) l.gtL_release();
 							}
 
 							if (m_gate_email != null)
 							{
 								if (m_gate_email.ReleaseObject() == 0)
-									m_gate_email.kl();
+									m_gate_email.Destroy();
 								m_gate_email = null;
 							}
 
 							if (m_gate_key != null)
 							{
 								if (m_gate_key.ReleaseObject() == 0)
-									m_gate_key.kl();
+									m_gate_key.Destroy();
 								m_gate_key = null;
 							}
 						}
@@ -338,7 +338,7 @@ namespace GpsToolsNET
 				if (d != null)
 				{
 					if (d.ReleaseObject() == 0)
-						d.la();
+						d.DestroyDataObject();
 				}
 			}
 		
@@ -356,7 +356,7 @@ namespace GpsToolsNET
 				if (d != null)
 				{
 					if (d.ReleaseObject() == 0)
-						d.la();
+						d.DestroyDataObject();
 				}
 			}
 		}
@@ -444,7 +444,7 @@ namespace GpsToolsNET
 						ExitLock();
 						if (r != null)
 						{
-							if (r.ReleaseObject() == 0)	r.kt();
+							if (r.ReleaseObject() == 0)	r.Destroy();
 						}
 
 					} while (m_nmea_parser.Parse());
@@ -489,7 +489,7 @@ namespace GpsToolsNET
 							m_nmea_parser.Write((sbyte*)d.GetData(), d.GetLen());
 							if (d != null)
 							{
-								if (d.ReleaseObject() == 0)	d.la();
+								if (d.ReleaseObject() == 0)	d.DestroyDataObject();
 							}
 							
 							s = m_serial_ex;
@@ -547,7 +547,7 @@ namespace GpsToolsNET
 
 				if (ev != null)
 				{
-					if ((ev.ReleaseObject() == 0) && (ev != null)) ev.kz();
+					if ((ev.ReleaseObject() == 0) && (ev != null)) ev.DestroyEvent();
 				}
 
 			} while (l_ret != 0);
@@ -557,8 +557,8 @@ namespace GpsToolsNET
 			{
 				if (l.ReleaseObject() == 0) l.lu();
 			}
-			if (read_ev != null) if (read_ev.ReleaseObject() == 0) read_ev.kz();
-			if (error_ev != null) if (error_ev.ReleaseObject() == 0) error_ev.kz();
+			if (read_ev != null) if (read_ev.ReleaseObject() == 0) read_ev.DestroyEvent();
+			if (error_ev != null) if (error_ev.ReleaseObject() == 0) error_ev.DestroyEvent();
 			m_valid_nmea = false;
 		
 			return code;
@@ -598,7 +598,7 @@ namespace GpsToolsNET
 		public void Dispose()
 		{
 			System.GC.SuppressFinalize(this);
-			Finalize();
+			OnFinalize();
 		}
 
 		#endregion

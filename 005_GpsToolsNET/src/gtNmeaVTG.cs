@@ -34,7 +34,7 @@ namespace GpsToolsNET
 			}
 			finally
 			{
-				if (fail) gtObject_constructor();
+				if (fail) Destroy();
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace GpsToolsNET
 			}
 			finally
 			{
-				if (fail) gtObject_constructor();
+				if (fail) Destroy();
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace GpsToolsNET
 				if (pWork.ReleaseObject() == 0)
 				{
 					pWork = m_sentence;
-					if (pWork != null) pWork.gtNmeaSentence_release();
+					if (pWork != null) pWork.Destroy();
 				}
 				m_sentence = null;
 			}
@@ -235,7 +235,7 @@ namespace GpsToolsNET
 						if (pWork.ReleaseObject() == 0)
 						{
 							pWork = m_sentence;
-							if (pWork != null) pWork.gtNmeaSentence_release();
+							if (pWork != null) pWork.Destroy();
 						}
 						m_sentence = null;
 					}
@@ -248,21 +248,21 @@ namespace GpsToolsNET
 						// A field 2 value starting with 'T' marks the data valid; any other value
 						// marks it invalid.
 						m_valid = string_fld.GetChar(0) == 'T';
-						if (string_fld.ReleaseObject() == 0) string_fld.gtString_release();
+						if (string_fld.ReleaseObject() == 0) string_fld.Destroy();
 					}
 
 					string_fld = m_sentence.GetField(5);
 					if (string_fld != null)
 					{
 						m_ground_speed = string_fld.ToDouble();
-						if (string_fld.ReleaseObject() == 0) string_fld.gtString_release();
+						if (string_fld.ReleaseObject() == 0) string_fld.Destroy();
 					}
 
 					string_fld = m_sentence.GetField(1);
 					if (string_fld != null)
 					{
 						m_heading = string_fld.ToDouble();
-						if (string_fld.ReleaseObject() == 0) string_fld.gtString_release();
+						if (string_fld.ReleaseObject() == 0) string_fld.Destroy();
 					}
 
 					string_fld = m_sentence.GetField(3);
@@ -275,7 +275,7 @@ namespace GpsToolsNET
 						{
 							m_magnetic_variation = m_heading - dWork;
 						}
-						if (string_fld.ReleaseObject() == 0) string_fld.gtString_release();
+						if (string_fld.ReleaseObject() == 0) string_fld.Destroy();
 					}
 					// Values have just been read from the sentence, so it is marked as matching
 					// them.

@@ -3,6 +3,7 @@
 namespace GpsToolsNET {
     using System;
     using System.Runtime.InteropServices;
+    using System.Threading;
 
     partial class gtObject : gtError {
         protected bool m_disposed;
@@ -10,9 +11,20 @@ namespace GpsToolsNET {
         private int m_handle;
         /// <summary>
         /// One lock is shared by every gtObject, so all reference counts are serialised together;
-        /// InitLock must run before any counted call.
+        /// it is created with the class, before any counted call.
         /// </summary>
-        private static gtCriticalSection m_cs;
+        private static gtCriticalSection m_cs = new gtCriticalSection();
+        private static int m_last_handle;
+
+        /// <summary>
+        /// Creation holds the first reference, and every object gets its own handle (SetHandle
+        /// may change it later).
+        /// </summary>
+        public gtObject() {
+            m_disposed = false;
+            m_refcnt = 1;
+            m_handle = Interlocked.Increment(ref m_last_handle);
+        }
 
         public virtual void Close() {}
         public void AddReference() {
@@ -82,7 +94,6 @@ namespace GpsToolsNET {
         /// </summary>
         [return : MarshalAs(UnmanagedType.U1)]
         public bool IsSame(gtObject obj) {
-            // m_handle starts at 0, so two objects that never had SetHandle called also match.
             return (obj != null) && (m_handle == obj.m_handle);
         }
         public virtual void Callback(gtObject caller, gtObject param) {}
@@ -90,6 +101,18 @@ namespace GpsToolsNET {
         public void Destroy() {
             GC.SuppressFinalize(this);
             OnFinalize();
+        }
+
+        public void Dispose() {
+            Destroy();
+        }
+
+        /// <summary>
+        /// The destructor body: Close, then free the error text.
+        /// </summary>
+        protected override void OnFinalize() {
+            Close();
+            base.OnFinalize();
         }
     }
 }

@@ -25,13 +25,13 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
         /// <summary>
         /// other must not be null; a null makes the first line throw, and the finally block then
-        /// calls kk.
+        /// calls Destroy.
         /// </summary>
         public gtQuality(gtQuality other)
         {
@@ -53,7 +53,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -79,7 +79,7 @@ namespace GpsToolsNET
                         m_HDOP = hdop.ToDouble();
                         if (hdop.ReleaseObject() == 0)
                         {
-                            hdop.kl();
+                            hdop.Destroy();
                         }
                     }
                     gtString vdop = p_sentence.GetField(17);
@@ -88,7 +88,7 @@ namespace GpsToolsNET
                         m_VDOP = vdop.ToDouble();
                         if (vdop.ReleaseObject() == 0)
                         {
-                            vdop.kl();
+                            vdop.Destroy();
                         }
                     }
                     gtString pdop = p_sentence.GetField(15);
@@ -97,7 +97,7 @@ namespace GpsToolsNET
                         m_PDOP = pdop.ToDouble();
                         if (pdop.ReleaseObject() == 0)
                         {
-                            pdop.kl();
+                            pdop.Destroy();
                         }
                     }
                     b_cleanup = true;
@@ -111,7 +111,7 @@ namespace GpsToolsNET
             {
                 if (!b_cleanup)
                 {
-                    kk();
+                    Destroy();
                 }
             }
         }
@@ -162,7 +162,7 @@ namespace GpsToolsNET
                     {
                         if (hdop_tmp.ReleaseObject() == 0)
                         {
-                            hdop_tmp.kl();
+                            hdop_tmp.Destroy();
                         }
                     }
                     gtString vdop_tmp = new gtString(m_VDOP, 1);
@@ -171,7 +171,7 @@ namespace GpsToolsNET
                     {
                         if (vdop_tmp.ReleaseObject() == 0)
                         {
-                            vdop_tmp.kl();
+                            vdop_tmp.Destroy();
                         }
                     }
                     gtString pdop_tmp = new gtString(m_PDOP, 1);
@@ -180,7 +180,7 @@ namespace GpsToolsNET
                     {
                         if (pdop_tmp.ReleaseObject() == 0)
                         {
-                            pdop_tmp.kl();
+                            pdop_tmp.Destroy();
                         }
                     }
                 }
@@ -189,7 +189,7 @@ namespace GpsToolsNET
         public void lq()
         {
             System.GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

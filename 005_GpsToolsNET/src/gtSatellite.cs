@@ -15,7 +15,7 @@ try {
 	m_SNR = 0;
 	m_used_for_fix = false;
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 

@@ -6,7 +6,7 @@ namespace GpsToolsNET
 	/// Collects satellites over a run of GSV messages, keyed by PRN, and marks the PRNs listed in
 	/// GSA.
 	/// </summary>
-	class gtSatellites : gtObject
+	partial class gtSatellites : gtObject
 {
 public gtSatellites() {
 try {
@@ -15,7 +15,7 @@ try {
 	// Numbering of the expected GSV message starts at 1.
 	m_next_message = 1;
 } catch {
-	JCF_Dispose();
+	Destroy();
 	throw;
 }}
 

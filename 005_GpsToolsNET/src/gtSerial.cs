@@ -19,8 +19,8 @@ namespace GpsToolsNET
 			}
 			catch
 			{
-				// Construction failed: kk() runs before the exception is rethrown to the caller.
-				kk();
+				// Construction failed: Destroy() runs before the exception is rethrown to the caller.
+				Destroy();
 				throw;
 			}
 		}
@@ -91,7 +91,7 @@ namespace GpsToolsNET
 		public void Dispose()
 		{
 			System.GC.SuppressFinalize(this);
-			Finalize();
+			OnFinalize();
 		}
 
 		#endregion

@@ -83,7 +83,7 @@ namespace GpsToolsNET
 			}
 			catch
 			{
-				kk();
+				Destroy();
 				throw;
 			}
 		}
@@ -332,7 +332,7 @@ namespace GpsToolsNET
 		public void Dispose()
 		{
 			System.GC.SuppressFinalize(this);
-			Finalize();
+			OnFinalize();
 		}
 
 		#endregion

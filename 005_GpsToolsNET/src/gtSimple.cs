@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 namespace GpsToolsNET
 {
 	// Class for accessing "Simple Interface"
-	class gtSimple : gtObject
+	partial class gtSimple : gtObject
 	{
 		#region private members
 		/// <summary>
@@ -53,11 +53,11 @@ namespace GpsToolsNET
 		{
 			gtString name_gts = new gtString(name);
 			this.Open(name_gts);
-			// Release the temporary string; when the count reaches zero, kl() disposes it.
+			// Release the temporary string; when the count reaches zero, Destroy() disposes it.
 			if (name_gts != null)
 			{
 				if (name_gts.ReleaseObject() == 0)
-					name_gts.kl();
+					name_gts.Destroy();
 			}
 		}
 		public override void Close()
@@ -114,7 +114,7 @@ namespace GpsToolsNET
 				if (s != null)
 				{
 					if (s.ReleaseObject() == 0)
-						s.kl();
+						s.Destroy();
 				}
 				
 				m_check_err();
@@ -201,12 +201,12 @@ namespace GpsToolsNET
 					if (sd != null)
 					{
 						if (sd.ReleaseObject() == 0)
-							sd.la();
+							sd.DestroyDataObject();
 					}
 					if (str != null)
 					{
 						if (str.ReleaseObject() == 0)
-							str.kl();
+							str.Destroy();
 					}
 
 					// continue read
@@ -237,7 +237,7 @@ namespace GpsToolsNET
 		
 
 		// Private functions
-		private bool m_check_err()
+		unsafe private bool m_check_err()
 		{
 			// A non-zero error number from the service is copied into this object's error state;
 			// zero clears it.
@@ -256,7 +256,7 @@ namespace GpsToolsNET
 				if (str != null)
 				{
 					if (str.ReleaseObject() == 0)
-						str.kl();
+						str.Destroy();
 				}
 
 				return true;
@@ -271,7 +271,7 @@ namespace GpsToolsNET
 		public void Dispose()
 		{
 			System.GC.SuppressFinalize(this);
-			Finalize();
+			OnFinalize();
 		}
 
 		#endregion

@@ -324,7 +324,7 @@ namespace GpsToolsNET {
                 int i;
                 int sz = (short)(m_pString.Length);
                 // One extra byte holds the zero terminator.
-                void* mem = Global.@new((uint)(sz + 1));
+                void* mem = Module1.@new((uint)(sz + 1));
                 m_char_string = (SByte*)mem;
                 m_char_string[sz] = 0;
                 i = 0;
@@ -418,6 +418,14 @@ namespace GpsToolsNET {
         public new void Destroy() {
             GC.SuppressFinalize(this);
             OnFinalize();
+        }
+        /// <summary>
+        /// Also frees the byte copy that CharString made.
+        /// </summary>
+        protected override unsafe void OnFinalize() {
+            base.OnFinalize();
+            Module1.delete(m_char_string);
+            m_char_string = null;
         }
     }
 }
