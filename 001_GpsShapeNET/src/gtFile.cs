@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+
 namespace GpsShapeNET
 {
 	internal partial class gtFile : gtObject
@@ -7,9 +11,9 @@ namespace GpsShapeNET
 		private const int FILE_END = 2;
 
 		/// <summary>
-		/// Zero means no file is open, and Close and IsOpened depend on that.
+		/// Null means no file is open, and Close and IsOpened depend on that.
 		/// </summary>
-		private int m_handle;
+		private FileStream m_handle;
 		private int	m_buffer_size;
 		private unsafe sbyte* m_buffer;
 		private int	m_buffer_inx;
@@ -19,7 +23,7 @@ namespace GpsShapeNET
 
 		public unsafe gtFile()
 		{
-			m_handle = 0;
+			m_handle = null;
 			m_buffer_size = 0;
 			m_buffer = null;
 			m_buffer_inx = 0;
@@ -30,21 +34,21 @@ namespace GpsShapeNET
 
 		public override void Close()
 		{
-			int l_handle;
+			FileStream l_handle;
 			m_clear_err();
 
 			l_handle = m_handle;
-			if (l_handle != 0)
+			if (l_handle != null)
 			{
 				NativeMethods.CloseHandleXP(l_handle);
-				m_handle = 0;
+				m_handle = null;
 			}
 			m_valid_data_in_buffer = false;
 		}
 
 		public bool IsOpened()
 		{
-			if (m_handle == 0)
+			if (m_handle == null)
 				return false;
 			else
 				return true;
@@ -191,6 +195,96 @@ namespace GpsShapeNET
 				return false;
 			else
 				return true;
+		}
+
+		/// <summary>
+		/// Opens an existing file, for reading only when read_only is set. The read buffer is made
+		/// on the first open, so reads are buffered from then on.
+		/// </summary>
+		public void Open(gtString name, bool read_only)
+		{
+			m_open(name, System.IO.FileMode.Open, read_only ? FileAccess.Read : FileAccess.ReadWrite);
+		}
+
+		/// <summary>
+		/// Creates the file, or empties it when it already exists.
+		/// </summary>
+		public void Create(gtString name)
+		{
+			m_open(name, System.IO.FileMode.Create, FileAccess.ReadWrite);
+		}
+
+		public unsafe int Write(void* buf, int len)
+		{
+			byte[] l_data;
+
+			m_clear_err();
+			m_file_direct();
+
+			l_data = new byte[len];
+			Marshal.Copy((IntPtr)buf, l_data, 0, len);
+			m_handle.Write(l_data, 0, len);
+			return len;
+		}
+
+		/// <summary>
+		/// Moves the file pointer as SetFilePointer does (from is FILE_BEGIN, FILE_CURRENT or
+		/// FILE_END) and returns the new position.
+		/// </summary>
+		public int Seek(int pos, int from)
+		{
+			m_clear_err();
+			m_file_direct();
+
+			return NativeMethods.SetFilePointer(m_handle, pos, 0, from);
+		}
+
+		private unsafe void m_open(gtString name, System.IO.FileMode mode, FileAccess access)
+		{
+			Close();
+
+			try
+			{
+				m_handle = new FileStream(name.TString(), mode, access, FileShare.Read);
+			}
+			catch (Exception ex)
+			{
+				// The same code as every other failure of the managed layer beneath.
+				gtString l_desc = new gtString(ex.Message);
+				m_set_err(10005, l_desc.CharString());
+				l_desc.Dispose();
+				return;
+			}
+
+			if (m_buffer == null)
+			{
+				m_buffer_size = 4096;
+				m_buffer = (sbyte*)Module1.@new((uint)m_buffer_size);
+			}
+		}
+
+		/// <summary>
+		/// Reads straight from the file. A buffered read leaves the OS file pointer at the end of
+		/// the buffer, so it is first put back to the logical position.
+		/// </summary>
+		private unsafe int m_read_from_file(void* buf, int len)
+		{
+			byte[] l_data;
+			int l_read;
+
+			m_file_direct();
+
+			l_data = new byte[len];
+			l_read = m_handle.Read(l_data, 0, len);
+			Marshal.Copy(l_data, 0, (IntPtr)buf, l_read);
+			return l_read;
+		}
+
+		protected override unsafe void OnFinalize()
+		{
+			base.OnFinalize();
+			Module1.delete(m_buffer);
+			m_buffer = null;
 		}
 
 		/// <summary>

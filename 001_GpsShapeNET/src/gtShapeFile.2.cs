@@ -36,6 +36,15 @@ namespace GpsShapeNET
 	{
 		private gtShapeFile m_gtShapeFile;
 
+		/// <summary>
+		/// Turns an error the inner file recorded into an exception with its text.
+		/// </summary>
+		private unsafe void m_check_error()
+		{
+			if (m_gtShapeFile.GetErrNum() != 0)
+				throw new System.Exception(new string(m_gtShapeFile.GetErrDesc()));
+		}
+
 		public ShapeFile()
 		{
 			m_gtShapeFile = new gtShapeFile();

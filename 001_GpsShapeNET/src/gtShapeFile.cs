@@ -130,6 +130,13 @@ namespace GpsShapeNET
 		{
 			m_clear_err();
 
+			// The headers are written once, here, when the lengths and bounds are final.
+			if (m_bMainFileOpen && m_bIndexFileOpen && m_iFileMode != (int)FileMode.FILE_READ)
+			{
+				m_write_header(m_pMainFile, m_iMainFileLength);
+				m_write_header(m_pIndexFile, m_iIndexFileLength);
+			}
+
 			// The open flags are cleared only when there is a file object, so a flag with no
 			// object stays set.
 			if (m_bMainFileOpen)
@@ -155,28 +162,29 @@ namespace GpsShapeNET
 			if (m_pMainFile != null)
 			{
 				if (m_pMainFile.ReleaseObject() == 0)
-					m_pMainFile.Delete();
+					m_pMainFile.Dispose();
 				m_pMainFile = null;
 			}
 
 			if (m_pIndexFile != null)
 			{
 				if (m_pIndexFile.ReleaseObject() == 0)
-					m_pIndexFile.Delete();
+					m_pIndexFile.Dispose();
 				m_pIndexFile = null;
 			}
 
 			if (m_pFileName != null)
 			{
 				if (m_pFileName.ReleaseObject() == 0)
-					m_pFileName.Delete();
+					m_pFileName.Dispose();
 				m_pFileName = null;
 			}
 
 			// The shape buffer is freed on every Close, so it has to be allocated again before the
 			// next use.
-			NativeMethods.delete(m_pShapeBuff);
+			Module1.delete(m_pShapeBuff);
 			m_pShapeBuff = null;
+			m_iShapeBuffSize = 0;
 
 			// Resetting the count makes the next shape written start a new bounding box.
 			m_iMainFileLength = 0;
