@@ -618,6 +618,15 @@ namespace GpsShapeNET
 			return m_gtShape;
 		}
 
+		private unsafe void m_check_error()
+		{
+			if (m_gtShape.GetErrNum() != 0)
+			{
+				throw new Exception(
+					new String(m_gtShape.GetErrDesc()));
+			}
+		}
+
 
 	}
 }
