@@ -19,7 +19,7 @@ namespace GpsToolsNET
             {
                 if (!a)
                 {
-                    Destroy();
+                    DestroyObject();
                 }
             }
         }
@@ -55,7 +55,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
             return result;
@@ -69,7 +69,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
         }
@@ -82,7 +82,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
         }
@@ -109,7 +109,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
             return result;
@@ -130,7 +130,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
             return result;
@@ -145,7 +145,7 @@ namespace GpsToolsNET
             {
                 if (a.ReleaseObject() == 0)
                 {
-                    a.Destroy();
+                    a.DestroyString();
                 }
             }
             return result;
@@ -157,7 +157,7 @@ namespace GpsToolsNET
         public void DestroyRegKey()
         {
             GC.SuppressFinalize(this);
-            OnFinalize();
+            Finalize();
         }
     }
 }
