@@ -139,6 +139,9 @@ namespace GpsShapeNET
 			return m_node_index;
 		}
 
+		/// <summary>
+		/// 0 is also taken on an empty part, where NewPart and ClearPart leave the cursor.
+		/// </summary>
 		public void SetNodeIndex(int v)
 		{
 			List<gtNode> l_part;
@@ -147,7 +150,7 @@ namespace GpsShapeNET
 			l_part = m_part();
 			if (l_part == null)
 				return;
-			if (v < 0 || v >= l_part.Count)
+			if (v < 0 || (v >= l_part.Count && v != 0))
 			{
 				m_error(ERR_INDEX, "Node index out of range.");
 				return;
@@ -1010,8 +1013,10 @@ namespace GpsShapeNET
 			if (template == null)
 				template = new gtPosition(false);
 			l_pos.MakeSameDatum(template);
+			// MakeSameGrid leaves the grid of pos when the template has none, so the template
+			// decides what X/Y are.
 			l_pos.MakeSameGrid(template);
-			if (l_pos.GetGrid() != 0)
+			if (template.GetGrid() != 0)
 			{
 				node.X = l_pos.GetEasting();
 				node.Y = l_pos.GetNorthing();

@@ -157,5 +157,12 @@ public class ShapeTests
 		Assert.Equal(e, s.X, 1e-3);
 		Assert.Equal(n, s.Y, 1e-3);
 		Assert.Equal(-0.1, p.Longitude, 1e-9);
+
+		// Converted to latitude/longitude, X/Y become degrees.
+		s.ConvertDatumGrid(p);
+		Assert.Equal((Grid.NO_GRID, -0.1, 51.5), (s.DatumGridTemplate.Grid, Math.Round(s.X, 6), Math.Round(s.Y, 6)));
+		// One degree of latitude along the part is measured on the globe, not in degrees.
+		s.AddNode(-0.1, 52.5, 0, 0);
+		Assert.InRange(s.Distance(0, 1), 110000.0, 112500.0);
 	}
 }
