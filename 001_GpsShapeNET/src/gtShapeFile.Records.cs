@@ -124,7 +124,7 @@ namespace GpsShapeNET
 
 		/// <summary>
 		/// Appends the shape as a record of the file's type, and its entry to the index. A shape
-		/// without nodes is written as a null shape; the point types take the first node only.
+		/// without nodes is written as a null shape; a point record holds one node.
 		/// </summary>
 		public unsafe void Write(gtShape pShape)
 		{
@@ -139,7 +139,11 @@ namespace GpsShapeNET
 			}
 
 			l_len = m_encode(pShape);
-			m_update_bounding_box(pShape);
+			if (l_len < 0)
+				return;
+			// A null record does not count towards the bounds.
+			if (l_len > 4)
+				m_update_bounding_box(pShape);
 
 			((int*)m_pShapeBuff)[0] = m_be(m_iNumberOfShapes + 1);
 			((int*)m_pShapeBuff)[1] = m_be(l_len / 2);
@@ -189,7 +193,8 @@ namespace GpsShapeNET
 
 		/// <summary>
 		/// Puts the record content after an 8-byte room for the record header in m_pShapeBuff and
-		/// returns its length in bytes. The shape's cursor is left where it was.
+		/// returns its length in bytes, or -1 with an error set. The shape's cursor is left where
+		/// it was.
 		/// </summary>
 		private unsafe int m_encode(gtShape pShape)
 		{
@@ -203,6 +208,11 @@ namespace GpsShapeNET
 			l_parts = pShape.GetPartCount();
 			l_type = (l_nodes == 0) ? 0 : m_iShapeFileType;
 			m_layout(l_type, out l_point, out l_has_parts, out l_z, out l_m);
+			if (l_point && l_nodes > 1)
+			{
+				m_set_error("A point record holds one node.");
+				return -1;
+			}
 
 			l_start = new int[l_parts];
 			l_x = new double[l_nodes];
@@ -230,8 +240,6 @@ namespace GpsShapeNET
 				pShape.SetNodeIndex(l_node_index);
 			}
 			pShape.GetBoundingBox(ref l_Xmin, ref l_Xmax, ref l_Ymin, ref l_Ymax, ref l_Zmin, ref l_Zmax, ref l_Mmin, ref l_Mmax);
-			if (l_point)
-				l_nodes = 1;
 
 			l_len = 4;
 			if (l_type != 0)
