@@ -1159,6 +1159,8 @@ namespace GpsToolsNET
                 // The thread runs m_thread_stub, which hands this thread and param to the
                 // callback's Callback method.
                 m_native_thread = a = new Thread(new ThreadStart(m_thread_stub));
+                // A worker never keeps the host process alive, e.g. when a parser is not disposed.
+                a.IsBackground = true;
                 a.Start();
             }
         }

@@ -780,6 +780,7 @@ private OnComStatus OnComStatus_Renamed;
 		/// </summary>
 		protected void Dispose(bool disposing)
 		{
+			m_shutting_down = true;
 			if ( ! m_disposed)
 			{
 				m_pEngine.Close();

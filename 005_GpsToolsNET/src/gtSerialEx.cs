@@ -100,6 +100,14 @@ namespace GpsToolsNET
 				m_thread.Close();
 			}
 
+			// The port is closed after the worker has left it.
+			if (m_serial_port != null)
+			{
+				m_serial_port.Close();
+				m_serial_port = null;
+			}
+			m_port_handle = 0;
+
 			m_owner_read_ev.Reset();
 			m_written_ev.Reset();
 			m_error_ev.Reset();
@@ -293,7 +301,7 @@ namespace GpsToolsNET
 				// gives 12.
 				int i = (purge_read ? 4 : 0) |
 						(purge_write ? 8 : 0);
-				Module1.PurgeCommXP(m_port_handle, i);
+				m_purge_comm(i);
 			}
 		}
 

@@ -25,6 +25,31 @@ namespace GpsToolsNET
 
 		#endregion
 
+		/// <summary>
+		/// Makes the native client; when the service is not there its handle stays 0 and the
+		/// error is set.
+		/// </summary>
+		public gtSimple()
+		{
+			try
+			{
+				m_read_list = new gtFifoList();
+				m_owner_read_ev = new gtEvent();
+				m_error_ev = new gtEvent();
+				m_thread = new gtThread();
+				m_stop_ev = new gtEvent();
+				m_is_opened = false;
+				m_multithreading = false;
+				m_error_handle = 0;
+				m_simple_handle = Module1.Simple_Create(ref m_error_handle);
+				m_check_err();
+			}
+			catch
+			{
+				Destroy();
+				throw;
+			}
+		}
 
 		// class functions:
 		public void Open(gtString Name)
