@@ -11,11 +11,11 @@ namespace System.Data.SqlServerCe
 	{
 		private SqlCeErrorCollection mErrors = new SqlCeErrorCollection();
 
-		public SqlCeException(string pMessage) : this(pMessage, null)
+		internal SqlCeException(string pMessage) : this(pMessage, null)
 		{
 		}
 
-		public SqlCeException(string pMessage, Exception pInner) : base(pMessage, pInner)
+		internal SqlCeException(string pMessage, Exception pInner) : base(pMessage, pInner)
 		{
 			mErrors.Add(new SqlCeError(pMessage));
 		}
