@@ -8,11 +8,7 @@ using Xunit;
 public class EngineTests
 {
 	// XOR of everything between '$' and '*', worked out here independently of the library.
-	static string WithChecksum(string body)
-	{
-		int sum = body.Skip(1).Aggregate(0, (s, c) => s ^ c);
-		return body + "*" + sum.ToString("X2");
-	}
+	static string WithChecksum(string body) => NmeaSentenceTests.WithChecksum(body);
 
 	static readonly string Gll = WithChecksum("$GPGLL,4916.45,N,12311.12,W,225444,A");
 

@@ -8,7 +8,7 @@ public class NmeaSentenceTests
 	const string Gga = "$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47";
 
 	// XOR of everything between '$' and '*', worked out here independently of the library.
-	static string WithChecksum(string body)
+	internal static string WithChecksum(string body)
 	{
 		int sum = body.Skip(1).Aggregate(0, (s, c) => s ^ c);
 		return body + "*" + sum.ToString("X2");
@@ -34,9 +34,9 @@ public class NmeaSentenceTests
 	}
 
 	[Theory]
-	[InlineData("$GPGLL,4916.45,N,12311.12,W,225444,A*1D")]
+	[InlineData("$GPGLL,4916.45,N,12311.12,W,225444,A*31")]
 	[InlineData("$GPGLL,4916.45,N,12311.12,W,225444,A\r\n")]
-	[InlineData("$GPGLL,4916.45,N,12311.12,W,225444,A*1D\r\n")]
+	[InlineData("$GPGLL,4916.45,N,12311.12,W,225444,A*31\r\n")]
 	public void Checksum_and_line_end_are_cut_from_the_last_field(string line)
 	{
 		NmeaSentence s = new NmeaSentence();
