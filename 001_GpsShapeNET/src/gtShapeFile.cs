@@ -162,21 +162,21 @@ namespace GpsShapeNET
 			if (m_pMainFile != null)
 			{
 				if (m_pMainFile.ReleaseObject() == 0)
-					m_pMainFile.Dispose();
+					m_pMainFile.Destroy();
 				m_pMainFile = null;
 			}
 
 			if (m_pIndexFile != null)
 			{
 				if (m_pIndexFile.ReleaseObject() == 0)
-					m_pIndexFile.Dispose();
+					m_pIndexFile.Destroy();
 				m_pIndexFile = null;
 			}
 
 			if (m_pFileName != null)
 			{
 				if (m_pFileName.ReleaseObject() == 0)
-					m_pFileName.Dispose();
+					m_pFileName.Destroy();
 				m_pFileName = null;
 			}
 

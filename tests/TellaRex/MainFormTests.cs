@@ -22,11 +22,6 @@ using Xunit;
 [Collection("TellaRex database")]
 public class MainFormTests : IDisposable
 {
-	private class LocalDb : MainStorageSql
-	{
-		public static string File { get { return LOCAL_DB_FILENAME; } }
-	}
-
 	static readonly Guid John = Guid.NewGuid(), Jane = Guid.NewGuid();
 	readonly string mServer = Path.Combine(Path.GetTempPath(), "tellarex-test-" + Guid.NewGuid().ToString("N"));
 	readonly MainForm mForm = new MainForm();
@@ -37,7 +32,7 @@ public class MainFormTests : IDisposable
 		Sqlite(Path.Combine(mServer, "SYNOREL_SQL.db"), ".read " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TellaRex.sql") + "\n" +
 			"insert into TELROMEX_USER values (X'" + Hex(John) + "', 'Doe', 'John', 'secret', null, null);\n" +
 			"insert into TELROMEX_USER values (X'" + Hex(Jane) + "', 'Roe', 'Jane', 'pw', null, null);\n");
-		File.Delete(LocalDb.File);
+		File.Delete(StorageTests.LocalDb.File);
 	}
 
 	public void Dispose()
@@ -57,7 +52,7 @@ public class MainFormTests : IDisposable
 		lOther.AddAppointment(NewAppointment(lOther.AppointmentUsers, "Tomorrow", DateTime.Today.AddDays(1)));
 		lOther.AddAppointment(NewAppointment(lOther.AppointmentUsers, "Jane only", DateTime.Today.AddHours(10), Jane));
 		lOther.Logout(true);
-		File.Delete(LocalDb.File);
+		File.Delete(StorageTests.LocalDb.File);
 
 		Login();
 
@@ -203,7 +198,7 @@ public class MainFormTests : IDisposable
 	static List<string> Query(string pSql)
 	{
 		List<string> lValues = new List<string>();
-		SqlCeConnection lConnection = new SqlCeConnection("Data Source=" + LocalDb.File);
+		SqlCeConnection lConnection = new SqlCeConnection("Data Source=" + StorageTests.LocalDb.File);
 		lConnection.Open();
 		try
 		{

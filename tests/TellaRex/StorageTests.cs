@@ -24,7 +24,7 @@ public class TellaRexDatabase
 public class StorageTests : IDisposable
 {
 	// SqlBase keeps the local file name to its subclasses.
-	private class LocalDb : MainStorageSql
+	internal class LocalDb : MainStorageSql
 	{
 		public static string File { get { return LOCAL_DB_FILENAME; } }
 	}
