@@ -436,11 +436,16 @@ internal partial class gtDatumCalc
 
     /// <summary>
     /// Never null: an empty text when the grid has no zones. The caller gets an added reference.
+    /// A text older than zoneNum, as in a copy, is worked out again.
     /// </summary>
     public gtString GetZoneStr()
     {
-        if (m_zone_str == null) {
-            m_zone_str = new gtString("");
+        if ((m_zone_str == null) || (m_last_zone_num != zoneNum)) {
+            if (zoneNum > 0) {
+                m_make_zone_str(latitude);
+            } else {
+                m_set_zone_text("");
+            }
         }
         m_zone_str.AddReference();
         return m_zone_str;

@@ -145,7 +145,7 @@ public class ShapeTests
 		Shape s = new Shape();
 		s.DatumGridTemplate = p;
 		p.Grid = Grid.NO_GRID;
-		Assert.Equal(Grid.UTM_NORTH, s.DatumGridTemplate.Grid);
+		Assert.Equal((Grid.UTM_NORTH, "30U"), (s.DatumGridTemplate.Grid, s.DatumGridTemplate.Zone));
 
 		s.AddNode(e, n, 0, 0);
 		Position q = s.Position;
