@@ -76,9 +76,9 @@ namespace GpsShapeNET
 		}
 
 		/// <summary>
-		/// The first shape replaces the file bounds completely, because the zeros from construction
-		/// or Close would otherwise be wrongly included in the min/max. Later shapes only widen the
-		/// bounds.
+		/// The first shape that is not null replaces the file bounds completely, because the zeros
+		/// from construction or Close would otherwise be wrongly included in the min/max. Later
+		/// shapes only widen the bounds.
 		/// </summary>
 		private void m_update_bounding_box(gtShape pShape)
 		{
@@ -95,9 +95,9 @@ namespace GpsShapeNET
 
 			pShape.GetBoundingBox(ref l_Xmin, ref l_Xmax, ref l_Ymin, ref l_Ymax, ref l_Zmin, ref l_Zmax, ref l_Mmin, ref l_Mmax);
 
-			// Depends on m_iNumberOfShapes not yet counting this shape, so the caller must update
-			// the box before it increments the count.
-			if (m_iNumberOfShapes == 0)
+			// Depends on m_iNumberOfShapes and m_iMainFileLength not yet counting this shape, so the
+			// caller must update the box before it counts it. A null record takes 6 words.
+			if (m_iMainFileLength == 50 + 6 * m_iNumberOfShapes)
 				m_set_boundingbox(l_Xmin, l_Xmax, l_Ymin, l_Ymax, l_Zmin, l_Zmax, l_Mmin, l_Mmax);
 			else
 			{

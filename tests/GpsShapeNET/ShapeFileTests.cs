@@ -125,21 +125,23 @@ public class ShapeFileTests : IDisposable
 	{
 		string name = Path.Combine(m_dir, "b");
 		Shape[] shapes = Sample();
-		Write(name, ShapeFileType.SHAPE_TYPE_POLYLINE_Z, FileMode.FILE_WRITE, shapes[1]);
+		// A null first record is kept out of the bounds, also when the next shape is appended.
+		Write(name, ShapeFileType.SHAPE_TYPE_POLYLINE_Z, FileMode.FILE_WRITE, new Shape());
+		Write(name, ShapeFileType.SHAPE_NULL_SHAPE, FileMode.FILE_APPEND, shapes[1]);
 		Write(name, ShapeFileType.SHAPE_NULL_SHAPE, FileMode.FILE_APPEND, shapes[0], new Shape());
 
 		ShapeFile f = new ShapeFile();
 		f.Open(name, FileMode.FILE_READ);
 		Assert.Equal(ShapeFileType.SHAPE_TYPE_POLYLINE_Z, f.ShapeFileType);
 		Assert.Equal(new double[] { 0, 219, -5, 10, 1, 299, 0, 99.5 }, Box(f));
-		f.Seek(1);
+		f.Seek(2);
 		Shape s = f.Read();
-		Assert.Equal((2, 2), (s.ShapeID, s.PartCount));
+		Assert.Equal((3, 2), (s.ShapeID, s.PartCount));
 		Assert.Equal(Kept(shapes[0], f.ShapeFileType), Kept(s, f.ShapeFileType));
-		Assert.Equal((3, 0), (f.Read().ShapeID, f.Read() == null ? 0 : 1));
-		f.Seek(0);
+		Assert.Equal((4, 0), (f.Read().ShapeID, f.Read() == null ? 0 : 1));
+		f.Seek(1);
 		Assert.Equal(200, f.Read().TotalNodeCount);
-		Assert.Throws<Exception>(() => f.Seek(3));
+		Assert.Throws<Exception>(() => f.Seek(4));
 		f.Close();
 	}
 
