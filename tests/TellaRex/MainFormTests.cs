@@ -154,6 +154,14 @@ public class MainFormTests : IDisposable
 		Assert.Equal(pExpected, new User { Password = "secret" }.CheckPassword(pPassword));
 	}
 
+	[Fact]
+	public void ToolbarExit_ClosesTheWindow()
+	{
+		ToolBar lToolBar = (ToolBar)typeof(MainForm).GetField("tlBrMainForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mForm);
+		typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lToolBar, new object[] { new ToolBarButtonClickEventArgs(lToolBar.Buttons[0]) });
+		Assert.True(mForm.IsDisposed);
+	}
+
 	void Login()
 	{
 		mForm.Login("Doe", "John", "secret", "127.0.0.1", mServer + "/", true);

@@ -257,6 +257,7 @@ namespace TellaRex.Gui
             this.tlBrMainForm.Buttons.Add(this.tlBrBtnExit);
             this.tlBrMainForm.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.tlBrMainForm.Name = "tlBrMainForm";
+            this.tlBrMainForm.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.tlBrMainForm_ButtonClick);
             // 
             // tlBrBtnExit
             // 
@@ -834,6 +835,16 @@ namespace TellaRex.Gui
         {
             // Disposing the main form closes it.
             Dispose();
+        }
+
+        /// <summary>
+        /// Handler for the toolbar, whose only button is Exit
+        /// </summary>
+        /// <param name="sender">Toolbar</param>
+        /// <param name="e">Not used</param>
+        private void tlBrMainForm_ButtonClick( object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e )
+        {
+            mnuItmExit_Click( sender, e );
         }
 
         /// <summary>
