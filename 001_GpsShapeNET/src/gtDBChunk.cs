@@ -28,12 +28,12 @@ namespace GpsShapeNET
             // gives 96 bytes.
             int size = m_iRecordSize * m_iChunkSize;
             byte* pNewChunk = (byte*)Module1.@new((uint)size);
-            int* p = (int*)pNewChunk;
-            int* q = (int*)m_pChunk;
+            byte* p = pNewChunk;
+            byte* q = m_pChunk;
 
-            // Copies one 4-byte word per pass, ((size - 1) >> 2) + 1 times. 96 bytes gives 24
-            // passes.
-            for (uint i = 0; (size - 1) >> 2 >= i; ++i)
+            // Copies one byte per pass, so a size that is not a multiple of 4 stays inside both
+            // buffers. 96 bytes gives 96 passes.
+            for (int i = 0; i < size; ++i)
             {
                 *p++ = *q++;
             }
@@ -108,13 +108,13 @@ namespace GpsShapeNET
 
             int i;
             void* voidP = Module1.@new((uint)m_iRecordSize);
-            int* tempInt = (int*)voidP;
+            byte* tempByte = (byte*)voidP;
 
             // setto tutto a 0
-            for (i = 0; i < m_iRecordSize; i = i + 4)
+            for (i = 0; i < m_iRecordSize; i++)
             {
-                *tempInt = 0;
-                tempInt++;
+                *tempByte = 0;
+                tempByte++;
             }
 
             // The data overload must be done with the buffer here, because it is freed on the next
@@ -142,13 +142,12 @@ namespace GpsShapeNET
         }
 
         /// <summary>
-        /// Suppresses the finalizer and then runs Finalize directly, so the cleanup runs once,
-        /// here.
+        /// Suppresses the finalizer and then runs the cleanup directly, so it runs once, here.
         /// </summary>
         public void Delete()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

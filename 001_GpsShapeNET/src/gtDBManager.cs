@@ -106,7 +106,7 @@ namespace GpsShapeNET
                 m_err_desc = null;
             }
 
-            gtDBManager new_manager = new gtDBManager(m_iRecordSize, m_iChunkSize);
+            gtDBManager new_manager = new gtDBManager(m_iRecordSize, m_iFirstChunkSize, m_iSecondChunkSize, m_iChunkSize);
             gtDBChunk pActiveChunk = null;
 
             int index = 0;
@@ -264,11 +264,12 @@ namespace GpsShapeNET
 
 
             // Global index of the first record in the active block. For example, last index 25
-            // with offset 5 gives start 20. With 8 used records the end is 27.
+            // with offset 5 gives start 20. With 8 used records the end is 27. With no active
+            // block yet, only the index-zero, append and full-scan paths below apply.
             iStartIndex = i - m_iActiveRecordIndex;
 
             i = m_iLastIndex;
-            iEndIndex = i - m_iActiveRecordIndex + m_pActiveChunk.GetUsedCount() - 1;
+            iEndIndex = i - m_iActiveRecordIndex + (m_pActiveChunk != null ? m_pActiveChunk.GetUsedCount() : 0) - 1;
 
             // Inside the active block only the offset moves. For example, index 23 gives offset 5
             // + 23 - 25 = 3.
@@ -327,17 +328,17 @@ namespace GpsShapeNET
                 return true;
             }
 
-            if (index > iEndIndex)
+            if (index > iEndIndex && m_pActiveChunk != null)
             {
                 pChunk = (gtDBChunk)m_pChunkList.GetByIndex(m_iActiveChunkIndex + 2);
                 if (pChunk != null)
                 {
                     chunkUsedRecord = pChunk.GetUsedCount();
-                    iEndIndex = chunkUsedRecord + iEndIndex + 1;
+                    iEndIndex = chunkUsedRecord + iEndIndex;
 
                     if (index <= iEndIndex)
                     {
-                        x = iEndIndex - chunkUsedRecord;
+                        x = iEndIndex - chunkUsedRecord + 1;
                         offset = index - x;
 
                         m_iActiveRecordIndex = offset;
@@ -357,7 +358,7 @@ namespace GpsShapeNET
                 }
             }
 
-            if (index < iStartIndex)
+            if (index < iStartIndex && m_pActiveChunk != null)
             {
                 pChunk = (gtDBChunk)m_pChunkList.GetByIndex(m_iActiveChunkIndex);
 
@@ -533,7 +534,7 @@ namespace GpsShapeNET
         public void Delete()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

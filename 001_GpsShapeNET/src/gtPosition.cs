@@ -629,6 +629,7 @@ namespace GpsShapeNET
             // buffer of tmpString.
             gtString tmpString = new gtString(ex.Message);
             m_set_err(10005, tmpString.CharString());
+            tmpString.Dispose();
         }
         #endregion
         /// ------------------------------------

@@ -13,7 +13,7 @@ namespace GpsShapeNET
 		string m_pString=null;
 		/// <summary>
 		/// Stays null until CharString first runs; after that it points to memory from
-		/// Marshal.AllocHGlobal that this object holds.
+		/// Marshal.AllocHGlobal that this object holds until it is destroyed.
 		/// </summary>
 		unsafe sbyte *m_char_string=null;
 
@@ -59,9 +59,9 @@ namespace GpsShapeNET
 			try
 			{
 				m_char_string = null;
-				// Rounds before formatting, e.g. 3.14159 with 2 decimals gives "3.14"; ToString
-				// uses the current culture, so the decimal separator follows the machine settings.
-				m_pString = Math.Round(v, decimals).ToString();
+				// Rounds before formatting, e.g. 3.14159 with 2 decimals gives "3.14"; the invariant
+				// culture keeps the '.' separator that ToDouble reads, whatever the machine settings.
+				m_pString = Math.Round(v, decimals).ToString(CultureInfo.InvariantCulture);
 				constructed = true;
 			}
 			finally
@@ -469,6 +469,16 @@ namespace GpsShapeNET
 
 		private unsafe void m_init()
 		{
+			m_char_string = null;
+		}
+
+		/// <summary>
+		/// Also frees the byte copy that CharString made.
+		/// </summary>
+		protected override unsafe void OnFinalize()
+		{
+			base.OnFinalize();
+			Module1.delete(m_char_string);
 			m_char_string = null;
 		}
 

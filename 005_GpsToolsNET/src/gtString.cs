@@ -50,9 +50,9 @@ namespace GpsToolsNET {
             try {
                 m_char_string = null;
                 // Rounding happens before ToString, so 2.345 with 2 decimals gives "2.35" or
-                // "2.34" under banker's rounding, formatted in the current culture.
+                // "2.34" under banker's rounding, formatted with the '.' that ToDouble reads.
                 double value = Math.Round(v, decimals);
-                m_pString = value.ToString();
+                m_pString = value.ToString(CultureInfo.InvariantCulture);
                 fail = false;
             } finally {
                 if(fail) {

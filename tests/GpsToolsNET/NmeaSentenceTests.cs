@@ -76,6 +76,19 @@ public class NmeaSentenceTests
 		s.Command = "GLL";
 		Assert.Equal(("GLL", "GNGLL"), (s.Command, s.FullCommand));
 		Assert.Equal(WithChecksum("$GNGLL,054.7,T"), s.Sentence);
+
+		// A number field keeps the NMEA decimal point whatever the machine's culture.
+		var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			var built = new GpsShapeNET.gtNmeaSentence();
+			built.SetSentence(new gtString("$GPGGA,123519"));
+			built.SetField(8, 1.46, 1);
+			Assert.Equal("1.5", built.GetField(8).TString());
+			Assert.Equal(1.5, built.GetField(8).ToDouble());
+		}
+		finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
 	}
 
 	[Theory]
