@@ -401,7 +401,6 @@ namespace GpsToolsNET
         public void SetEventFetchMode([MarshalAs(UnmanagedType.U1)]bool v)
         {
             m_clear_err();
-            m_ef_mode = v;
 
 // allocate event fetch objects if required
 
@@ -414,6 +413,7 @@ namespace GpsToolsNET
                 m_ef_event_list.AddEvent(m_ef_new_ev);
                 m_ef_event_list.AddEvent(m_ef_stop_ev);
             }
+            m_ef_mode = v;
         }
 
 
@@ -675,6 +675,7 @@ namespace GpsToolsNET
 
 // check event sentence interception interval
 
+                    EnterLock();
                     if (m_satellites_interval != 0)
                     {
                         last_utc = m_last_utc;
@@ -694,6 +695,7 @@ namespace GpsToolsNET
                             }
                         }
                     }
+                    ExitLock();
 
                     if (skip == false)
                     {
@@ -710,6 +712,7 @@ namespace GpsToolsNET
 
 // update last sentence interception time
 
+                        EnterLock();
                         last_utc = m_last_utc;
                         if (last_utc != null)
                             last_utc.AddReference();
@@ -719,6 +722,7 @@ namespace GpsToolsNET
                         m_last_satellite_utc = null;
                         // Keeps the reference taken above on m_last_utc.
                         m_last_satellite_utc = m_last_utc;
+                        ExitLock();
                     }
                 }
 
@@ -749,6 +753,9 @@ namespace GpsToolsNET
 
 // calculate position and time
 
+                // The serial thread releases m_last_position and the m_last_* times under the lock
+                // on a timeout, so they are read and swapped here under it too.
+                EnterLock();
                 gpsfix = new gtGpsFix(sentence, m_datum_inx, m_last_position, m_last_utc);
 
 // update last utc
@@ -761,6 +768,7 @@ namespace GpsToolsNET
                 // Takes ownership of whatever GetUTC returns, and the old value is released just
                 // above.
                 m_last_utc = gpsfix.GetUTC();
+                ExitLock();
 
 // release object if the event interval is turned off
 
@@ -847,6 +855,7 @@ namespace GpsToolsNET
 
 // check event sentence interception interval
 
+                            EnterLock();
                             if (m_gpsfix_interval != 0)
                             {
                                 last_utc = m_last_utc;
@@ -861,6 +870,7 @@ namespace GpsToolsNET
                                     }
                                 }
                             }
+                            ExitLock();
 
                             if (skip == false)
                             {
@@ -877,6 +887,7 @@ namespace GpsToolsNET
 
 // update last sentence interception time
 
+                                EnterLock();
                                 last_utc = m_last_utc;
                                 if (last_utc != null)
                                     last_utc.AddReference();
@@ -885,6 +896,7 @@ namespace GpsToolsNET
                                     curr_utc.Destroy();
                                 m_last_gpsfix_utc = null;
                                 m_last_gpsfix_utc = m_last_utc;
+                                ExitLock();
                             }
                         }
                     }
@@ -913,12 +925,14 @@ namespace GpsToolsNET
 
                     if (sentence.GetCmd() == (int)NmeaCmd.GPGGA)
                     {
+                        EnterLock();
                         if (m_last_position != null && m_last_position.ReleaseObject() == 0)
                             m_last_position.Destroy();
                         m_last_position = null;
                         // Ownership of the position moves to m_last_position with no added
                         // reference. The gpsfix release below relies on that.
                         m_last_position = gpsfix.GetPositionNoCopy();
+                        ExitLock();
                     }
 
 // release local link
@@ -990,6 +1004,7 @@ namespace GpsToolsNET
 
 // check event sentence interception interval
 
+                    EnterLock();
                     if (m_movement_interval != 0)
                     {
                         curr_utc = m_last_utc;
@@ -1006,6 +1021,7 @@ namespace GpsToolsNET
                             }
                         }
                     }
+                    ExitLock();
 
                     if (skip == false)
                     {
@@ -1022,6 +1038,7 @@ namespace GpsToolsNET
 
 // update last sentence interception time
 
+                        EnterLock();
                         curr_utc = m_last_utc;
                         if (curr_utc != null)
                             curr_utc.AddReference();
@@ -1030,6 +1047,7 @@ namespace GpsToolsNET
                             last_utc.Destroy();
                         m_last_movement_utc = null;
                         m_last_movement_utc = m_last_utc;
+                        ExitLock();
                     }
                 }
             }
@@ -1093,6 +1111,7 @@ namespace GpsToolsNET
 
 // check event sentence interception interval
 
+                EnterLock();
                 if (m_quality_interval != 0)
                 {
                     curr_utc = m_last_utc;
@@ -1107,6 +1126,7 @@ namespace GpsToolsNET
                         }
                     }
                 }
+                ExitLock();
 
                 if (skip == false)
                 {
@@ -1123,6 +1143,7 @@ namespace GpsToolsNET
 
 // update last sentence interception time
 
+                    EnterLock();
                     curr_utc = m_last_utc;
                     if (curr_utc != null)
                         curr_utc.AddReference();
@@ -1131,6 +1152,7 @@ namespace GpsToolsNET
                         last_utc.Destroy();
                     m_last_quality_utc = null;
                     m_last_quality_utc = m_last_utc;
+                    ExitLock();
                 }
             }
 

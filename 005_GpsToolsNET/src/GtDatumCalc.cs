@@ -94,6 +94,8 @@ internal partial class gtDatumCalc : gtObject
         {
             local_custom_grid1 = null;
         }
+        if ((m_custom_grid != null) && (m_custom_grid.ReleaseObject() == 0))
+            m_custom_grid.Destroy();
         m_custom_grid = local_custom_grid1;
 
         gtCustomDatum local_custom_datum1;
@@ -106,6 +108,8 @@ internal partial class gtDatumCalc : gtObject
         {
             local_custom_datum1 = null;
         }
+        if ((m_custom_datum != null) && (m_custom_datum.ReleaseObject() == 0))
+            m_custom_datum.Destroy();
         m_custom_datum = local_custom_datum1;
     }
 

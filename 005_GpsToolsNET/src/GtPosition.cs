@@ -477,6 +477,8 @@ internal partial class gtPosition : gtObject
                 } else {
                     local_zone_num = 0;
                 }
+                // The own zone is worked out again too when latitude or longitude changed.
+                m_recalc_grid();
                 if (m_pDatumCalc.zoneNum == local_zone_num) {
                     same_grid = true;
                 }

@@ -61,31 +61,39 @@ namespace GpsToolsNET
                 if (m_sync_control != null)
                 {
                     EnterLock();
-                    gtLinkedList msg = new gtLinkedList();
-                    msg.Insert(callback, -1, false);
-                    msg.Insert(caller, -1, false);
-                    gtObject new_param;
-                    if (param != null)
+                    // The lock is released also when BeginInvoke throws, for a control that is
+                    // disposed or has no handle yet.
+                    try
                     {
-                        new_param = param;
-                    }
-                    else
-                    {
-                        new_param = m_dummy_param;
-                    }
-                    msg.Insert(new_param, -1, false);
-                    m_sync_list.Insert(msg, -1, false);
-                    // BeginInvoke returns at once, so the lock does not wait for the UI thread to
-                    // run m_main_thread.
-                    m_sync_control.BeginInvoke(new EventHandler(m_main_thread));
-                    if (msg != null)
-                    {
-                        if (msg.ReleaseObject() == 0)
+                        gtLinkedList msg = new gtLinkedList();
+                        msg.Insert(callback, -1, false);
+                        msg.Insert(caller, -1, false);
+                        gtObject new_param;
+                        if (param != null)
                         {
-                            msg.Destroy();
+                            new_param = param;
+                        }
+                        else
+                        {
+                            new_param = m_dummy_param;
+                        }
+                        msg.Insert(new_param, -1, false);
+                        m_sync_list.Insert(msg, -1, false);
+                        // BeginInvoke returns at once, so the lock does not wait for the UI thread
+                        // to run m_main_thread.
+                        m_sync_control.BeginInvoke(new EventHandler(m_main_thread));
+                        if (msg != null)
+                        {
+                            if (msg.ReleaseObject() == 0)
+                            {
+                                msg.Destroy();
+                            }
                         }
                     }
-                    ExitLock();
+                    finally
+                    {
+                        ExitLock();
+                    }
                 }
             }
         }

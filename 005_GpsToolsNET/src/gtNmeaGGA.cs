@@ -106,8 +106,8 @@ public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
 		sentence.GetCmd() != 3) return;
 	// Close clears every earlier value, so fields missing from the new sentence read as zero,
 	// false or null.
-	Close();
 	sentence.AddReference();
+	Close();
 	if (m_sentence != null &&
 		m_sentence.ReleaseObject() == 0)
 		m_sentence.Dispose();

@@ -82,8 +82,8 @@ public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
 	// 2 is the GLL sentence
 	if (sentence == null ||
 		sentence.GetCmd() != 2) return;
-	Close();
 	sentence.AddReference();
+	Close();
 	if (m_sentence != null &&
 		m_sentence.ReleaseObject() == 0)
 		m_sentence.Dispose();

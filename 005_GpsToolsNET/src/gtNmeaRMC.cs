@@ -349,10 +349,10 @@ namespace GpsToolsNET
             {
                 if (sentence.GetCmd() == 1)
                 {
-                    Close();
-                    // The reference is added before the old sentence is released, for the same
-                    // reason as in SetUTC.
+                    // The reference is added before Close releases the old sentence, for the
+                    // same reason as in SetUTC.
                     sentence.AddReference();
+                    Close();
                     gtNmeaSentence oldpos1;
                     if (m_sentence != null)
                     {

@@ -222,12 +222,12 @@ namespace GpsToolsNET
 				// Sentences of any other type are ignored and the current state is kept.
 				if (sentence.GetCmd() == gtNmeaCmd.TYPE_VTG)
 				{
+					// The reference is taken before Close releases the old sentence, so the same
+					// object survives being set again.
+					sentence.AddReference();
 					// Close resets every field first, so fields missing from the new sentence read
 					// as 0 or false.
 					Close();
-					// The reference is taken before the old sentence is released, so the same
-					// object survives being set again.
-					sentence.AddReference();
 
 					gtNmeaSentence pWork = m_sentence;
 					if (pWork != null)

@@ -157,7 +157,7 @@ namespace GpsToolsNET
         public void DestroyRegKey()
         {
             GC.SuppressFinalize(this);
-            Finalize();
+            OnFinalize();
         }
     }
 }

@@ -139,8 +139,8 @@ public bool Build(gtNmeaSentence p_sentence) {
 	++m_next_message;
 	return false;
 } else if (p_sentence.GetCmd() == 5) {
-	// 5 is the GSA sentence; satellites not yet in the list are added
-	// and marked as used for fix.
+	// 5 is the GSA sentence; satellites not yet in the list are added,
+	// and every listed one is marked as used for fix.
 	gtString str;
 	// GSA fields 3 to 14 hold up to twelve PRNs; zero entries are skipped.
 	int field = 3;
@@ -163,11 +163,10 @@ public bool Build(gtNmeaSentence p_sentence) {
 			if (p == null) {
 				p = new gtSatellite();
 				p.SetHandle(PRN);
-				// Only newly added satellites are flagged; ones already in the list keep their
-				// flag.
-				p.SetUsedForFix(true);
 				m_list.Insert(p);
 			}
+			// Satellites already known from GSV are flagged too.
+			p.SetUsedForFix(true);
 			if (p != null &&
 				p.ReleaseObject() == 0) p.Dispose();
 		}

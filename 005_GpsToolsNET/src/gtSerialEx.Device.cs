@@ -200,9 +200,9 @@ namespace GpsToolsNET
 		/// </summary>
 		private void m_purge_comm(int flags)
 		{
-			if ((flags & 4) != 0)
-				m_serial_port.DiscardInBuffer();
 			if ((flags & 8) != 0)
+				m_serial_port.DiscardInBuffer();
+			if ((flags & 4) != 0)
 				m_serial_port.DiscardOutBuffer();
 		}
 

@@ -297,10 +297,10 @@ namespace GpsToolsNET
 				if (purge_read) m_read_fifo.Close();
 				if (purge_write) m_write_fifo.Close();
 				ExitLock();
-				// Purge flags: 4 clears the receive side and 8 clears the transmit side; both set
+				// Purge flags: 8 clears the receive side and 4 clears the transmit side; both set
 				// gives 12.
-				int i = (purge_read ? 4 : 0) |
-						(purge_write ? 8 : 0);
+				int i = (purge_read ? 8 : 0) |
+						(purge_write ? 4 : 0);
 				m_purge_comm(i);
 			}
 		}

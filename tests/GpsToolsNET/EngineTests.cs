@@ -105,6 +105,8 @@ public class EngineTests
 		var twelve = Enumerable.Range(1, all.Count).Select(i => all.Item((short)i)).Single(s => s.ID == 12);
 		Assert.Equal(new[] { 7, 344, 39 }, new[] { twelve.Elevation, twelve.Azimuth, twelve.SNR }.Select(v => (int)v));
 		Assert.True(Enumerable.Range(1, all.Count).Select(i => all.Item((short)i)).Single(s => s.ID == 20).UsedForFix);
+		// A satellite already known from GSV is marked too.
+		Assert.True(twelve.UsedForFix);
 
 		// A GSV out of turn drops what was collected.
 		var other = new gtSatellites();
@@ -125,5 +127,21 @@ public class EngineTests
 		Assert.Equal(54.7, m.Heading, 6);
 		Assert.Equal(5.5, m.Speed(0), 6);
 		Assert.Equal(10.2, m.Speed(2), 1);
+
+		// Setting the sentence it already holds keeps it readable.
+		var line = Sentence(WithChecksum("$GPVTG,054.7,T,034.4,M,005.5,N,010.2,K"));
+		var held = new gtNmeaVTG(line);
+		line.ReleaseObject();
+		held.SetSentence(line);
+		Assert.Equal(54.7, held.GetHeading(), 6);
+	}
+
+	[Fact]
+	public void A_post_that_the_sync_control_refuses_releases_the_lock()
+	{
+		var sync = new gtFormSync();
+		sync.SetSyncControl(new System.Windows.Forms.Control());
+		Assert.ThrowsAny<InvalidOperationException>(() => sync.Post(sync, sync, null));
+		Assert.True(System.Threading.Tasks.Task.Run(() => { gtObject.StaticLock(); gtObject.StaticUnlock(); }).Wait(5000));
 	}
 }

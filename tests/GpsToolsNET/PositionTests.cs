@@ -186,6 +186,13 @@ public class PositionTests
 		Assert.Equal("33U", east.Zone);
 		Assert.False(west.IsSameGrid(east));
 
+		// A position moved into the other zone is compared in its new zone.
+		Position moved = At(Datum.WGS_84, 48.5, 9.3);
+		moved.Grid = Grid.UTM_NORTH;
+		Assert.Equal("32U", moved.Zone);
+		moved.Longitude = 12.1;
+		Assert.True(moved.IsSameGrid(east));
+
 		east.MakeSameGrid(west);
 		Assert.True(west.IsSameGrid(east));
 		Assert.Equal("32U", east.Zone);
