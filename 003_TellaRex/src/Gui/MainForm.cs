@@ -619,6 +619,11 @@ namespace TellaRex.Gui
         /// </summary>
         private void DoDeleteAppointment()
         {
+            // Nothing to delete without a selected item
+            if( lstVwAppointments.SelectedIndices.Count == 0 )
+            {
+                return;
+            }
 
             // Any exception from the lookup or the delete is caught below and shown as a message,
             // and the cursor is reset in finally.
@@ -711,8 +716,13 @@ namespace TellaRex.Gui
                 // which needs the results and their views.
                 MapPoint.GetAddress( location, aliasName, out results, out viewByHeightWidth );
 
-                // Set map picture
+                // Set map picture; the previous map is freed
+                System.Drawing.Image previousMap = pctrBxMapPicture.Image;
                 pctrBxMapPicture.Image = MapPoint.GetMap( results, viewByHeightWidth, aliasName, viewSize );
+                if( previousMap != null )
+                {
+                    previousMap.Dispose();
+                }
             }
             catch( System.Exception ex )
             {

@@ -104,6 +104,11 @@ namespace TellaRex.Location.GPS
             }
             catch (Exception) 
             {
+                //Disable GPS feature, also when reading the fix failed.
+                if (this.mGps.PortEnabled)
+                {
+                    this.mGps.PortEnabled = false;
+                }
 
                 // Reached on any exception, including the "No GPS!" throw above, so listeners
                 // always get a clearing event on failure.
