@@ -54,7 +54,7 @@ namespace TellaRex.Location.GPS
                 {
                     //Invokes the delegate of this class to activate the status bar of the client, the location service is working.
                     ILocationEventArgs mEvent = new LocationEventArgs("Starting GPS positioning...");
-                    mLocationEvent((object)this, mEvent);
+                    mLocationEvent(this, mEvent);
                 }
 
                 //Set some properties to work with GPS service.
@@ -86,7 +86,7 @@ namespace TellaRex.Location.GPS
                         //Invokes the delegate of this class to activate the status bar of the client, the location service is not working. 
                         ILocationEventArgs mEvent = new LocationEventArgs("");
                         // An empty status text tells listeners to clear their status display.
-                        mLocationEvent((object)this, mEvent);
+                        mLocationEvent(this, mEvent);
                     }
 
                     //Get an error, if no GPS value was received (no GPS receiver).
@@ -98,7 +98,7 @@ namespace TellaRex.Location.GPS
                 {
                     //Invokes the delegate of this class to activate the status bar of the client, the location service is not working. 
                     ILocationEventArgs mEvent = new LocationEventArgs("GPS positioning accomplished!");
-                    mLocationEvent((object)this, mEvent);
+                    mLocationEvent(this, mEvent);
                 }
 
             }
@@ -116,7 +116,7 @@ namespace TellaRex.Location.GPS
                 {
                     //Invokes the delegate of this class to activate the status bar of the client, the location service is not working. 
                     ILocationEventArgs mEvent = new LocationEventArgs("");
-                    mLocationEvent((object)this, mEvent);
+                    mLocationEvent(this, mEvent);
                 }
 
 
