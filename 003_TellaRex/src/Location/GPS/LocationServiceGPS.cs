@@ -53,8 +53,7 @@ namespace TellaRex.Location.GPS
                 if (mLocationEvent != null)
                 {
                     //Invokes the delegate of this class to activate the status bar of the client, the location service is working.
-                    ILocationEventArgs mEvent = new LocationEventArgs("Starting GPS positioning...");
-                    mLocationEvent(this, mEvent);
+                    mLocationEvent(this, new LocationEventArgs("Starting GPS positioning..."));
                 }
 
                 //Set some properties to work with GPS service.
@@ -84,9 +83,8 @@ namespace TellaRex.Location.GPS
                     if (mLocationEvent != null)
                     {
                         //Invokes the delegate of this class to activate the status bar of the client, the location service is not working. 
-                        ILocationEventArgs mEvent = new LocationEventArgs("");
                         // An empty status text tells listeners to clear their status display.
-                        mLocationEvent(this, mEvent);
+                        mLocationEvent(this, new LocationEventArgs(""));
                     }
 
                     //Get an error, if no GPS value was received (no GPS receiver).
@@ -97,8 +95,7 @@ namespace TellaRex.Location.GPS
                 if (mLocationEvent != null)
                 {
                     //Invokes the delegate of this class to activate the status bar of the client, the location service is not working. 
-                    ILocationEventArgs mEvent = new LocationEventArgs("GPS positioning accomplished!");
-                    mLocationEvent(this, mEvent);
+                    mLocationEvent(this, new LocationEventArgs("GPS positioning accomplished!"));
                 }
 
             }
@@ -115,8 +112,7 @@ namespace TellaRex.Location.GPS
                 if (mLocationEvent != null)
                 {
                     //Invokes the delegate of this class to activate the status bar of the client, the location service is not working. 
-                    ILocationEventArgs mEvent = new LocationEventArgs("");
-                    mLocationEvent(this, mEvent);
+                    mLocationEvent(this, new LocationEventArgs(""));
                 }
 
 
