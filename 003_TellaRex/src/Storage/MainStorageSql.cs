@@ -67,14 +67,10 @@ namespace TellaRex.Storage
 		{
 			string lSql = "insert into TELROMEX_APPOINTMENT_USER (APPOINTMENTID,USERID,LEAD,STATUS) values (@APPOINTMENTID,@USERID,@LEAD,@STATUS)";
 
-			IAppointmentUser lAppointmentUser = null;
-
 			try
 			{
-				foreach(IAppointmentUser item in pAppointment.Participants)
+				foreach(IAppointmentUser lAppointmentUser in pAppointment.Participants)
 				{
-					lAppointmentUser = item;
-
 					mSqlCommand = new SqlCeCommand(lSql);
 					mSqlCommand.Connection = mSqlConnection;
 					mSqlCommand.Transaction = mSqlTransaction;
@@ -131,14 +127,10 @@ namespace TellaRex.Storage
 		{
 			string lSql = "delete TELROMEX_APPOINTMENT_USER where APPOINTMENTID = @APPOINTMENTID and USERID = @USERID";
 
-			IAppointmentUser lAppointmentUser = null;
-
 			try
 			{
-				foreach(IAppointmentUser item in pAppointment.Participants)
+				foreach(IAppointmentUser lAppointmentUser in pAppointment.Participants)
 				{
-					lAppointmentUser = item;
-
 					mSqlCommand = new SqlCeCommand(lSql);
 					mSqlCommand.Connection = mSqlConnection;
 					mSqlCommand.Transaction = mSqlTransaction;
