@@ -604,11 +604,11 @@ namespace TellaRex.Gui
         {
             // GetNewAppointment is used instead of creating an instance here, so the model decides
             // which concrete IAppointment type is used.
-            IAppointment mAppointment = null;
+            IAppointment lAppointment = null;
             // Retrieve a new instance of appointment from model
-            mAppointment = mMainModel.GetNewAppointment();
+            lAppointment = mMainModel.GetNewAppointment();
             // Open add dialog
-            mAppointmentForm = new AppointmentForm( this, mAppointment , true );
+            mAppointmentForm = new AppointmentForm( this, lAppointment , true );
             // The form is modeless; a new appointment comes back through AddAppointment, which
             // refreshes the list.
             mAppointmentForm.Show();
@@ -633,13 +633,13 @@ namespace TellaRex.Gui
                 Cursor.Current = Cursors.WaitCursor;
 
                 // Get selected list item
-                IAppointment mAppointment = null;
+                IAppointment lAppointment = null;
                 // Only the first selected row is used. The cast holds because FillListAppointments
                 // adds only ObjectListViewItem rows, each wrapping an IAppointment.
-                mAppointment = (IAppointment)( (ObjectListViewItem)lstVwAppointments.Items[lstVwAppointments.SelectedIndices[0]] ).GetObject();
+                lAppointment = (IAppointment)( (ObjectListViewItem)lstVwAppointments.Items[lstVwAppointments.SelectedIndices[0]] ).GetObject();
 
                 // Do delete in model
-                DeleteAppointment( mAppointment );
+                DeleteAppointment( lAppointment );
 
                 // DeleteAppointment has already rebuilt the list by now, so the selection is gone
                 // when this message shows.
@@ -671,12 +671,12 @@ namespace TellaRex.Gui
             }
 
             // The form gets the same object the row holds, not a copy made here.
-            IAppointment mAppointment = null;
+            IAppointment lAppointment = null;
             // Get selected list item
-            mAppointment = (IAppointment)( (ObjectListViewItem)lstVwAppointments.Items[lstVwAppointments.SelectedIndices[0]] ).GetObject();
+            lAppointment = (IAppointment)( (ObjectListViewItem)lstVwAppointments.Items[lstVwAppointments.SelectedIndices[0]] ).GetObject();
 
             // Open add dialog
-            mAppointmentForm = new AppointmentForm( this, mAppointment, false );
+            mAppointmentForm = new AppointmentForm( this, lAppointment, false );
             // The form is modeless, so this returns at once; changes come back through
             // ChangeAppointment on this form.
             mAppointmentForm.Show();

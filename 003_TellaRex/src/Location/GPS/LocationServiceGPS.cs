@@ -45,8 +45,8 @@ namespace TellaRex.Location.GPS
         {
             // GetPosition never throws to its caller: any failure, including a missing fix, falls
             // back to the default position.
-            GpsToolsNET.GpsFix mGpsFix = null;
-            IPosition mPosition = null;
+            GpsToolsNET.GpsFix lGpsFix = null;
+            IPosition lPosition = null;
 
             try
             {
@@ -64,19 +64,19 @@ namespace TellaRex.Location.GPS
                 this.mGps.PortEnabled = true;
 
                 //Get the value of actual GPS receiver; the client will maximal wait 10 seconds to get a GPS value.
-                mGpsFix = this.mGps.GetGpsFix(10000, 0);
+                lGpsFix = this.mGps.GetGpsFix(10000, 0);
 
                 //Disable GPS feature.
                 this.mGps.PortEnabled = false;
 
                 // A null fix means nothing was received in time; the throw below sends control to
                 // the catch fallback.
-                if (mGpsFix != null)
+                if (lGpsFix != null)
                 {
                     //Substitute the GPS latitude and longitude in an position, to use his value on a komfort way later.
-                    mPosition = new SimplePosition();
-                    mPosition.Latitide = (decimal)mGpsFix.Position.Latitude;
-                    mPosition.Longitude = (decimal)mGpsFix.Position.Longitude;
+                    lPosition = new SimplePosition();
+                    lPosition.Latitide = (decimal)lGpsFix.Position.Latitude;
+                    lPosition.Longitude = (decimal)lGpsFix.Position.Longitude;
                 }
                 else
                 {
@@ -118,14 +118,14 @@ namespace TellaRex.Location.GPS
 
                 //Workaround of problem, if no GPS receiver is available or connected! Sets the localtion in the middle of a german place.
 
-                mPosition = new SimplePosition();
+                lPosition = new SimplePosition();
                 // These are the same default coordinates that LocationService uses in its own
                 // fallback.
-                mPosition.Latitide = 53.5570655M;
-                mPosition.Longitude = 10.0229055M;
+                lPosition.Latitide = 53.5570655M;
+                lPosition.Longitude = 10.0229055M;
             }
 
-            return mPosition;
+            return lPosition;
         }
     }
 }
