@@ -185,9 +185,9 @@ namespace GpsShapeNET
 		/// </summary>
 		private static void m_layout(int type, out bool point, out bool parts, out bool z, out bool m)
 		{
-			point = (type % 10 == 1 && type != 31);
-			parts = (type % 10 == 3 || type % 10 == 5 || type == 31);
-			z = ((type > 10 && type < 20) || type == 31);
+			point = (type % 10 == 1 && type != (int)ShapeFileType.SHAPE_TYPE_MULTI_MATCH);
+			parts = (type % 10 == 3 || type % 10 == 5 || type == (int)ShapeFileType.SHAPE_TYPE_MULTI_MATCH);
+			z = ((type > 10 && type < 20) || type == (int)ShapeFileType.SHAPE_TYPE_MULTI_MATCH);
 			m = (type > 10);
 		}
 
@@ -206,7 +206,7 @@ namespace GpsShapeNET
 
 			l_nodes = pShape.GetTotalNodeCount();
 			l_parts = pShape.GetPartCount();
-			l_type = (l_nodes == 0) ? 0 : m_iShapeFileType;
+			l_type = (l_nodes == 0) ? (int)ShapeFileType.SHAPE_NULL_SHAPE : m_iShapeFileType;
 			m_layout(l_type, out l_point, out l_has_parts, out l_z, out l_m);
 			if (l_point && l_nodes > 1)
 			{
@@ -242,10 +242,10 @@ namespace GpsShapeNET
 			pShape.GetBoundingBox(ref l_Xmin, ref l_Xmax, ref l_Ymin, ref l_Ymax, ref l_Zmin, ref l_Zmax, ref l_Mmin, ref l_Mmax);
 
 			l_len = 4;
-			if (l_type != 0)
+			if (l_type != (int)ShapeFileType.SHAPE_NULL_SHAPE)
 			{
 				l_len += l_point ? 16 : 36 + 16 * l_nodes;
-				if (l_has_parts) l_len += 4 + 4 * l_parts * (l_type == 31 ? 2 : 1);
+				if (l_has_parts) l_len += 4 + 4 * l_parts * (l_type == (int)ShapeFileType.SHAPE_TYPE_MULTI_MATCH ? 2 : 1);
 				if (l_z) l_len += (l_point ? 0 : 16) + 8 * l_nodes;
 				if (l_m) l_len += (l_point ? 0 : 16) + 8 * l_nodes;
 			}
@@ -253,7 +253,7 @@ namespace GpsShapeNET
 
 			l_off = 8;
 			m_put(ref l_off, l_type);
-			if (l_type == 0)
+			if (l_type == (int)ShapeFileType.SHAPE_NULL_SHAPE)
 				return l_len;
 
 			if (!l_point)
@@ -270,7 +270,7 @@ namespace GpsShapeNET
 			for (p = 0; l_has_parts && p < l_parts; p++)
 				m_put(ref l_off, l_start[p]);
 			// A shape keeps no part types, so a multipatch part is written as a plain ring (5).
-			for (p = 0; l_type == 31 && p < l_parts; p++)
+			for (p = 0; l_type == (int)ShapeFileType.SHAPE_TYPE_MULTI_MATCH && p < l_parts; p++)
 				m_put(ref l_off, 5);
 			for (i = 0; i < l_nodes; i++)
 			{
@@ -297,7 +297,7 @@ namespace GpsShapeNET
 			l_shape = new gtShape();
 			m_iReadBytes = 0;
 			l_type = m_get_int();
-			if (l_type == 0)
+			if (l_type == (int)ShapeFileType.SHAPE_NULL_SHAPE)
 				return l_shape;
 			m_layout(l_type, out l_point, out l_has_parts, out l_z, out l_m);
 
@@ -311,7 +311,7 @@ namespace GpsShapeNET
 				l_start[p] = m_get_int();
 			l_start[l_parts] = l_nodes;
 			// Part types of a multipatch have no place in a shape.
-			if (l_type == 31)
+			if (l_type == (int)ShapeFileType.SHAPE_TYPE_MULTI_MATCH)
 				m_iReadBytes += 4 * l_parts;
 
 			l_x = new double[l_nodes];
