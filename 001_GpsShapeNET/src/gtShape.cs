@@ -658,7 +658,7 @@ namespace GpsShapeNET
 				m_error(ERR_INDEX, "Node index out of range.");
 				return 0.0;
 			}
-			l_great_circle = !m_pixel_shape && m_template != null && m_template.GetGrid() == 0;
+			l_great_circle = !m_pixel_shape && m_template != null && m_template.GetGrid() == (int)Grid.NO_GRID;
 			for (int i = Math.Min(startNodeIndex, stopNodeIndex); i < Math.Max(startNodeIndex, stopNodeIndex); i++)
 			{
 				if (!l_great_circle)
@@ -975,7 +975,7 @@ namespace GpsShapeNET
 				m_copy_err(template);
 				return null;
 			}
-			if (l_pos.GetGrid() != 0)
+			if (l_pos.GetGrid() != (int)Grid.NO_GRID)
 			{
 				l_pos.SetEasting(node.X);
 				l_pos.SetNorthing(node.Y);
@@ -1016,7 +1016,7 @@ namespace GpsShapeNET
 			// MakeSameGrid leaves the grid of pos when the template has none, so the template
 			// decides what X/Y are.
 			l_pos.MakeSameGrid(template);
-			if (template.GetGrid() != 0)
+			if (template.GetGrid() != (int)Grid.NO_GRID)
 			{
 				node.X = l_pos.GetEasting();
 				node.Y = l_pos.GetNorthing();
