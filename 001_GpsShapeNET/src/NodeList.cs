@@ -232,7 +232,7 @@ namespace GpsShapeNET
 			/// the gt_node deletes node at close time
 			n.@object =  node;
 			n.next = null;
-			n.priority = (!use_priority ? 0 : (int)priority);
+			n.priority = (!use_priority ? 0 : priority);
 
 			if(use_priority)
 			{
