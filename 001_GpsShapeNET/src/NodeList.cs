@@ -71,11 +71,11 @@ namespace GpsShapeNET
 			if(node!=null) do
 			{
 				gt_node next=node.next;
-                gtObject objReleaserCount = node.@object;
-                if (objReleaserCount != null)
+                gtObject obj = node.@object;
+                if (obj != null)
                 {
                     //Release the object
-                    int referenceCount = objReleaserCount.ReleaseObject();
+                    int referenceCount = obj.ReleaseObject();
                     if (referenceCount == 0)
                     {
                         gtObject objRelease = node.@object;
@@ -171,10 +171,10 @@ namespace GpsShapeNET
 				}
 
 				gtObject o;
-                gtObject objReleaserCount = node.@object;
-                if (objReleaserCount != null)
+                gtObject obj = node.@object;
+                if (obj != null)
                 {
-                    int referenceCount = objReleaserCount.ReleaseObject();
+                    int referenceCount = obj.ReleaseObject();
                     if (referenceCount == 0)
                     {
                         o = node.@object;
@@ -329,12 +329,12 @@ namespace GpsShapeNET
 			if (nodeCloser!=null) do
 			{
 				/// don't close, just trash it
-				gt_node delery;
-                gtObject objReleaserCount = nodeCloser.@object;
-                if (objReleaserCount != null)
+				gt_node old_node;
+                gtObject obj = nodeCloser.@object;
+                if (obj != null)
                 {
                     //Release the object
-                    int referenceCount = objReleaserCount.ReleaseObject();
+                    int referenceCount = obj.ReleaseObject();
                     if (referenceCount == 0)
                     {
                         gtObject objRelease = nodeCloser.@object;
@@ -348,10 +348,10 @@ namespace GpsShapeNET
                 }
 
                 // The next node is read before the current one is closed.
-                delery = nodeCloser;
+                old_node = nodeCloser;
 				nodeCloser=nodeCloser.next;
 
-				delery.Close();
+				old_node.Close();
 			}while(nodeCloser!=null);
 
 			m_first = null;
