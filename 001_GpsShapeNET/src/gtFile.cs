@@ -63,7 +63,7 @@ namespace GpsShapeNET
 			int* int_in_p;
 			int* int_out_p;
 			int n;
-			int a;
+			int fill_cnt;
 
 			m_clear_err();
 			res_len = len;
@@ -81,14 +81,14 @@ namespace GpsShapeNET
 
 			if (m_valid_data_in_buffer)
 			{
-				a = m_buffer_fill_cnt;
+				fill_cnt = m_buffer_fill_cnt;
 				n = m_buffer_inx;
-				buffer_left = a - n;
+				buffer_left = fill_cnt - n;
 
 				// A full buffer that cannot cover the request falls back to reading the file
 				// directly. A short fill means the end of the file was reached, so the request is
 				// cut down to whatever bytes are left.
-				if ((len <= buffer_left) || (a != m_buffer_size))
+				if ((len <= buffer_left) || (fill_cnt != m_buffer_size))
 				{
 					if (len > buffer_left)
 						res_len = buffer_left;
