@@ -21,7 +21,7 @@ namespace GpsShapeNET
         /// </summary>
         public gtDBManager(int record_size, int first_chunk_size, int second_chunk_size, int chunk_size)
         {
-            bool error = false;
+            bool constructed = false;
 
             try
             {
@@ -42,12 +42,12 @@ namespace GpsShapeNET
                 m_iLastIndex = 0;
                 m_pActiveChunk = null;
 
-                error = true;
+                constructed = true;
 
             }
             finally
             {
-                if (!error)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -59,7 +59,7 @@ namespace GpsShapeNET
         /// </summary>
         public gtDBManager(int record_size, int chunk_size)
         {
-            bool error = false;
+            bool constructed = false;
 
             try
             {
@@ -79,12 +79,12 @@ namespace GpsShapeNET
                 m_iLastIndex = 0;
                 m_pActiveChunk = null;
 
-                error = true;
+                constructed = true;
 
             }
             finally
             {
-                if (!error)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -251,7 +251,7 @@ namespace GpsShapeNET
             int iCounter;
             bool bOk = false;
             gtDBChunk pChunk;
-            int x;
+            int iNextStartIndex;
             int offset;
             int chunkUsedRecord = 0;
 
@@ -338,8 +338,8 @@ namespace GpsShapeNET
 
                     if (index <= iEndIndex)
                     {
-                        x = iEndIndex - chunkUsedRecord + 1;
-                        offset = index - x;
+                        iNextStartIndex = iEndIndex - chunkUsedRecord + 1;
+                        offset = index - iNextStartIndex;
 
                         m_iActiveRecordIndex = offset;
                         SetActiveChunk(m_iActiveChunkIndex + 1, pChunk, offset);
