@@ -331,7 +331,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         if (m_grid_dirty)
@@ -358,7 +358,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -375,7 +375,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -392,7 +392,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         // Grid index 0 has no zone to refresh, so the recalculation is skipped.
@@ -414,7 +414,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((void*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         m_fresh = false;
@@ -439,7 +439,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         if (pos == null)
@@ -499,7 +499,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         if (pos == null)
@@ -547,7 +547,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         if ((pos == null) || (pos.GetGrid() == 0))
@@ -593,7 +593,7 @@ internal partial class gtPosition : gtObject
         m_err_num = 0;
         if (m_err_desc != null)
         {
-            Module1.delete((sbyte*)m_err_desc);
+            Module1.delete(m_err_desc);
             m_err_desc = null;
         }
         if (pos == null)
