@@ -30,7 +30,7 @@ internal partial class gtDatumCalc : gtObject
     /// </summary>
     public gtDatumCalc()
     {
-        bool local_bool = false;
+        bool constructed = false;
         try
         {
             altitude = 0.0D;
@@ -50,13 +50,13 @@ internal partial class gtDatumCalc : gtObject
 
             m_custom_datum = null;
             m_custom_grid = null;
-            local_bool = true;
+            constructed = true;
 
             return;
         }
         finally
         {
-            if (!local_bool) {
+            if (!constructed) {
                 Destroy();
             }
         }

@@ -25,7 +25,7 @@ internal partial class gtPosition : gtObject
     /// </summary>
     public gtPosition(double lat, double lon, double alt_sea_level, double alt_elipsoid, short datum_inx)
     {
-        bool local_bool = false;
+        bool constructed = false;
         try
         {
             m_init();
@@ -49,13 +49,13 @@ internal partial class gtPosition : gtObject
 
             m_set_lat_dms();
             m_set_long_dms();
-            local_bool = true;
+            constructed = true;
 
             return;
         }
         finally
         {
-            if (!local_bool) {
+            if (!constructed) {
                 Destroy();
             }
         }
@@ -67,7 +67,7 @@ internal partial class gtPosition : gtObject
     /// </summary>
     public gtPosition(gtString lat, gtString lon, gtString hemi_lat, gtString hemi_lon, gtString alt_sea_level, gtString alt_elipsoid, short datum_inx)
     {
-        bool local_bool = false;
+        bool constructed = false;
         try
         {
             m_init();
@@ -111,12 +111,12 @@ internal partial class gtPosition : gtObject
                 // not the parsed value alone.
                 datum_calc.altitude = (alt_value + m_alt_sea_level);
             }
-            local_bool = true;
+            constructed = true;
             return;
         }
         finally
         {
-            if (!local_bool) {
+            if (!constructed) {
                 Destroy();
             }
         }
@@ -128,18 +128,18 @@ internal partial class gtPosition : gtObject
     /// </summary>
     public gtPosition([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool license_ok)
     {
-        bool local_bool = false;
+        bool constructed = false;
         try
         {
             m_init();
             m_pDatumCalc = new gtDatumCalc();
             m_license_valid = license_ok;
-            local_bool = true;
+            constructed = true;
             return;
         }
         finally
         {
-            if (!local_bool) {
+            if (!constructed) {
                 Destroy();
             }
         }
