@@ -84,33 +84,33 @@ internal partial class gtDatumCalc : gtObject
         m_zone_str = null;
         m_last_zone_num = -1;
 
-        gtCustomGrid local_custom_grid1;
-        gtCustomGrid local_custom_grid2 = p_datum_calc.m_custom_grid;
-        if (local_custom_grid2 != null)
+        gtCustomGrid new_custom_grid;
+        gtCustomGrid src_custom_grid = p_datum_calc.m_custom_grid;
+        if (src_custom_grid != null)
         {
-            local_custom_grid1 = new gtCustomGrid(local_custom_grid2);
+            new_custom_grid = new gtCustomGrid(src_custom_grid);
         }
         else
         {
-            local_custom_grid1 = null;
+            new_custom_grid = null;
         }
         if ((m_custom_grid != null) && (m_custom_grid.ReleaseObject() == 0))
             m_custom_grid.Destroy();
-        m_custom_grid = local_custom_grid1;
+        m_custom_grid = new_custom_grid;
 
-        gtCustomDatum local_custom_datum1;
-        gtCustomDatum local_custom_datum2 = p_datum_calc.m_custom_datum;
-        if (local_custom_datum2 != null)
+        gtCustomDatum new_custom_datum;
+        gtCustomDatum src_custom_datum = p_datum_calc.m_custom_datum;
+        if (src_custom_datum != null)
         {
-            local_custom_datum1 = new gtCustomDatum(local_custom_datum2);
+            new_custom_datum = new gtCustomDatum(src_custom_datum);
         }
         else
         {
-            local_custom_datum1 = null;
+            new_custom_datum = null;
         }
         if ((m_custom_datum != null) && (m_custom_datum.ReleaseObject() == 0))
             m_custom_datum.Destroy();
-        m_custom_datum = local_custom_datum1;
+        m_custom_datum = new_custom_datum;
     }
 
     /// <summary>

@@ -46,10 +46,10 @@ internal partial class gtPosition
         m_clear_err();
         m_recalc_lonlat();
         m_fresh = false;
-        var local = m_angle_string(m_pDatumCalc.latitude, frm, m_lat_degrees, m_lat_minutes, m_lat_seconds, "N", "S");
+        var text = m_angle_string(m_pDatumCalc.latitude, frm, m_lat_degrees, m_lat_minutes, m_lat_seconds, "N", "S");
         ExitLock();
 
-        return local;
+        return text;
     }
 
     public gtString GetLongitudeString(short frm)
@@ -58,10 +58,10 @@ internal partial class gtPosition
         m_clear_err();
         m_recalc_lonlat();
         m_fresh = false;
-        var local = m_angle_string(m_pDatumCalc.longitude, frm, m_long_degrees, m_long_minutes, m_long_seconds, "E", "W");
+        var text = m_angle_string(m_pDatumCalc.longitude, frm, m_long_degrees, m_long_minutes, m_long_seconds, "E", "W");
         ExitLock();
 
-        return local;
+        return text;
     }
 
     /// <summary>

@@ -402,10 +402,10 @@ internal partial class gtPosition : gtObject
             m_recalc_grid();
             m_fresh = false;
         }
-        var local = m_pDatumCalc.GetZoneStr();
+        var zone_str = m_pDatumCalc.GetZoneStr();
         ExitLock();
 
-        return local;
+        return zone_str;
     }
 
     public unsafe short GetGrid()
@@ -508,24 +508,24 @@ internal partial class gtPosition : gtObject
             return false;
         }
         bool same_datum = false;
-        gtCustomDatum local_custom_datum2;
-        gtCustomDatum local_custom_datum1;
+        gtCustomDatum pos_custom_datum;
+        gtCustomDatum local_custom_datum;
         // Custom datums (28) are compared by content. For this, each position's lock is taken
         // briefly while reading its custom datum.
         if ((m_pDatumCalc.datumInx == 28) && (pos.GetDatum() == 28))
         {
             pos.EnterLock();
-            local_custom_datum2 = pos.m_pDatumCalc.GetCustomDatum();
+            pos_custom_datum = pos.m_pDatumCalc.GetCustomDatum();
             pos.ExitLock();
             EnterLock();
-            local_custom_datum1 = m_pDatumCalc.GetCustomDatum();
+            local_custom_datum = m_pDatumCalc.GetCustomDatum();
             ExitLock();
-            same_datum = local_custom_datum1.Compare( local_custom_datum2);
-            if ((local_custom_datum2 != null) && (local_custom_datum2.ReleaseObject() == 0)) {
-                local_custom_datum2.Destroy();
+            same_datum = local_custom_datum.Compare(pos_custom_datum);
+            if ((pos_custom_datum != null) && (pos_custom_datum.ReleaseObject() == 0)) {
+                pos_custom_datum.Destroy();
             }
-            if ((local_custom_datum1 != null) && (local_custom_datum1.ReleaseObject() == 0)) {
-                local_custom_datum1.Destroy();
+            if ((local_custom_datum != null) && (local_custom_datum.ReleaseObject() == 0)) {
+                local_custom_datum.Destroy();
             }
         }
         else if (m_pDatumCalc.datumInx == pos.GetDatum())
@@ -626,19 +626,19 @@ internal partial class gtPosition : gtObject
     public gtCustomGrid GetCustomGrid()
     {
         EnterLock();
-        var local = m_pDatumCalc.GetCustomGrid();
+        var custom_grid = m_pDatumCalc.GetCustomGrid();
         ExitLock();
 
-        return local;
+        return custom_grid;
     }
 
     public gtCustomDatum GetCustomDatum()
     {
         EnterLock();
-        gtCustomDatum local = m_pDatumCalc.GetCustomDatum();
+        gtCustomDatum custom_datum = m_pDatumCalc.GetCustomDatum();
         ExitLock();
 
-        return local;
+        return custom_datum;
     }
 
     private void m_init()
