@@ -458,8 +458,7 @@ namespace GpsToolsNET
                 }
                 else
                 {
-                    DateTime b = new DateTime();
-                    result = b;
+                    result = new DateTime();
                 }
                 return result;
             }

@@ -123,9 +123,8 @@ internal partial class gtDatumCalc : gtObject
         if (m_custom_grid == null) {
             m_custom_grid = new gtCustomGrid();
         }
-        gtCustomGrid local_custom_grid = m_custom_grid;
-        if (local_custom_grid != null) {
-            local_custom_grid.AddReference();
+        if (m_custom_grid != null) {
+            m_custom_grid.AddReference();
         }
         return m_custom_grid;
     }
@@ -163,9 +162,8 @@ internal partial class gtDatumCalc : gtObject
         if (m_custom_datum == null) {
             m_custom_datum = new gtCustomDatum();
         }
-        gtCustomDatum local_custom_datum = m_custom_datum;
-        if (local_custom_datum != null) {
-            local_custom_datum.AddReference();
+        if (m_custom_datum != null) {
+            m_custom_datum.AddReference();
         }
         return m_custom_datum;
     }
@@ -201,10 +199,9 @@ internal partial class gtDatumCalc : gtObject
     private double m_lambert_t(double lat, double e)
     {
         double tan_half = Math.Tan(((90.0D * Math.PI / 180.0D) - lat) * 0.5D);
-        double sin_lat1 = Math.Sin(lat);
-        double sin_lat2 = Math.Sin(lat);
+        double sin_lat = Math.Sin(lat);
 
-        return tan_half / Math.Pow((1.0D - sin_lat1 * e) / (sin_lat2 * e + 1.0D), e * 0.5D);
+        return tan_half / Math.Pow((1.0D - sin_lat * e) / (sin_lat * e + 1.0D), e * 0.5D);
     }
 
     /// <summary>

@@ -30,22 +30,19 @@ internal partial class gtPosition : gtObject
         {
             m_init();
 
-            gtDatumCalc datum_calc;
-            gtDatumCalc new_datum_calc = new gtDatumCalc();
-            m_pDatumCalc = new_datum_calc;
+            m_pDatumCalc = new gtDatumCalc();
 
             // m_fresh is cleared after m_init set it, so a position built from values is not
             // treated as fresh.
             m_fresh = false;
             m_license_valid = true;
 
-            new_datum_calc.datumInx = datum_inx;
-            datum_calc = m_pDatumCalc;
-            datum_calc.latitude = lat;
-            datum_calc.longitude = lon;
+            m_pDatumCalc.datumInx = datum_inx;
+            m_pDatumCalc.latitude = lat;
+            m_pDatumCalc.longitude = lon;
 
             m_alt_sea_level = alt_sea_level;
-            datum_calc.altitude = alt_elipsoid;
+            m_pDatumCalc.altitude = alt_elipsoid;
 
             m_set_lat_dms();
             m_set_long_dms();
@@ -72,28 +69,23 @@ internal partial class gtPosition : gtObject
         {
             m_init();
 
-            gtDatumCalc local_datum_calc = new gtDatumCalc();
-            m_pDatumCalc = local_datum_calc;
+            m_pDatumCalc = new gtDatumCalc();
             m_fresh = false;
             m_license_valid = true;
-            local_datum_calc.datumInx = datum_inx;
+            m_pDatumCalc.datumInx = datum_inx;
 
             gtNmeaSentence.ParseDDMM(lon, ref m_long_degrees, ref m_long_minutes, ref m_long_seconds);
             // Degrees plus minutes/60 plus seconds/3600, then converted to radians. For example,
             // 12 degrees 30 minutes gives 12.5 degrees, about 0.21817 rad.
-            double lon_rads = (m_long_minutes / 60.0D + m_long_degrees + m_long_seconds / 3600.0D) / 180.0D * Math.PI;
-            m_pDatumCalc.longitude = lon_rads;
+            m_pDatumCalc.longitude = (m_long_minutes / 60.0D + m_long_degrees + m_long_seconds / 3600.0D) / 180.0D * Math.PI;
             if ((hemi_lon != null) && (hemi_lon.GetChar(0) == 87)) { // 'W'
-                gtDatumCalc datum_calc = m_pDatumCalc;
-                datum_calc.longitude = (-datum_calc.longitude);
+                m_pDatumCalc.longitude = -m_pDatumCalc.longitude;
             }
 
             gtNmeaSentence.ParseDDMM(lat, ref m_lat_degrees, ref m_lat_minutes, ref m_lat_seconds);
-            double lat_rads = (m_lat_minutes / 60.0D + m_lat_degrees + m_lat_seconds / 3600.0D) / 180.0D * Math.PI;
-            m_pDatumCalc.latitude = lat_rads;
+            m_pDatumCalc.latitude = (m_lat_minutes / 60.0D + m_lat_degrees + m_lat_seconds / 3600.0D) / 180.0D * Math.PI;
             if ((hemi_lat != null) && (hemi_lat.GetChar(0) == 83)) { // 'S'
-                gtDatumCalc datum_calc = m_pDatumCalc;
-                datum_calc.latitude = (-datum_calc.latitude);
+                m_pDatumCalc.latitude = -m_pDatumCalc.latitude;
             }
 
             // Both altitudes default to 0 when their strings are null.
@@ -105,11 +97,9 @@ internal partial class gtPosition : gtObject
 
             if (alt_elipsoid != null)
             {
-                double alt_value = alt_elipsoid.ToDouble();
-                gtDatumCalc datum_calc = m_pDatumCalc;
                 // The stored ellipsoid altitude is the parsed value plus the sea-level altitude,
                 // not the parsed value alone.
-                datum_calc.altitude = (alt_value + m_alt_sea_level);
+                m_pDatumCalc.altitude = alt_elipsoid.ToDouble() + m_alt_sea_level;
             }
             constructed = true;
             return;
@@ -162,7 +152,7 @@ internal partial class gtPosition : gtObject
 
         gtPosition copy = new gtPosition(true);
 
-        copy.m_pDatumCalc.CopyData((m_pDatumCalc));
+        copy.m_pDatumCalc.CopyData(m_pDatumCalc);
         copy.m_alt_sea_level = m_alt_sea_level;
         copy.m_lat_degrees = m_lat_degrees;
         copy.m_lat_minutes = m_lat_minutes;

@@ -36,8 +36,7 @@ namespace GpsToolsNET {
             bool fail = true;
             try {
                 m_char_string = null;
-                int value = v;
-                m_pString = value.ToString();
+                m_pString = v.ToString();
                 fail = false;
             } finally {
                 if(fail) {
@@ -324,8 +323,7 @@ namespace GpsToolsNET {
                 int i;
                 int sz = (short)(m_pString.Length);
                 // One extra byte holds the zero terminator.
-                void* mem = Module1.@new((uint)(sz + 1));
-                m_char_string = (SByte*)mem;
+                m_char_string = (SByte*)Module1.@new((uint)(sz + 1));
                 m_char_string[sz] = 0;
                 i = 0;
                 if(i < sz) {
