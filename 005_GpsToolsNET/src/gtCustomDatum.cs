@@ -288,7 +288,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            return m_rot_x * 648000.0 / 3.141592653589793;
+            return m_rot_x * 648000.0 / Math.PI;
         }
         public unsafe double GetRotYSeconds() {
             m_err_num = 0;
@@ -299,7 +299,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            return m_rot_y * 648000.0 / 3.141592653589793;
+            return m_rot_y * 648000.0 / Math.PI;
         }
         public unsafe double GetRotZSeconds() {
             m_err_num = 0;
@@ -310,7 +310,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            return m_rot_z * 648000.0 / 3.141592653589793;
+            return m_rot_z * 648000.0 / Math.PI;
         }
         public unsafe void SetRotXSeconds(double v) {
             m_err_num = 0;
@@ -322,7 +322,7 @@ namespace GpsToolsNET {
                 }
             }
             // Stored in radians; 1 arc-second becomes about 4.8481e-6.
-            m_rot_x = v * 3.141592653589793 / 648000.0;
+            m_rot_x = v * Math.PI / 648000.0;
         }
         public unsafe void SetRotYSeconds(double v) {
             m_err_num = 0;
@@ -333,7 +333,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            m_rot_y = v * 3.141592653589793 / 648000.0;
+            m_rot_y = v * Math.PI / 648000.0;
         }
         public unsafe void SetRotZSeconds(double v) {
             m_err_num = 0;
@@ -344,7 +344,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            m_rot_z = v * 3.141592653589793 / 648000.0;
+            m_rot_z = v * Math.PI / 648000.0;
         }
         public unsafe double GetScaleFactor() {
             m_err_num = 0;

@@ -347,7 +347,7 @@ namespace GpsToolsNET {
                 }
             }
             // Degrees = radians * 180 / pi, so 0.5236 rad gives about 30.0.
-            return m_longitude_of_origin * 180.0 / 3.141592653589793;
+            return m_longitude_of_origin * 180.0 / Math.PI;
         }
         public unsafe double GetLatitudeOfOriginDecDeg() {
             m_err_num = 0;
@@ -358,7 +358,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            return m_latitude_of_origin * 180.0 / 3.141592653589793;
+            return m_latitude_of_origin * 180.0 / Math.PI;
         }
         public unsafe void SetLongitudeOfOriginDecDeg(double v) {
             m_err_num = 0;
@@ -370,7 +370,7 @@ namespace GpsToolsNET {
                 }
             }
             // 30 degrees is stored as about 0.5236 radians.
-            m_longitude_of_origin = v * 3.141592653589793 / 180.0;
+            m_longitude_of_origin = v * Math.PI / 180.0;
         }
         public unsafe void SetLatitudeOfOriginDecDeg(double v) {
             m_err_num = 0;
@@ -381,7 +381,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            m_latitude_of_origin = v * 3.141592653589793 / 180.0;
+            m_latitude_of_origin = v * Math.PI / 180.0;
         }
         public unsafe double GetLatitudeSP1DecDeg() {
             m_err_num = 0;
@@ -392,7 +392,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            return m_latitude_sp1 * 180.0 / 3.141592653589793;
+            return m_latitude_sp1 * 180.0 / Math.PI;
         }
         public unsafe double GetLatitudeSP2DecDeg() {
             m_err_num = 0;
@@ -403,7 +403,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            return m_latitude_sp2 * 180.0 / 3.141592653589793;
+            return m_latitude_sp2 * 180.0 / Math.PI;
         }
         /// <summary>
         /// The standard parallels are stored in radians like the origin; the degree setters only
@@ -418,7 +418,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            m_latitude_sp1 = v * 3.141592653589793 / 180.0;
+            m_latitude_sp1 = v * Math.PI / 180.0;
         }
         public unsafe void SetLatitudeSP2DecDeg(double v) {
             m_err_num = 0;
@@ -429,7 +429,7 @@ namespace GpsToolsNET {
                     m_err_desc = null;
                 }
             }
-            m_latitude_sp2 = v * 3.141592653589793 / 180.0;
+            m_latitude_sp2 = v * Math.PI / 180.0;
         }
         public unsafe double GetScaleFactor() {
             m_err_num = 0;
