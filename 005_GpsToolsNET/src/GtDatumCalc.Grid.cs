@@ -534,7 +534,7 @@ internal partial class gtDatumCalc
             m_calc_err(1, "No grid selected");
             return false;
         }
-        if (gridInx == 52)
+        if (gridInx == (short)Grid.CUSTOM_GRID)
         {
             if (m_custom_grid == null)
             {
@@ -542,7 +542,7 @@ internal partial class gtDatumCalc
                 return false;
             }
             m_from_custom_grid(m_custom_grid, grid);
-            if (grid->datum_inx == 28) {
+            if (grid->datum_inx == (short)Datum.CUSTOM_DATUM) {
                 grid_custom_datum = m_custom_grid.GetCustomDatum();
             }
         }
@@ -577,7 +577,7 @@ internal partial class gtDatumCalc
 
     private int m_spcs_row(int zone)
     {
-        double[,] table = (gridInx == 30) ? m_spcs27 : m_spcs83;
+        double[,] table = (gridInx == (short)Grid.SPCS_27) ? m_spcs27 : m_spcs83;
         for (int row = 0; row < table.GetLength(0); row++)
         {
             if (table[row, 0] == zone) {
@@ -630,12 +630,12 @@ internal partial class gtDatumCalc
         }
         if (algorithm == m_ALG_UTM)
         {
-            grid->algorithm = 3;
+            grid->algorithm = (short)Algorithm.TRANSVERSE_MERCATOR;
             grid->ll_inx4 = (zone * 6 - 183) * Math.PI / 180.0D;
         }
         else if (algorithm == m_ALG_GK_ZONES)
         {
-            grid->algorithm = 1;
+            grid->algorithm = (short)Algorithm.GAUSS;
             grid->ll_inx4 = zone * 3 * Math.PI / 180.0D;
             grid->falseEasting += zone * 1000000.0D;
         }
@@ -647,7 +647,7 @@ internal partial class gtDatumCalc
                 m_calc_err(2, "No zone set for this grid");
                 return false;
             }
-            m_row_to_grid((gridInx == 30) ? m_spcs27 : m_spcs83, row, 1, grid);
+            m_row_to_grid((gridInx == (short)Grid.SPCS_27) ? m_spcs27 : m_spcs83, row, 1, grid);
         }
         zoneNum = (short)zone;
         return true;
@@ -708,7 +708,7 @@ internal partial class gtDatumCalc
     /// </summary>
     private unsafe bool m_datum_params(short inx, gtCustomDatum custom_datum, gtEllipsoid* ellipsoid, gtDatum* datum)
     {
-        if (inx == 28)
+        if (inx == (short)Datum.CUSTOM_DATUM)
         {
             if ((custom_datum == null) || (custom_datum.GetSemiMajorAxis() <= 0.0D) || (custom_datum.GetE2() >= 1.0D))
             {
@@ -743,7 +743,7 @@ internal partial class gtDatumCalc
     /// </summary>
     private unsafe bool m_shift(short from_inx, gtCustomDatum from_custom, short to_inx, gtCustomDatum to_custom, ref double lat, ref double lon, ref double h)
     {
-        if ((from_inx == to_inx) && ((from_inx != 28) || (from_custom == to_custom))) {
+        if ((from_inx == to_inx) && ((from_inx != (short)Datum.CUSTOM_DATUM) || (from_custom == to_custom))) {
             return true;
         }
         gtEllipsoid from_ellipsoid, to_ellipsoid;
@@ -828,17 +828,17 @@ internal partial class gtDatumCalc
         double dlon = m_wrap(lon - grid->ll_inx4);
         switch (grid->algorithm)
         {
-            case 1:
+            case (short)Algorithm.GAUSS:
                 m_gauss(grid, ellipsoid, true, ref lat, ref dlon, ref e, ref n);
                 break;
-            case 2:
+            case (short)Algorithm.OBLIQUE_MERCATOR:
                 m_oblique_mercator(grid, ellipsoid, true, ref lat, ref dlon, ref e, ref n);
                 break;
-            case 5:
-            case 7:
+            case (short)Algorithm.LAMBERT_2SP:
+            case (short)Algorithm.LAMBERT_1SP:
                 m_lambert(grid, ellipsoid, true, ref lat, ref dlon, ref e, ref n);
                 break;
-            case 8:
+            case (short)Algorithm.STEREOGRAPHIC:
                 m_stereographic(grid, ellipsoid, true, ref lat, ref dlon, ref e, ref n);
                 break;
             case m_ALG_NZMG:
@@ -855,17 +855,17 @@ internal partial class gtDatumCalc
         double dlon = 0.0D;
         switch (grid->algorithm)
         {
-            case 1:
+            case (short)Algorithm.GAUSS:
                 m_gauss(grid, ellipsoid, false, ref lat, ref dlon, ref e, ref n);
                 break;
-            case 2:
+            case (short)Algorithm.OBLIQUE_MERCATOR:
                 m_oblique_mercator(grid, ellipsoid, false, ref lat, ref dlon, ref e, ref n);
                 break;
-            case 5:
-            case 7:
+            case (short)Algorithm.LAMBERT_2SP:
+            case (short)Algorithm.LAMBERT_1SP:
                 m_lambert(grid, ellipsoid, false, ref lat, ref dlon, ref e, ref n);
                 break;
-            case 8:
+            case (short)Algorithm.STEREOGRAPHIC:
                 m_stereographic(grid, ellipsoid, false, ref lat, ref dlon, ref e, ref n);
                 break;
             case m_ALG_NZMG:
@@ -1005,7 +1005,7 @@ internal partial class gtDatumCalc
         double a = ellipsoid->a;
         double e2 = ellipsoid->e2;
         double ecc = Math.Sqrt(e2);
-        bool one_sp = (grid->algorithm == 7);
+        bool one_sp = (grid->algorithm == (short)Algorithm.LAMBERT_1SP);
         double sp1 = one_sp ? grid->ll_inx3 : grid->ll_inx1;
         double sp2 = one_sp ? grid->ll_inx3 : grid->ll_inx2;
         double k0 = one_sp ? grid->ll_inx5 : 1.0D;

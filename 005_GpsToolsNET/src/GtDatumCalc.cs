@@ -150,7 +150,7 @@ internal partial class gtDatumCalc : gtObject
         m_custom_grid = v;
         // Setting a custom grid always switches the grid index to 52, the index the position code
         // treats as custom; passing null still sets 52.
-        gridInx = 52;
+        gridInx = (short)Grid.CUSTOM_GRID;
     }
 
     /// <summary>
@@ -189,7 +189,7 @@ internal partial class gtDatumCalc : gtObject
         m_custom_datum = v;
         // Setting a custom datum always sets datum index 28, the index the position code treats as
         // custom, even when v is null.
-        datumInx = 28;
+        datumInx = (short)Datum.CUSTOM_DATUM;
     }
 
     /// <summary>

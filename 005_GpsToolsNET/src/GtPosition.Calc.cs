@@ -152,7 +152,7 @@ internal partial class gtPosition
             ExitLock();
             return;
         }
-        m_convert_datum(28, v);
+        m_convert_datum((short)Datum.CUSTOM_DATUM, v);
     }
 
     /// <summary>

@@ -444,7 +444,7 @@ internal partial class gtPosition : gtObject
             // Custom grids (52) match by comparing their contents. Other grids match when the
             // index and the zone number parsed from the other position's zone string both agree.
             // Grid 0 never matches.
-            if ((grid_inx == 52) && (pos.GetGrid() == 52))
+            if ((grid_inx == (short)Grid.CUSTOM_GRID) && (pos.GetGrid() == (short)Grid.CUSTOM_GRID))
             {
                 gtCustomGrid pos_custom_grid = pos.GetCustomGrid();
                 gtCustomGrid local_custom_grid = GetCustomGrid();
@@ -502,7 +502,7 @@ internal partial class gtPosition : gtObject
         gtCustomDatum local_custom_datum;
         // Custom datums (28) are compared by content. For this, each position's lock is taken
         // briefly while reading its custom datum.
-        if ((m_pDatumCalc.datumInx == 28) && (pos.GetDatum() == 28))
+        if ((m_pDatumCalc.datumInx == (short)Datum.CUSTOM_DATUM) && (pos.GetDatum() == (short)Datum.CUSTOM_DATUM))
         {
             pos.EnterLock();
             pos_custom_datum = pos.m_pDatumCalc.GetCustomDatum();
@@ -546,7 +546,7 @@ internal partial class gtPosition : gtObject
         }
         else
         {
-            if (pos.GetGrid() == 52)
+            if (pos.GetGrid() == (short)Grid.CUSTOM_GRID)
             {
                 pos.EnterLock();
                 var local_custom_grid = pos.m_pDatumCalc.GetCustomGrid();
@@ -592,7 +592,7 @@ internal partial class gtPosition : gtObject
         }
         else
         {
-            if (pos.GetDatum() == 28)
+            if (pos.GetDatum() == (short)Datum.CUSTOM_DATUM)
             {
                 pos.EnterLock();
                 var local_custom_datum = pos.m_pDatumCalc.GetCustomDatum();

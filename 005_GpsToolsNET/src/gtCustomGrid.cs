@@ -25,9 +25,9 @@ namespace GpsToolsNET {
             try {
                 // Index 28 marks the grid as using m_custom_datum; any other index names a
                 // built-in datum and the custom one is ignored in Compare.
-                m_datum_inx = 28;
+                m_datum_inx = (short)Datum.CUSTOM_DATUM;
                 m_custom_datum = new gtCustomDatum();
-                m_algorithm = 3;
+                m_algorithm = (int)Algorithm.TRANSVERSE_MERCATOR;
                 m_false_easting = 0.0;
                 m_false_northing = 0.0;
                 m_longitude_of_origin = 0.0;
@@ -92,7 +92,7 @@ namespace GpsToolsNET {
                 && (m_latitude_sp2 == v.m_latitude_sp2)) {
                 // With index 28 the datums are compared by value; v's index is not checked in this
                 // case.
-                if(m_datum_inx == 28) {
+                if(m_datum_inx == (short)Datum.CUSTOM_DATUM) {
                     if(m_custom_datum != null) {
                         // GetCustomDatum added a reference, so it is released here and destroyed
                         // if that was the last.
@@ -181,7 +181,7 @@ namespace GpsToolsNET {
             }
             m_custom_datum = v;
             // Any custom datum, null included, switches the grid to index 28.
-            m_datum_inx = 28;
+            m_datum_inx = (short)Datum.CUSTOM_DATUM;
         }
         public unsafe int GetAlgorithm() {
             m_err_num = 0;
