@@ -13,9 +13,9 @@ namespace GpsToolsNET
         /// gtPosition surface from that call.
         /// </summary>
         private gtPosition m_gtPosition;
-        internal Position(gtPosition a)
+        internal Position(gtPosition position)
         {
-            m_gtPosition = a;
+            m_gtPosition = position;
         }
         /// <summary>
         /// Deep copy: the new Position owns its own gtPosition, and later changes to objPosition do
@@ -33,45 +33,45 @@ namespace GpsToolsNET
         }
         public void LatitudeDMS(out short Degrees, out short Minutes, out double Seconds, out string Hemisphere)
         {
-            gtString a = null;
+            gtString hemi = null;
             Degrees = 0;
             Minutes = 0;
             Seconds = 0;
-            m_gtPosition.GetLatitudeDMS(ref Degrees, ref Minutes, ref Seconds, ref a);
+            m_gtPosition.GetLatitudeDMS(ref Degrees, ref Minutes, ref Seconds, ref hemi);
             // The hemisphere comes back as a gtString filled in by reference.
-            Hemisphere = a.NETGetString();
+            Hemisphere = hemi.NETGetString();
             m_check_error();
         }
         public void LongitudeDMS(out short Degrees, out short Minutes, out double Seconds, out string Hemisphere)
         {
-            gtString a = null;
+            gtString hemi = null;
             Degrees = 0;
             Minutes = 0;
             Seconds = 0;
-            m_gtPosition.GetLongitudeDMS(ref Degrees, ref Minutes, ref Seconds, ref a);
-            Hemisphere = a.NETGetString();
+            m_gtPosition.GetLongitudeDMS(ref Degrees, ref Minutes, ref Seconds, ref hemi);
+            Hemisphere = hemi.NETGetString();
             m_check_error();
         }
         public string LatitudeString(short frm)
         {
-            gtString a;
-            a = m_gtPosition.GetLatitudeString(frm);
+            gtString text;
+            text = m_gtPosition.GetLatitudeString(frm);
             m_check_error();
-            return a.NETGetString();
+            return text.NETGetString();
         }
         public string LongitudeString(short frm)
         {
-            gtString a;
-            a = m_gtPosition.GetLongitudeString(frm);
+            gtString text;
+            text = m_gtPosition.GetLongitudeString(frm);
             m_check_error();
-            return a.NETGetString();
+            return text.NETGetString();
         }
         public double Altitude(short frm)
         {
-            double a;
-            a = m_gtPosition.GetAltitude(frm);
+            double altitude;
+            altitude = m_gtPosition.GetAltitude(frm);
             m_check_error();
-            return a;
+            return altitude;
         }
         public void SetLatitudeDMS(double Degrees, double Minutes, double Seconds, string Hemisphere)
         {
@@ -92,10 +92,10 @@ namespace GpsToolsNET
         {
             get
             {
-                double a;
-                a = m_gtPosition.GetLatitudeRads();
+                double latitude;
+                latitude = m_gtPosition.GetLatitudeRads();
                 m_check_error();
-                return a;
+                return latitude;
             }
             set
             {
@@ -107,10 +107,10 @@ namespace GpsToolsNET
         {
             get
             {
-                double a;
-                a = m_gtPosition.GetLongitudeRads();
+                double longitude;
+                longitude = m_gtPosition.GetLongitudeRads();
                 m_check_error();
-                return a;
+                return longitude;
             }
             set
             {
@@ -122,10 +122,10 @@ namespace GpsToolsNET
         {
             get
             {
-                double a;
-                a = m_gtPosition.GetNorthing();
+                double northing;
+                northing = m_gtPosition.GetNorthing();
                 m_check_error();
-                return a;
+                return northing;
             }
             set
             {
@@ -137,10 +137,10 @@ namespace GpsToolsNET
         {
             get
             {
-                double a;
-                a = m_gtPosition.GetEasting();
+                double easting;
+                easting = m_gtPosition.GetEasting();
                 m_check_error();
-                return a;
+                return easting;
             }
             set
             {
@@ -152,15 +152,15 @@ namespace GpsToolsNET
         {
             get
             {
-                gtString a;
-                a = m_gtPosition.GetZoneStr();
+                gtString zone;
+                zone = m_gtPosition.GetZoneStr();
                 m_check_error();
-                return a.NETGetString();
+                return zone.NETGetString();
             }
             set
             {
-                gtString a = new gtString(value);
-                m_gtPosition.SetZoneStr(a);
+                gtString zone = new gtString(value);
+                m_gtPosition.SetZoneStr(zone);
                 m_check_error();
             }
         }
@@ -168,10 +168,10 @@ namespace GpsToolsNET
         {
             get
             {
-                short a;
-                a = m_gtPosition.GetDatum();
+                short datum_inx;
+                datum_inx = m_gtPosition.GetDatum();
                 m_check_error();
-                return (Datum)a;
+                return (Datum)datum_inx;
             }
             set
             {
@@ -183,10 +183,10 @@ namespace GpsToolsNET
         {
             get
             {
-                short a;
-                a = m_gtPosition.GetGrid();
+                short grid_inx;
+                grid_inx = m_gtPosition.GetGrid();
                 m_check_error();
-                return (Grid)a;
+                return (Grid)grid_inx;
             }
             set
             {
@@ -198,11 +198,11 @@ namespace GpsToolsNET
         {
             get
             {
-                double a;
+                double latitude;
                 // Converts radians to degrees, e.g. 1 rad * 180 / pi = 57.2958.
-                a = m_gtPosition.GetLatitudeRads() * 180.0 / Math.PI;
+                latitude = m_gtPosition.GetLatitudeRads() * 180.0 / Math.PI;
                 m_check_error();
-                return a;
+                return latitude;
             }
             set
             {
@@ -216,10 +216,10 @@ namespace GpsToolsNET
         {
             get
             {
-                double a;
-                a = m_gtPosition.GetLongitudeRads() * 180.0 / Math.PI;
+                double longitude;
+                longitude = m_gtPosition.GetLongitudeRads() * 180.0 / Math.PI;
                 m_check_error();
-                return a;
+                return longitude;
             }
             set
             {
@@ -229,83 +229,83 @@ namespace GpsToolsNET
         }
         public Position Copy()
         {
-            gtPosition a;
-            a = m_gtPosition.Copy();
+            gtPosition copy;
+            copy = m_gtPosition.Copy();
             m_check_error();
-            Position b;
-            if (a != null)
+            Position result;
+            if (copy != null)
             {
-                b = new Position(a);
+                result = new Position(copy);
             }
             else
             {
-                b = null;
+                result = null;
             }
-            return b;
+            return result;
         }
         public double Distance(Position Position2, DistanceMethod Method)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            double b;
-            b = m_gtPosition.Distance(a, (int)Method);
+            double distance;
+            distance = m_gtPosition.Distance(other, (int)Method);
             m_check_error();
-            return b;
+            return distance;
         }
         public double Distance(Position Position2, int Method)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            double b;
-            b = m_gtPosition.Distance(a, Method);
+            double distance;
+            distance = m_gtPosition.Distance(other, Method);
             m_check_error();
-            return b;
+            return distance;
         }
         public double Bearing(Position Position2, int Method)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            double b;
-            b = m_gtPosition.BearingDeg(a, Method);
+            double bearing;
+            bearing = m_gtPosition.BearingDeg(other, Method);
             m_check_error();
-            return b;
+            return bearing;
         }
         public double Bearing(Position Position2, DistanceMethod Method)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            double b;
-            b = m_gtPosition.BearingDeg(a, (int)Method);
+            double bearing;
+            bearing = m_gtPosition.BearingDeg(other, (int)Method);
             m_check_error();
-            return b;
+            return bearing;
         }
         public void Move(double Distance, double Bearing, DistanceMethod Method)
         {
@@ -321,89 +321,89 @@ namespace GpsToolsNET
         {
             get
             {
-                int a;
+                int count;
                 {
-                    a = m_gtPosition.GetModifiedCount();
+                    count = m_gtPosition.GetModifiedCount();
                 }
-                return a;
+                return count;
             }
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSameGrid(Position Position2)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            bool b;
-            b = m_gtPosition.IsSameGrid(a);
+            bool same_grid;
+            same_grid = m_gtPosition.IsSameGrid(other);
             m_check_error();
-            return b;
+            return same_grid;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSameDatum(Position Position2)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            bool b;
-            b = m_gtPosition.IsSameDatum(a);
+            bool same_datum;
+            same_datum = m_gtPosition.IsSameDatum(other);
             m_check_error();
-            return b;
+            return same_datum;
         }
         public void MakeSameGrid(Position Position2)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            m_gtPosition.MakeSameGrid(a);
+            m_gtPosition.MakeSameGrid(other);
             m_check_error();
         }
         public void MakeSameDatum(Position Position2)
         {
-            gtPosition a;
+            gtPosition other;
             if (Position2 != null)
             {
-                a = Position2.m_gtPosition;
+                other = Position2.m_gtPosition;
             }
             else
             {
-                a = null;
+                other = null;
             }
-            m_gtPosition.MakeSameDatum(a);
+            m_gtPosition.MakeSameDatum(other);
             m_check_error();
         }
         public CustomDatum CustomDatum
         {
             set
             {
-                gtCustomDatum a;
+                gtCustomDatum custom_datum;
                 if (value != null)
                 {
-                    a = value.GetGtCustomDatum();
+                    custom_datum = value.GetGtCustomDatum();
                 }
                 else
                 {
-                    a = null;
+                    custom_datum = null;
                 }
-                m_gtPosition.SetCustomDatum(a);
+                m_gtPosition.SetCustomDatum(custom_datum);
                 m_check_error();
             }
         }
@@ -411,16 +411,16 @@ namespace GpsToolsNET
         {
             set
             {
-                gtCustomGrid a;
+                gtCustomGrid custom_grid;
                 if (value != null)
                 {
-                    a = value.GetGtCustomGrid();
+                    custom_grid = value.GetGtCustomGrid();
                 }
                 else
                 {
-                    a = null;
+                    custom_grid = null;
                 }
-                m_gtPosition.SetCustomGrid(a);
+                m_gtPosition.SetCustomGrid(custom_grid);
                 m_check_error();
             }
         }
@@ -437,10 +437,10 @@ namespace GpsToolsNET
         {
             get
             {
-                gtPosition a;
-                a = m_pGpsFix.GetPosition();
+                gtPosition position;
+                position = m_pGpsFix.GetPosition();
                 m_check_error();
-                return new Position(a);
+                return new Position(position);
             }
         }
         public DateTime UTC
@@ -448,13 +448,13 @@ namespace GpsToolsNET
             get
             {
                 DateTime result;
-                gtDateTime a;
-                a = m_pGpsFix.GetUTC();
+                gtDateTime utc;
+                utc = m_pGpsFix.GetUTC();
                 m_check_error();
                 // A fix without a time yields the default DateTime value rather than null.
-                if (a != null)
+                if (utc != null)
                 {
-                    result = a.GetDateTimeNET();
+                    result = utc.GetDateTimeNET();
                 }
                 else
                 {
@@ -473,9 +473,9 @@ namespace GpsToolsNET
                 return r;
             }
         }
-        internal GpsFix(gtGpsFix a)
+        internal GpsFix(gtGpsFix gps_fix)
         {
-            m_pGpsFix = a;
+            m_pGpsFix = gps_fix;
         }
     }
 
