@@ -23,8 +23,7 @@ namespace GpsToolsNET
         /// </summary>
         public Position(Position objPosition)
         {
-            gtPosition a = objPosition.m_gtPosition;
-            m_gtPosition = a.Copy();
+            m_gtPosition = objPosition.m_gtPosition.Copy();
         }
         public Position()
         {
