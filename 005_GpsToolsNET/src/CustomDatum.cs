@@ -8,9 +8,9 @@ namespace GpsToolsNET
         /// <summary>
         /// Wraps an existing internal datum, sharing it rather than copying.
         /// </summary>
-        internal CustomDatum(gtCustomDatum cx)
+        internal CustomDatum(gtCustomDatum custom_datum)
         {
-            m_pCustomDatum = cx;
+            m_pCustomDatum = custom_datum;
         }
 
         /// <summary>
@@ -29,10 +29,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetSemiMajorAxis();
+                var semi_major_axis = m_pCustomDatum.GetSemiMajorAxis();
                 m_check_error();
 
-                return local;
+                return semi_major_axis;
             }
             set
             {
@@ -45,10 +45,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetE2();
+                var e2 = m_pCustomDatum.GetE2();
                 m_check_error();
 
-                return local;
+                return e2;
             }
             set
             {
@@ -61,10 +61,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetDeltaX();
+                var delta_x = m_pCustomDatum.GetDeltaX();
                 m_check_error();
 
-                return local;
+                return delta_x;
             }
             set
             {
@@ -77,10 +77,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetDeltaY();
+                var delta_y = m_pCustomDatum.GetDeltaY();
                 m_check_error();
 
-                return local;
+                return delta_y;
             }
             set
             {
@@ -93,10 +93,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetDeltaZ();
+                var delta_z = m_pCustomDatum.GetDeltaZ();
                 m_check_error();
 
-                return local;
+                return delta_z;
             }
             set
             {
@@ -113,10 +113,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetRotXSeconds();
+                var rot_x = m_pCustomDatum.GetRotXSeconds();
                 m_check_error();
 
-                return local;
+                return rot_x;
             }
             set
             {
@@ -129,10 +129,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetRotYSeconds();
+                var rot_y = m_pCustomDatum.GetRotYSeconds();
                 m_check_error();
 
-                return local;
+                return rot_y;
             }
             set
             {
@@ -145,10 +145,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetRotZSeconds();
+                var rot_z = m_pCustomDatum.GetRotZSeconds();
                 m_check_error();
 
-                return local;
+                return rot_z;
             }
             set
             {
@@ -161,10 +161,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomDatum.GetScaleFactor();
+                var scale_factor = m_pCustomDatum.GetScaleFactor();
                 m_check_error();
 
-                return local;
+                return scale_factor;
             }
             set
             {

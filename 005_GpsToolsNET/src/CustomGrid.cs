@@ -8,9 +8,9 @@ namespace GpsToolsNET
         /// <summary>
         /// Wraps an existing internal grid, sharing it rather than copying.
         /// </summary>
-        internal CustomGrid(gtCustomGrid cx)
+        internal CustomGrid(gtCustomGrid custom_grid)
         {
-            m_pCustomGrid = cx;
+            m_pCustomGrid = custom_grid;
         }
 
         /// <summary>
@@ -29,10 +29,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = (Datum)m_pCustomGrid.GetDatumInx();
+                var datum = (Datum)m_pCustomGrid.GetDatumInx();
                 m_check_error();
 
-                return local;
+                return datum;
             }
             set
             {
@@ -49,10 +49,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = new CustomDatum(m_pCustomGrid.GetCustomDatum());
+                var custom_datum = new CustomDatum(m_pCustomGrid.GetCustomDatum());
                 m_check_error();
 
-                return local;
+                return custom_datum;
             }
             set
             {
@@ -65,10 +65,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = (Algorithm)m_pCustomGrid.GetAlgorithm();
+                var algorithm = (Algorithm)m_pCustomGrid.GetAlgorithm();
                 m_check_error();
 
-                return local;
+                return algorithm;
             }
             set
             {
@@ -81,10 +81,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetFalseEasting();
+                var false_easting = m_pCustomGrid.GetFalseEasting();
                 m_check_error();
 
-                return local;
+                return false_easting;
             }
             set
             {
@@ -97,10 +97,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetFalseNorthing();
+                var false_northing = m_pCustomGrid.GetFalseNorthing();
                 m_check_error();
 
-                return local;
+                return false_northing;
             }
             set
             {
@@ -113,10 +113,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetScaleFactor();
+                var scale_factor = m_pCustomGrid.GetScaleFactor();
                 m_check_error();
 
-                return local;
+                return scale_factor;
             }
             set
             {
@@ -132,10 +132,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetLatitudeOfOriginDecDeg();
+                var latitude_of_origin = m_pCustomGrid.GetLatitudeOfOriginDecDeg();
                 m_check_error();
 
-                return local;
+                return latitude_of_origin;
             }
             set
             {
@@ -148,10 +148,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetLongitudeOfOriginDecDeg();
+                var longitude_of_origin = m_pCustomGrid.GetLongitudeOfOriginDecDeg();
                 m_check_error();
 
-                return local;
+                return longitude_of_origin;
             }
             set
             {
@@ -164,10 +164,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetLatitudeSP1DecDeg();
+                var latitude_sp1 = m_pCustomGrid.GetLatitudeSP1DecDeg();
                 m_check_error();
 
-                return local;
+                return latitude_sp1;
             }
             set
             {
@@ -180,10 +180,10 @@ namespace GpsToolsNET
         {
             get
             {
-                var local = m_pCustomGrid.GetLatitudeSP2DecDeg();
+                var latitude_sp2 = m_pCustomGrid.GetLatitudeSP2DecDeg();
                 m_check_error();
 
-                return local;
+                return latitude_sp2;
             }
             set
             {
