@@ -132,7 +132,6 @@ namespace GpsToolsNET {
         /// reference and must release it.
         /// </summary>
         public unsafe gtCustomDatum GetCustomDatum() {
-            gtCustomDatum ret;
             m_err_num = 0;
             {
                 void* desc = m_err_desc;
@@ -144,9 +143,8 @@ namespace GpsToolsNET {
             if(m_custom_datum == null) {
                 m_custom_datum = new gtCustomDatum();
             }
-            ret = m_custom_datum;
-            if(ret != null) {
-                ret.AddReference();
+            if(m_custom_datum != null) {
+                m_custom_datum.AddReference();
             }
             return m_custom_datum;
         }
@@ -156,8 +154,6 @@ namespace GpsToolsNET {
         /// </summary>
         public unsafe void SetCustomDatum(gtCustomDatum v) {
             m_err_num = 0;
-            gtCustomDatum old;
-            gtCustomDatum current;
             {
                 void* desc = m_err_desc;
                 if(desc != null) {
@@ -169,12 +165,10 @@ namespace GpsToolsNET {
                 v.AddReference();
             }
             if(m_custom_datum != null) {
-                current = m_custom_datum;
                 // The old datum is destroyed only when this grid held the last reference.
-                if(current.ReleaseObject() == 0) {
-                    old = m_custom_datum;
-                    if(old != null) {
-                        old.Destroy();
+                if(m_custom_datum.ReleaseObject() == 0) {
+                    if(m_custom_datum != null) {
+                        m_custom_datum.Destroy();
                     }
                 }
                 m_custom_datum = null;

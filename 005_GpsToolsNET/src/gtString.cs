@@ -228,7 +228,6 @@ namespace GpsToolsNET {
         public int ToInt() {
             int Index;
             int len;
-            int inx;
             int ret = 0;
             // The length is cut to short, so text over 32767 characters is read as a shorter or
             // negative length.
@@ -249,8 +248,7 @@ namespace GpsToolsNET {
                             break;
                         }
                         // 48 is '0', so "37" steps 3 then 3*10+7.
-                        inx = it + ret * 10 - 48;
-                        ret = inx;
+                        ret = it + ret * 10 - 48;
                         Index = Index + 1;
                     } while(Index < len);
                 }
