@@ -108,9 +108,7 @@ namespace GpsToolsNET {
                         return false;
                     }
                 } else {
-                    return ((m_datum_inx == v.m_datum_inx)
-                            ? true
-                            : false);
+                    return (m_datum_inx == v.m_datum_inx);
                 }
             } else {
                 return false;
