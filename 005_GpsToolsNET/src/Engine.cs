@@ -678,16 +678,16 @@ namespace GpsToolsNET
                     EnterLock();
                     if (m_satellites_interval != 0)
                     {
-                        last_utc = m_last_utc;
-                        if (last_utc != null)
+                        curr_utc = m_last_utc;
+                        if (curr_utc != null)
                         {
-                            curr_utc = m_last_satellite_utc;
-                            if (curr_utc != null)
+                            last_utc = m_last_satellite_utc;
+                            if (last_utc != null)
                             {
-                                // Arguments are (last delivered, current), which is reversed from
-                                // m_Movement and m_Quality. The skip only happens when this
-                                // difference is non-negative.
-                                diff = gtDateTime.DiffSeconds(curr_utc, last_utc);
+                                // Arguments are (last delivered, current), as in m_Movement
+                                // and m_Quality. The skip only happens when this difference
+                                // is non-negative.
+                                diff = gtDateTime.DiffSeconds(last_utc, curr_utc);
                                 // Integer division: an interval of 5000 suppresses events that are
                                 // 0 to 4 s apart.
                                 if (diff >= 0 && diff < m_satellites_interval / 1000)
@@ -713,12 +713,12 @@ namespace GpsToolsNET
 // update last sentence interception time
 
                         EnterLock();
-                        last_utc = m_last_utc;
-                        if (last_utc != null)
-                            last_utc.AddReference();
-                        curr_utc = m_last_satellite_utc;
-                        if (curr_utc != null && curr_utc.ReleaseObject() == 0)
-                            curr_utc.Destroy();
+                        curr_utc = m_last_utc;
+                        if (curr_utc != null)
+                            curr_utc.AddReference();
+                        last_utc = m_last_satellite_utc;
+                        if (last_utc != null && last_utc.ReleaseObject() == 0)
+                            last_utc.Destroy();
                         m_last_satellite_utc = null;
                         // Keeps the reference taken above on m_last_utc.
                         m_last_satellite_utc = m_last_utc;
@@ -858,13 +858,13 @@ namespace GpsToolsNET
                             EnterLock();
                             if (m_gpsfix_interval != 0)
                             {
-                                last_utc = m_last_utc;
-                                if (last_utc != null)
+                                curr_utc = m_last_utc;
+                                if (curr_utc != null)
                                 {
-                                    curr_utc = m_last_gpsfix_utc;
-                                    if (curr_utc != null)
+                                    last_utc = m_last_gpsfix_utc;
+                                    if (last_utc != null)
                                     {
-                                        diff = gtDateTime.DiffSeconds(curr_utc, last_utc);
+                                        diff = gtDateTime.DiffSeconds(last_utc, curr_utc);
                                         if (diff >= 0 && diff < m_gpsfix_interval / 1000)
                                             skip = true;
                                     }
@@ -888,12 +888,12 @@ namespace GpsToolsNET
 // update last sentence interception time
 
                                 EnterLock();
-                                last_utc = m_last_utc;
-                                if (last_utc != null)
-                                    last_utc.AddReference();
-                                curr_utc = m_last_gpsfix_utc;
-                                if (curr_utc != null && curr_utc.ReleaseObject() == 0)
-                                    curr_utc.Destroy();
+                                curr_utc = m_last_utc;
+                                if (curr_utc != null)
+                                    curr_utc.AddReference();
+                                last_utc = m_last_gpsfix_utc;
+                                if (last_utc != null && last_utc.ReleaseObject() == 0)
+                                    last_utc.Destroy();
                                 m_last_gpsfix_utc = null;
                                 m_last_gpsfix_utc = m_last_utc;
                                 ExitLock();
