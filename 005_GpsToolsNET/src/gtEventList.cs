@@ -97,7 +97,7 @@ namespace GpsToolsNET
             }
             return (ev);
         }
-        public void lu()
+        public void gtEventList_release()
         {
             System.GC.SuppressFinalize(this);
             OnFinalize();

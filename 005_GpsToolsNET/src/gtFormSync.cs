@@ -177,7 +177,7 @@ namespace GpsToolsNET
                 ExitLock();
             }
         }
-        public void lr()
+        public void gtFormSync_release()
         {
             System.GC.SuppressFinalize(this);
             OnFinalize();

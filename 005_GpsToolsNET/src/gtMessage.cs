@@ -186,7 +186,7 @@ namespace GpsToolsNET
         {
             m_message_id = v;
         }
-        public void ls()
+        public void gtMessage_release()
         {
             System.GC.SuppressFinalize(this);
             OnFinalize();

@@ -501,7 +501,7 @@ namespace GpsToolsNET
             }
             return ((v * 180) / 3.1415926535897931);
         }
-        public void lp()
+        public void gtNmeaRMC_release()
         {
             System.GC.SuppressFinalize(this);
             OnFinalize();

@@ -555,7 +555,7 @@ namespace GpsToolsNET
 			
 			if (l != null)
 			{
-				if (l.ReleaseObject() == 0) l.lu();
+				if (l.ReleaseObject() == 0) l.gtEventList_release();
 			}
 			if (read_ev != null) if (read_ev.ReleaseObject() == 0) read_ev.DestroyEvent();
 			if (error_ev != null) if (error_ev.ReleaseObject() == 0) error_ev.DestroyEvent();

@@ -186,7 +186,7 @@ namespace GpsToolsNET
                 }
             }
         }
-        public void lq()
+        public void gtQuality_release()
         {
             System.GC.SuppressFinalize(this);
             OnFinalize();
