@@ -42,7 +42,7 @@ try {
 	// Only command 1 (RMC) and command 6 (VTG) carry movement data; any other sentence leaves the
 	// object invalid with all values zero.
 	switch (p_sentence.GetCmd()) {
-		case 1: // RMC
+		case (int)NmeaCmd.GPRMC:
 			rmc = new gtNmeaRMC(p_sentence, 1);
 			m_ground_speed = rmc.GetGroundSpeed(0);
 			m_heading = rmc.GetHeading();
@@ -51,7 +51,7 @@ try {
 			// The temporary reader is disposed only when its reference count drops to zero.
 			if (rmc != null && rmc.ReleaseObject() == 0) rmc.Dispose();
 			break;
-		case 6: // VTG
+		case (int)NmeaCmd.GPVTG:
 			vtg = new gtNmeaVTG(p_sentence);
 			m_ground_speed = vtg.GetGroundSpeed(0);
 			m_heading = vtg.GetHeading();
@@ -104,8 +104,8 @@ public void GetSentence(gtNmeaSentence sentence) {
 
 	// Nothing is written into the sentence for either RMC or VTG or for any other command.
 	if (sentence != null &&
-		sentence.GetCmd() != 1 &&
-		sentence.GetCmd() != 6) {
+		sentence.GetCmd() != (int)NmeaCmd.GPRMC &&
+		sentence.GetCmd() != (int)NmeaCmd.GPVTG) {
 	}
 
 }

@@ -101,9 +101,8 @@ public void SetPosition(gtPosition position) {
 }
 
 public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
-	// 3 is the GGA sentence
 	if (sentence == null ||
-		sentence.GetCmd() != 3) return;
+		sentence.GetCmd() != (int)NmeaCmd.GPGGA) return;
 	// Close clears every earlier value, so fields missing from the new sentence read as zero,
 	// false or null.
 	sentence.AddReference();

@@ -79,9 +79,8 @@ public void SetPosition(gtPosition position) {
 }
 
 public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
-	// 2 is the GLL sentence
 	if (sentence == null ||
-		sentence.GetCmd() != 2) return;
+		sentence.GetCmd() != (int)NmeaCmd.GPGLL) return;
 	sentence.AddReference();
 	Close();
 	if (m_sentence != null &&

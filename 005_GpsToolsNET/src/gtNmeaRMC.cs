@@ -347,7 +347,7 @@ namespace GpsToolsNET
         {
             if (sentence != null)
             {
-                if (sentence.GetCmd() == 1)
+                if (sentence.GetCmd() == (int)NmeaCmd.GPRMC)
                 {
                     // The reference is added before Close releases the old sentence, for the
                     // same reason as in SetUTC.

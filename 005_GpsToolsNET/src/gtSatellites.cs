@@ -31,8 +31,7 @@ public Int16 GetCount() {
 public bool Build(gtNmeaSentence p_sentence) {
 	m_clear_err();
 	if (p_sentence == null) return false;
-	// 4 is the GSV sentence
-	if (p_sentence.GetCmd() == 4) {
+	if (p_sentence.GetCmd() == (int)NmeaCmd.GPGSV) {
 	gtString str;
 	str = p_sentence.GetField(2);
 	int total_messages;
@@ -138,8 +137,8 @@ public bool Build(gtNmeaSentence p_sentence) {
 	if (tmp == m_next_message) return true;
 	++m_next_message;
 	return false;
-} else if (p_sentence.GetCmd() == 5) {
-	// 5 is the GSA sentence; satellites not yet in the list are added,
+} else if (p_sentence.GetCmd() == (int)NmeaCmd.GPQSV) {
+	// The GSA sentence: satellites not yet in the list are added,
 	// and every listed one is marked as used for fix.
 	gtString str;
 	// GSA fields 3 to 14 hold up to twelve PRNs; zero entries are skipped.
