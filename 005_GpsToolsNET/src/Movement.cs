@@ -22,9 +22,9 @@ public class Movement
 	/// returned value is never one whose read failed.
 	/// </summary>
 	public double Speed(Int16 frm) {
-		double heading = m_pMovement.GetGroundSpeed(frm);
+		double speed = m_pMovement.GetGroundSpeed(frm);
 		m_check_err();
-		return heading;
+		return speed;
 	}
 	public double Heading {
 		get {

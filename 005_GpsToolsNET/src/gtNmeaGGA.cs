@@ -141,15 +141,15 @@ public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
 	gtString c3 = m_sentence.GetField(3);
 	gtString c4 = m_sentence.GetField(5);
 	gtString alt = m_sentence.GetField(9);
-	gtString alt_units = m_sentence.GetField(11);
-	m_position = new gtPosition(c1, c2, c3, c4, alt, alt_units,
+	gtString geoid_separation = m_sentence.GetField(11);
+	m_position = new gtPosition(c1, c2, c3, c4, alt, geoid_separation,
 		(Int16)datum_inx);
 	if (c1 != null && c1.ReleaseObject() == 0) c1.Dispose();
 	if (c2 != null && c2.ReleaseObject() == 0) c2.Dispose();
 	if (c3 != null && c3.ReleaseObject() == 0) c3.Dispose();
 	if (c4 != null && c4.ReleaseObject() == 0) c4.Dispose();
 	if (alt != null && alt.ReleaseObject() == 0) alt.Dispose();
-	if (alt_units != null && alt_units.ReleaseObject() == 0) alt_units.Dispose();
+	if (geoid_separation != null && geoid_separation.ReleaseObject() == 0) geoid_separation.Dispose();
 	return;
 }
 

@@ -422,21 +422,21 @@ namespace GpsToolsNET
                     }
                     // Field 9 holds the date and field 1 the time; gtDateTime receives both, even
                     // when either is null.
-                    gtString tm = m_sentence.GetField(9);
-                    gtString date = m_sentence.GetField(1);
-                    m_utc = new gtDateTime(tm, date);
-                    if (tm != null)
-                    {
-                        if (tm.ReleaseObject() == 0)
-                        {
-                            tm.Destroy();
-                        }
-                    }
+                    gtString date = m_sentence.GetField(9);
+                    gtString time = m_sentence.GetField(1);
+                    m_utc = new gtDateTime(date, time);
                     if (date != null)
                     {
                         if (date.ReleaseObject() == 0)
                         {
                             date.Destroy();
+                        }
+                    }
+                    if (time != null)
+                    {
+                        if (time.ReleaseObject() == 0)
+                        {
+                            time.Destroy();
                         }
                     }
                     // Latitude and longitude come with their N/S and E/W letters; no altitude is

@@ -149,26 +149,26 @@ namespace GpsToolsNET
 		/// </summary>
 		public void SetGroundSpeed(double speed, int frm)
 		{
-			double mps = 0;
+			double knots = 0;
 			switch (frm)
 			{
 				case 0:
-					mps = speed;
+					knots = speed;
 					break;
 
 				case 1:
-					mps = speed / 0.51444341959472;
+					knots = speed / 0.51444341959472;
 					break;
 
 				case 2:
-					mps = speed / 1.85199631054099;
+					knots = speed / 1.85199631054099;
 					break;
 
 				case 3:
-					mps = speed / 1.1507771555;
+					knots = speed / 1.1507771555;
 					break;
 			}
-			m_ground_speed = mps;
+			m_ground_speed = knots;
 			m_sentence_dirty = true;
 		}
 
@@ -268,12 +268,12 @@ namespace GpsToolsNET
 					string_fld = m_sentence.GetField(3);
 					if (string_fld != null)
 					{
-						var dWork = string_fld.ToDouble();
+						var magnetic_heading = string_fld.ToDouble();
 						// A zero or empty field 3 leaves the variation at 0. Otherwise it is
 						// stored as field 1 minus field 3.
-						if (dWork != 0)
+						if (magnetic_heading != 0)
 						{
-							m_magnetic_variation = m_heading - dWork;
+							m_magnetic_variation = m_heading - magnetic_heading;
 						}
 						if (string_fld.ReleaseObject() == 0) string_fld.Destroy();
 					}
