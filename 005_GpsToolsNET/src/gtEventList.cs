@@ -56,7 +56,7 @@ namespace GpsToolsNET
             {
                 return (null);
             }
-            int wait_count;
+            int signalled_inx;
             WaitHandle[] wh = new WaitHandle[c];
             i = 1;
             if (i <= c)
@@ -79,21 +79,21 @@ namespace GpsToolsNET
             }
             if (timeout == -1)
             {
-                wait_count = WaitHandle.WaitAny(wh);
+                signalled_inx = WaitHandle.WaitAny(wh);
             }
             else
             {
-                wait_count = WaitHandle.WaitAny(wh, timeout, false);
+                signalled_inx = WaitHandle.WaitAny(wh, timeout, false);
             }
-            // 258 is WaitHandle.WaitTimeout. Otherwise the zero-based index of the signalled
-            // handle is matched to the list's one-based index.
-            if (wait_count == 258)
+            // A timeout gives null; otherwise the zero-based index of the signalled handle is
+            // matched to the list's one-based index.
+            if (signalled_inx == WaitHandle.WaitTimeout)
             {
                 ev = null;
             }
             else
             {
-                ev = (gtEvent)m_events.GetByIndex((wait_count + 1));
+                ev = (gtEvent)m_events.GetByIndex((signalled_inx + 1));
             }
             return (ev);
         }
