@@ -196,7 +196,7 @@ namespace GpsToolsNET
 		}
 
 		/// <summary>
-		/// Purge flags as in Purge: 4 clears the receive side, 8 the transmit side.
+		/// Purge flags as in Purge: 8 clears the receive side, 4 the transmit side.
 		/// </summary>
 		private void m_purge_comm(int flags)
 		{

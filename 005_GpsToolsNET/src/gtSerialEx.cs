@@ -299,9 +299,9 @@ namespace GpsToolsNET
 				ExitLock();
 				// Purge flags: 8 clears the receive side and 4 clears the transmit side; both set
 				// gives 12.
-				int i = (purge_read ? 8 : 0) |
+				int flags = (purge_read ? 8 : 0) |
 						(purge_write ? 4 : 0);
-				m_purge_comm(i);
+				m_purge_comm(flags);
 			}
 		}
 
