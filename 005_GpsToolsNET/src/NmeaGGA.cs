@@ -48,8 +48,7 @@ public unsafe System.DateTime UTC {
 			dt = pUTC.GetDateTimeNET();
 		} else {
 			// Without a UTC time, DateTime with zero ticks is returned instead of throwing.
-			System.DateTime epoch = new System.DateTime(0);
-			dt = epoch;
+			dt = new System.DateTime(0);
 		}
 		return dt;
 	}

@@ -113,8 +113,7 @@ namespace GpsToolsNET
 			m_check_error();
 			if (str != null)
 			{
-				string r = str.TString();
-				return r;
+				return str.TString();
 			}
 			return null;
 		}
@@ -154,8 +153,7 @@ namespace GpsToolsNET
 				m_check_error();
 				if (str != null)
 				{
-					string r = str.TString();
-					return r;
+					return str.TString();
 				}
 				return null;
 			}
@@ -179,8 +177,7 @@ namespace GpsToolsNET
 				m_check_error();
 				if (str != null)
 				{
-					string r = str.TString();
-					return r;
+					return str.TString();
 				}
 				return null;
 			}
@@ -204,8 +201,7 @@ namespace GpsToolsNET
 				m_check_error();
 				if (str != null)
 				{
-					string r = str.TString();
-					return r;
+					return str.TString();
 				}
 				return null;
 			}
@@ -698,7 +694,7 @@ private OnComStatus OnComStatus_Renamed;
 			{
 				// The sentence is parsed using the engine's current GPS datum, so a datum change
 				// affects later events only.
-				GpsToolsNET.NmeaGGA p = new NmeaGGA(new gtNmeaGGA(p1, (int) m_pEngine.GetGpsDatum()));
+				GpsToolsNET.NmeaGGA p = new NmeaGGA(new gtNmeaGGA(p1, m_pEngine.GetGpsDatum()));
 				GpsToolsNET.GGA _eventDelegate = GGA_Renamed;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
@@ -708,7 +704,7 @@ private OnComStatus OnComStatus_Renamed;
 		{
 			if (( ! (GLL_Renamed == null)) && (m_shutting_down == false))
 			{
-				NmeaGLL p = new NmeaGLL(new gtNmeaGLL(p1, (int) m_pEngine.GetGpsDatum()));
+				NmeaGLL p = new NmeaGLL(new gtNmeaGLL(p1, m_pEngine.GetGpsDatum()));
 				GpsToolsNET.GLL _eventDelegate = GLL_Renamed;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}

@@ -179,8 +179,7 @@ namespace GpsToolsNET
             m_clear_err();
             double speed = System.Math.Sqrt((east * east) + (north * north));
             m_clear_err();
-            double spd = (speed / 0.51444341959472);
-            m_ground_speed = spd;
+            m_ground_speed = (speed / 0.51444341959472);
             m_sentence_dirty = true;
             // A zero vector has no direction, so the heading is forced to 0 rather than taken from
             // Atan2(0, 0).
@@ -371,8 +370,7 @@ namespace GpsToolsNET
                     if (status != null)
                     {
                         // Field 2 holds the status; only 'A' (65) marks a valid fix.
-                        bool is_valid = (status.GetChar(0) == 65);
-                        m_valid = is_valid;
+                        m_valid = (status.GetChar(0) == 65);
                         if (status.ReleaseObject() == 0)
                         {
                             status.Destroy();

@@ -87,8 +87,7 @@ namespace GpsToolsNET
 			var speed = Math.Sqrt((east * east) + (north * north));
 			// Dividing by 0.51444341959472 turns m/s into knots, which is the unit stored. East 3,
 			// north 4 gives 5 m/s, which is about 9.72 kn.
-			var gndSpeed = speed / 0.51444341959472;
-			m_ground_speed = gndSpeed;
+			m_ground_speed = speed / 0.51444341959472;
 			m_sentence_dirty = true;
 
 			// With zero velocity the direction is undefined, so the heading is reset to 0.

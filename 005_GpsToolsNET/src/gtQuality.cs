@@ -39,14 +39,11 @@ namespace GpsToolsNET
             try
             {
                 other.m_clear_err();
-                double hdop = other.m_HDOP;
-                m_HDOP = hdop;
+                m_HDOP = other.m_HDOP;
                 other.m_clear_err();
-                double vdop = other.m_VDOP;
-                m_VDOP = vdop;
+                m_VDOP = other.m_VDOP;
                 other.m_clear_err();
-                double pdop = other.m_PDOP;
-                m_PDOP = pdop;
+                m_PDOP = other.m_PDOP;
                 b_cleanup = true;
             }
             finally
