@@ -203,7 +203,7 @@ namespace GpsToolsNET
                 {
                     tmp_heading = (tmp_heading + 6.2831853071795862);
                 }
-                double hd = ((tmp_heading * 180.0) / 3.1415926535897931);
+                double hd = ((tmp_heading * 180.0) / System.Math.PI);
                 m_clear_err();
                 if (m_heading != hd)
                 {
@@ -497,7 +497,7 @@ namespace GpsToolsNET
             {
                 v = (v + 6.2831853071795862);
             }
-            return ((v * 180) / 3.1415926535897931);
+            return ((v * 180) / System.Math.PI);
         }
         public void gtNmeaRMC_release()
         {
