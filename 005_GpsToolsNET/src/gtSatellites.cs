@@ -34,19 +34,19 @@ public bool Build(gtNmeaSentence p_sentence) {
 	if (p_sentence.GetCmd() == (int)NmeaCmd.GPGSV) {
 	gtString str;
 	str = p_sentence.GetField(2);
-	int total_messages;
+	int message_value;
 	if (str != null) {
-		total_messages = str.ToShort();
+		message_value = str.ToShort();
 	} else {
-		total_messages = 0;
+		message_value = 0;
 	}
-	Int16 tmpInt16;
-	tmpInt16 = (Int16)total_messages;
+	Int16 message_number;
+	message_number = (Int16)message_value;
 	if (str != null &&
 		str.ReleaseObject() == 0) str.Dispose();
 	// Field 2 is compared with the expected message number; any mismatch discards the collected
 	// list and restarts at message 1.
-	if (tmpInt16 != m_next_message) {
+	if (message_number != m_next_message) {
 		m_cleanup();
 		return false;
 	}
@@ -54,87 +54,87 @@ public bool Build(gtNmeaSentence p_sentence) {
 	int count = p_sentence.GetCount();
 	// Satellite blocks of four fields (PRN, elevation, azimuth, SNR) start at field 4.
 	int field = 4;
-	gtSatellite obj;
-	Int16 tmpInt161, tmpInt162, tmpInt163, tmpInt164;
+	gtSatellite satellite;
+	Int16 prn, elevation, azimuth, snr;
 
 	while (field < count) {
 		str = p_sentence.GetField(field);
-		int tmp1;
+		int prn_value;
 		if (str != null) {
-			tmp1 = (Int16)str.ToInt();
+			prn_value = (Int16)str.ToInt();
 		} else {
-			tmp1 = 0;
+			prn_value = 0;
 		}
-		tmpInt161 = (Int16)tmp1;
+		prn = (Int16)prn_value;
 		if (str != null &&
 			str.ReleaseObject() == 0) str.Dispose();
 		// A zero or missing PRN skips its whole four-field block.
-		if (tmpInt161 == 0) {
+		if (prn == 0) {
 			// empty row
 			field = field + 4;
 			continue;
 		}
-		obj = (gtSatellite)m_list.GetByHandle(tmpInt161);
-		if (obj == null) {
-			obj = new gtSatellite();
-			obj.SetHandle(tmpInt161);
-			m_list.Insert(obj);
+		satellite = (gtSatellite)m_list.GetByHandle(prn);
+		if (satellite == null) {
+			satellite = new gtSatellite();
+			satellite.SetHandle(prn);
+			m_list.Insert(satellite);
 		}
 		++field;
 		str = p_sentence.GetField(field);
-		int tmp2;
+		int elevation_value;
 		if (str != null) {
-			tmp2 = str.ToShort();
+			elevation_value = str.ToShort();
 		} else {
-			tmp2 = 0;
+			elevation_value = 0;
 		}
-		tmpInt162 = (Int16)tmp2;
+		elevation = (Int16)elevation_value;
 		if (str != null &&
 			str.ReleaseObject() == 0) str.Dispose();
-		obj.SetElevation(tmpInt162);
+		satellite.SetElevation(elevation);
 		++field;
 		str = p_sentence.GetField(field);
-		int tmp3;
+		int azimuth_value;
 		if (str != null) {
-			tmp3 = str.ToShort();
+			azimuth_value = str.ToShort();
 		} else {
-			tmp3 = 0;
+			azimuth_value = 0;
 		}
-		tmpInt163 = (Int16)tmp3;
+		azimuth = (Int16)azimuth_value;
 		if (str != null &&
 			str.ReleaseObject() == 0) str.Dispose();
-		obj.SetAzimuth(tmpInt163);
+		satellite.SetAzimuth(azimuth);
 		++field;
 		str = p_sentence.GetField(field);
-		int tmp4;
+		int snr_value;
 		if (str != null) {
-			tmp4 = str.ToShort();
+			snr_value = str.ToShort();
 		} else {
-			tmp4 = 0;
+			snr_value = 0;
 		}
-		tmpInt164 = (Int16)tmp4;
+		snr = (Int16)snr_value;
 		if (str != null &&
 			str.ReleaseObject() == 0) str.Dispose();
-		obj.SetSNR(tmpInt164);
+		satellite.SetSNR(snr);
 		// Drops the reference returned by the list lookup or held from creation; the list keeps
 		// its own.
-		if (obj != null &&
-			obj.ReleaseObject() == 0) obj.Dispose();
+		if (satellite != null &&
+			satellite.ReleaseObject() == 0) satellite.Dispose();
 		++field;
 	}
 	str = p_sentence.GetField(1);
-	int tmp5;
+	int total_value;
 	if (str != null) {
-		tmp5 = str.ToShort();
+		total_value = str.ToShort();
 	} else {
-		tmp5 = 0;
+		total_value = 0;
 	}
-	Int16 tmp = (Int16)tmp5;
+	Int16 total_messages = (Int16)total_value;
 	if (str != null &&
 		str.ReleaseObject() == 0) str.Dispose();
 	// Returns true only when field 1 equals the expected number; otherwise the expected number is
 	// advanced and false is returned.
-	if (tmp == m_next_message) return true;
+	if (total_messages == m_next_message) return true;
 	++m_next_message;
 	return false;
 } else if (p_sentence.GetCmd() == (int)NmeaCmd.GPQSV) {
@@ -144,30 +144,30 @@ public bool Build(gtNmeaSentence p_sentence) {
 	// GSA fields 3 to 14 hold up to twelve PRNs; zero entries are skipped.
 	int field = 3;
 	Int16 PRN;
-	gtSatellite p;
+	gtSatellite satellite;
 	do {
 		str = p_sentence.GetField(field);
-		int tmp1;
+		int prn_value;
 		if (str != null) {
-			tmp1 = (Int16)str.ToInt();
+			prn_value = (Int16)str.ToInt();
 		} else {
-			tmp1 = 0;
+			prn_value = 0;
 		}
-		PRN = (Int16)tmp1;
+		PRN = (Int16)prn_value;
 		if (str != null &&
 			str.ReleaseObject() == 0) str.Dispose();
 		if (PRN == 0) ;
 		else {
-			p = (gtSatellite)m_list.GetByHandle(PRN);
-			if (p == null) {
-				p = new gtSatellite();
-				p.SetHandle(PRN);
-				m_list.Insert(p);
+			satellite = (gtSatellite)m_list.GetByHandle(PRN);
+			if (satellite == null) {
+				satellite = new gtSatellite();
+				satellite.SetHandle(PRN);
+				m_list.Insert(satellite);
 			}
 			// Satellites already known from GSV are flagged too.
-			p.SetUsedForFix(true);
-			if (p != null &&
-				p.ReleaseObject() == 0) p.Dispose();
+			satellite.SetUsedForFix(true);
+			if (satellite != null &&
+				satellite.ReleaseObject() == 0) satellite.Dispose();
 		}
 		++field;
 	} while (field < 15);
