@@ -624,7 +624,7 @@ namespace GpsToolsNET
         private ushort m_sentence_end;
         private ushort m_buf_start;
         private ushort m_sentence_start;
-        private bool m_checksum_manatory;
+        private bool m_checksum_mandatory;
         public gtNmeaParser()
         {
             bool a = false;
@@ -632,7 +632,7 @@ namespace GpsToolsNET
             {
                 // Checksums are mandatory by default; SetChecksumMandatory(false) also accepts
                 // sentences that carry no '*' field.
-                m_checksum_manatory = true;
+                m_checksum_mandatory = true;
                 m_buf = new sbyte[512];
                 m_buf_end = 0;
                 m_buf_start = 0;
@@ -662,13 +662,13 @@ namespace GpsToolsNET
         public bool Parse()
         {
             m_clear_err();
-            ushort a, by;
-            int ck;
-            by = m_buf_end;
+            ushort inx, buf_end;
+            int buf_endMod;
+            buf_end = m_buf_end;
             // Indexes are ushort and wrap at 65536, a multiple of 512, so "index % 512" stays
-            // consistent across the wrap. ck is the ring slot the next write will fill, i.e. the
-            // end of the data.
-            ck = by % 512;
+            // consistent across the wrap. buf_endMod is the ring slot the next write will fill,
+            // i.e. the end of the data.
+            buf_endMod = buf_end % 512;
             while (true)
             {
                 sbyte[] buf2;
@@ -677,7 +677,7 @@ namespace GpsToolsNET
                 ushort buf_start;
                 buf_start = m_buf_start;
                 buf_startMod = buf_start % 512;
-                if (buf_startMod == ck)
+                if (buf_startMod == buf_endMod)
                 {
                     return false;
                 }
@@ -687,22 +687,22 @@ namespace GpsToolsNET
                     m_buf_start = (ushort)(buf_start + 1);
                     continue;
                 }
-                a = m_buf_start;
+                inx = m_buf_start;
                 prevChar = 0;
                 buf2 = m_buf;
                 while (true)
                 {
-                    int tt;
+                    int inxMod;
                     sbyte ch;
                     ushort e;
-                    tt = (ushort)((a) % 512);
+                    inxMod = (ushort)((inx) % 512);
                     // The sentence is not terminated yet; wait for more data rather than judging
                     // it.
-                    if (tt == ck)
+                    if (inxMod == buf_endMod)
                     {
                         return false;
                     }
-                    ch = buf2[tt];
+                    ch = buf2[inxMod];
                     if (prevChar == 13 && ch == 10)
                     {
                         break;
@@ -711,49 +711,49 @@ namespace GpsToolsNET
                     // dropped in favour of the newer one.
                     if (ch == 36)
                     {
-                        m_buf_start = a;
+                        m_buf_start = inx;
                     }
-                    e = (ushort)(a);
-                    a = (ushort)(e + 1);
+                    e = (ushort)(inx);
+                    inx = (ushort)(e + 1);
                     prevChar = ch;
                 }
                 if (m_check_checksum((short)m_buf_start))
                 {
                     m_sentence_start = m_buf_start;
                     // Step past the LF so the next search starts after this sentence.
-                    a += 1;
-                    m_sentence_end = a;
-                    m_buf_start = a;
+                    inx += 1;
+                    m_sentence_end = inx;
+                    m_buf_start = inx;
                     return true;
                 }
                 // On a failed checksum the whole line up to and including the LF is discarded.
-                m_buf_start = (ushort)(a + 1);
+                m_buf_start = (ushort)(inx + 1);
             }
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        public bool Write(gtString a)
+        public bool Write(gtString str)
         {
             m_clear_err();
-            short by;
+            short inx;
             sbyte ch;
-            short i;
+            short len;
             bool result = false;
-            i = a.Len();
-            by = 0;
-            if (0 < i)
+            len = str.Len();
+            inx = 0;
+            if (0 < len)
             {
                 do
                 {
-                    ch = a.GetChar(by);
+                    ch = str.GetChar(inx);
                     m_buf[m_buf_end % 512] = ch;
                     m_buf_end = (ushort)(m_buf_end + 1);
                     if (ch == 10)
                     {
                         result = true;
                     }
-                    by = (short)(by + 1);
+                    inx = (short)(inx + 1);
                 }
-                while (by < i);
+                while (inx < len);
             }
             return result;
         }
@@ -761,43 +761,43 @@ namespace GpsToolsNET
         public unsafe bool Write(sbyte* buf, int len)
         {
             m_clear_err();
-            short t;
-            sbyte at;
+            short inx;
+            sbyte ch;
             bool result = false;
-            t = 0;
+            inx = 0;
             if (0 < len)
             {
                 do
                 {
-                    at = buf[t];
-                    m_buf[m_buf_end % 512] = at;
+                    ch = buf[inx];
+                    m_buf[m_buf_end % 512] = ch;
                     m_buf_end = (ushort)(m_buf_end + 1);
-                    if (at == 10)
+                    if (ch == 10)
                     {
                         result = true;
                     }
-                    t = (short)(t + 1);
+                    inx = (short)(inx + 1);
                 }
-                while (t < len);
+                while (inx < len);
             }
             return result;
         }
         public void SetChecksumMandatory([MarshalAs(UnmanagedType.U1)] bool v)
         {
-            m_checksum_manatory = v;
+            m_checksum_mandatory = v;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         private bool m_check_checksum(short inx)
         {
-            ushort cx, inxp1p1;
-            sbyte ch, l, h;
+            ushort slot, pos;
+            sbyte ch, high, low;
             sbyte[] buf;
             sbyte checksum = 0;
-            inxp1p1 = (ushort)(inx + 1);
+            pos = (ushort)(inx + 1);
             buf = m_buf;
-            cx = (ushort)((inxp1p1) % 512);
-            ch = (sbyte)(buf[cx]);
-            inxp1p1 = (ushort)(inxp1p1 + 1);
+            slot = (ushort)((pos) % 512);
+            ch = (sbyte)(buf[slot]);
+            pos = (ushort)(pos + 1);
             if (ch != 42)
             {
                 do
@@ -806,40 +806,40 @@ namespace GpsToolsNET
                     {
                         // Missing '*' means no checksum field: reject when mandatory, accept
                         // otherwise.
-                        return (sbyte)(m_checksum_manatory ? 0 : 1) !=
+                        return (sbyte)(m_checksum_mandatory ? 0 : 1) !=
                             0;
                     }
                     checksum = (sbyte)((ch ^ checksum));
-                    cx = (ushort)((inxp1p1) % 512);
-                    ch = (sbyte)(buf[cx]);
-                    inxp1p1 = (ushort)(inxp1p1 + 1);
+                    slot = (ushort)((pos) % 512);
+                    ch = (sbyte)(buf[slot]);
+                    pos = (ushort)(pos + 1);
                 }
                 while (ch != 42);
             }
-            cx = (ushort)((inxp1p1) % 512);
-            ch = (sbyte)(buf[cx]);
+            slot = (ushort)((pos) % 512);
+            ch = (sbyte)(buf[slot]);
             // Digits map to 0..9 and anything else is taken as an uppercase hex letter ('A' - 55 =
             // 10).
             if (ch >= 48 && ch <= 57)
             {
-                l = (sbyte)((ch - 48));
+                high = (sbyte)((ch - 48));
             }
             else
             {
-                l = (sbyte)((ch - 55));
+                high = (sbyte)((ch - 55));
             }
-            cx = (ushort)((inxp1p1 + 1) % 512);
-            ch = (sbyte)(buf[cx]);
+            slot = (ushort)((pos + 1) % 512);
+            ch = (sbyte)(buf[slot]);
             if (ch >= 48 && ch <= 57)
             {
-                h = (sbyte)((ch - 48));
+                low = (sbyte)((ch - 48));
             }
             else
             {
-                h = (sbyte)((ch - 55));
+                low = (sbyte)((ch - 55));
             }
-            return (sbyte)((sbyte)(h +
-                16 * l) == checksum ? 1 : 0) != 0;
+            return (sbyte)((sbyte)(low +
+                16 * high) == checksum ? 1 : 0) != 0;
         }
         private short m_sentence_len()
         {
