@@ -671,7 +671,6 @@ namespace GpsToolsNET
             buf_endMod = buf_end % 512;
             while (true)
             {
-                sbyte[] buf2;
                 int buf_startMod;
                 sbyte prevChar;
                 ushort buf_start;
@@ -689,20 +688,18 @@ namespace GpsToolsNET
                 }
                 inx = m_buf_start;
                 prevChar = 0;
-                buf2 = m_buf;
                 while (true)
                 {
                     int inxMod;
                     sbyte ch;
-                    ushort e;
-                    inxMod = (ushort)((inx) % 512);
+                    inxMod = inx % 512;
                     // The sentence is not terminated yet; wait for more data rather than judging
                     // it.
                     if (inxMod == buf_endMod)
                     {
                         return false;
                     }
-                    ch = buf2[inxMod];
+                    ch = m_buf[inxMod];
                     if (prevChar == 13 && ch == 10)
                     {
                         break;
@@ -713,8 +710,7 @@ namespace GpsToolsNET
                     {
                         m_buf_start = inx;
                     }
-                    e = (ushort)(inx);
-                    inx = (ushort)(e + 1);
+                    inx = (ushort)(inx + 1);
                     prevChar = ch;
                 }
                 if (m_check_checksum((short)m_buf_start))
@@ -796,7 +792,7 @@ namespace GpsToolsNET
             pos = (ushort)(inx + 1);
             buf = m_buf;
             slot = (ushort)((pos) % 512);
-            ch = (sbyte)(buf[slot]);
+            ch = buf[slot];
             pos = (ushort)(pos + 1);
             if (ch != 42)
             {
@@ -806,18 +802,17 @@ namespace GpsToolsNET
                     {
                         // Missing '*' means no checksum field: reject when mandatory, accept
                         // otherwise.
-                        return (sbyte)(m_checksum_mandatory ? 0 : 1) !=
-                            0;
+                        return !m_checksum_mandatory;
                     }
                     checksum = (sbyte)((ch ^ checksum));
                     slot = (ushort)((pos) % 512);
-                    ch = (sbyte)(buf[slot]);
+                    ch = buf[slot];
                     pos = (ushort)(pos + 1);
                 }
                 while (ch != 42);
             }
             slot = (ushort)((pos) % 512);
-            ch = (sbyte)(buf[slot]);
+            ch = buf[slot];
             // Digits map to 0..9 and anything else is taken as an uppercase hex letter ('A' - 55 =
             // 10).
             if (ch >= 48 && ch <= 57)
@@ -829,7 +824,7 @@ namespace GpsToolsNET
                 high = (sbyte)((ch - 55));
             }
             slot = (ushort)((pos + 1) % 512);
-            ch = (sbyte)(buf[slot]);
+            ch = buf[slot];
             if (ch >= 48 && ch <= 57)
             {
                 low = (sbyte)((ch - 48));
@@ -838,20 +833,17 @@ namespace GpsToolsNET
             {
                 low = (sbyte)((ch - 55));
             }
-            return (sbyte)((sbyte)(low +
-                16 * high) == checksum ? 1 : 0) != 0;
+            return (sbyte)(low + 16 * high) == checksum;
         }
         private short m_sentence_len()
         {
-            short result;
             short sentence_startMod = (short)(m_sentence_start % 512);
             short sentence_endMod = (short)(m_sentence_end % 512);
             if (sentence_endMod > sentence_startMod)
             {
                 return (short)(sentence_endMod - sentence_startMod - 2);
             }
-            result = (short)(sentence_endMod - sentence_startMod + 510);
-            return result;
+            return (short)(sentence_endMod - sentence_startMod + 510);
         }
         public void DestroyParser()
         {
