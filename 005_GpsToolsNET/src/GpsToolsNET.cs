@@ -911,11 +911,9 @@ namespace GpsToolsNET
         [return: MarshalAs(UnmanagedType.U1)]
         public bool WaitTimeout(int timeout)
         {
-            bool result;
             // Returns false if the timeout elapses before the event is set. The event is
             // manual-reset, so it stays set until Reset.
-            result = m_event.WaitOne(timeout, false);
-            return result;
+            return m_event.WaitOne(timeout, false);
         }
         public void SetSourceHandle(int handle)
         {
@@ -931,17 +929,11 @@ namespace GpsToolsNET
         }
         public int GetType()
         {
-            int r;
-            {
-                r = m_type;
-            }
-            return r;
+            return m_type;
         }
         public IntPtr GetNativeHandle()
         {
-            IntPtr result;
-            result = m_event.Handle;
-            return result;
+            return m_event.Handle;
         }
         public ManualResetEvent GetNETObject()
         {
@@ -1066,19 +1058,11 @@ namespace GpsToolsNET
         }
         public unsafe void* GetData()
         {
-            void* result;
-            {
-                result = ((void*)(m_data));
-            }
-            return result;
+            return m_data;
         }
         public int GetLen()
         {
-            int r;
-            {
-                r = m_len;
-            }
-            return r;
+            return m_len;
         }
         private unsafe void m_init()
         {
@@ -1187,12 +1171,8 @@ namespace GpsToolsNET
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsOpened()
         {
-            bool result;
-            {
-                // Reports true from Open until Close, even after the callback itself has returned.
-                result = m_running;
-            }
-            return result;
+            // Reports true from Open until Close, even after the callback itself has returned.
+            return m_running;
         }
         private void m_thread_stub()
         {
@@ -1236,10 +1216,8 @@ namespace GpsToolsNET
         }
         public gtObject Peek()
         {
-            gtObject result;
             // First inserted item; it stays in the queue, unlike Get.
-            result = m_linked_list.First();
-            return result;
+            return m_linked_list.First();
         }
         public gtObject Get()
         {
@@ -1253,11 +1231,7 @@ namespace GpsToolsNET
         }
         public int Count()
         {
-            int r;
-            {
-                r = m_linked_list.Count();
-            }
-            return r;
+            return m_linked_list.Count();
         }
         public void DestroyFifoList()
         {
@@ -1475,11 +1449,7 @@ namespace GpsToolsNET
         }
         public int GetType()
         {
-            int r;
-            {
-                r = m_type;
-            }
-            return r;
+            return m_type;
         }
         public gtString GetString()
         {
@@ -1493,19 +1463,11 @@ namespace GpsToolsNET
         }
         public int GetInt()
         {
-            int r;
-            {
-                r = m_int;
-            }
-            return r;
+            return m_int;
         }
         public double GetDouble()
         {
-            double r;
-            {
-                r = m_double;
-            }
-            return r;
+            return m_double;
         }
         public gtDataObject GetDataObject()
         {
@@ -1520,11 +1482,7 @@ namespace GpsToolsNET
         [return: MarshalAs(UnmanagedType.U1)]
         public bool GetBool()
         {
-            bool r;
-            {
-                r = m_bool;
-            }
-            return r;
+            return m_bool;
         }
         public unsafe void SetString(sbyte* v)
         {
@@ -1617,47 +1575,27 @@ namespace GpsToolsNET
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsString()
         {
-            bool result;
-            {
-                result = (sbyte)(m_type == 1 ? 1 : 0) != 0;
-            }
-            return result;
+            return m_type == 1;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsInt()
         {
-            bool result;
-            {
-                result = (sbyte)(m_type == 2 ? 1 : 0) != 0;
-            }
-            return result;
+            return m_type == 2;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsDouble()
         {
-            bool result;
-            {
-                result = (sbyte)(m_type == 3 ? 1 : 0) != 0;
-            }
-            return result;
+            return m_type == 3;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsData()
         {
-            bool result;
-            {
-                result = (sbyte)(m_type == 4 ? 1 : 0) != 0;
-            }
-            return result;
+            return m_type == 4;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsBool()
         {
-            bool result;
-            {
-                result = (sbyte)(m_type == 5 ? 1 : 0) != 0;
-            }
-            return result;
+            return m_type == 5;
         }
         private void m_init()
         {
