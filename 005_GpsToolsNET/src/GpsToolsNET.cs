@@ -627,7 +627,7 @@ namespace GpsToolsNET
         private bool m_checksum_mandatory;
         public gtNmeaParser()
         {
-            bool a = false;
+            bool b_cleanup = false;
             try
             {
                 // Checksums are mandatory by default; SetChecksumMandatory(false) also accepts
@@ -638,11 +638,11 @@ namespace GpsToolsNET
                 m_buf_start = 0;
                 m_sentence_end = 0;
                 m_sentence_start = 0;
-                a = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!a)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -860,7 +860,7 @@ namespace GpsToolsNET
         private int m_type;
         public gtEvent(int source_handle, int type)
         {
-            bool a = false;
+            bool b_cleanup = false;
             try
             {
                 m_source = 0;
@@ -868,11 +868,11 @@ namespace GpsToolsNET
                 m_event = new ManualResetEvent(false);
                 m_source = source_handle;
                 m_type = type;
-                a = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!a)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -880,17 +880,17 @@ namespace GpsToolsNET
         }
         public gtEvent()
         {
-            bool a = false;
+            bool b_cleanup = false;
             try
             {
                 m_source = 0;
                 m_type = 0;
                 m_event = new ManualResetEvent(false);
-                a = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!a)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -958,7 +958,7 @@ namespace GpsToolsNET
         private int m_len;
         public unsafe gtDataObject(gtString a)
         {
-            bool by = false;
+            bool b_cleanup = false;
             try
             {
                 m_data = ((void*)0);
@@ -986,11 +986,11 @@ namespace GpsToolsNET
                     }
                     while (!(t >= m_len));
                 }
-                by = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!by)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1001,7 +1001,7 @@ namespace GpsToolsNET
         /// </summary>
         public unsafe gtDataObject(int len)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_data = ((void*)0);
@@ -1009,11 +1009,11 @@ namespace GpsToolsNET
                 sbyte* i = (sbyte*)Module1.@new((uint)len);
                 m_data = ((void*)(i));
                 m_len = len;
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1021,7 +1021,7 @@ namespace GpsToolsNET
         }
         public unsafe gtDataObject(void* data, int len)
         {
-            bool t = false;
+            bool b_cleanup = false;
             try
             {
                 m_data = ((void*)0);
@@ -1046,11 +1046,11 @@ namespace GpsToolsNET
                     }
                     while (!(i >= m_len));
                 }
-                t = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!t)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1084,19 +1084,19 @@ namespace GpsToolsNET
         private bool m_running;
         public gtThread()
         {
-            bool a;
-            a = false;
+            bool b_cleanup;
+            b_cleanup = false;
             try
             {
                 m_callback = null;
                 m_param = null;
                 m_running = false;
                 m_native_thread = null;
-                a = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!a)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1190,16 +1190,16 @@ namespace GpsToolsNET
         private gtLinkedList m_linked_list;
         public gtFifoList()
         {
-            bool a;
-            a = false;
+            bool b_cleanup;
+            b_cleanup = false;
             try
             {
                 m_linked_list = new gtLinkedList();
-                a = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!a)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1253,7 +1253,7 @@ namespace GpsToolsNET
         private bool m_bool;
         public gtVariant([MarshalAs(UnmanagedType.U1)] bool a)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1267,11 +1267,11 @@ namespace GpsToolsNET
                 Close();
                 m_type = 5;
                 m_bool = a;
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1279,7 +1279,7 @@ namespace GpsToolsNET
         }
         public unsafe gtVariant(sbyte* a)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1289,11 +1289,11 @@ namespace GpsToolsNET
                 m_bool = false;
                 m_type = 0;
                 SetString(a);
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1301,7 +1301,7 @@ namespace GpsToolsNET
         }
         public gtVariant(gtDataObject a)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1311,11 +1311,11 @@ namespace GpsToolsNET
                 m_bool = false;
                 m_type = 0;
                 SetDataObject(a);
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1323,7 +1323,7 @@ namespace GpsToolsNET
         }
         public gtVariant(double a)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1335,11 +1335,11 @@ namespace GpsToolsNET
                 Close();
                 m_type = 3;
                 m_double = a;
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1347,7 +1347,7 @@ namespace GpsToolsNET
         }
         public gtVariant(int a)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1359,11 +1359,11 @@ namespace GpsToolsNET
                 Close();
                 m_type = 2;
                 m_int = a;
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1371,7 +1371,7 @@ namespace GpsToolsNET
         }
         public gtVariant(gtString a)
         {
-            bool v = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1381,11 +1381,11 @@ namespace GpsToolsNET
                 m_bool = false;
                 m_type = 0;
                 SetString(a);
-                v = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!v)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
@@ -1393,7 +1393,7 @@ namespace GpsToolsNET
         }
         public gtVariant()
         {
-            bool a = false;
+            bool b_cleanup = false;
             try
             {
                 m_string = null;
@@ -1402,11 +1402,11 @@ namespace GpsToolsNET
                 m_int = 0;
                 m_bool = false;
                 m_type = 0;
-                a = true;
+                b_cleanup = true;
             }
             finally
             {
-                if (!a)
+                if (!b_cleanup)
                 {
                     Destroy();
                 }
