@@ -956,35 +956,35 @@ namespace GpsToolsNET
     {
         private unsafe void* m_data;
         private int m_len;
-        public unsafe gtDataObject(gtString a)
+        public unsafe gtDataObject(gtString str)
         {
             bool b_cleanup = false;
             try
             {
                 m_data = ((void*)0);
                 m_len = 0;
-                int t, v;
-                sbyte* i;
-                if (a != null)
+                int inx, len;
+                sbyte* buf;
+                if (str != null)
                 {
-                    v = a.Len();
+                    len = str.Len();
                 }
                 else
                 {
-                    v = 0;
+                    len = 0;
                 }
-                m_len = v;
-                i = (sbyte*)Module1.@new((uint)v);
-                m_data = ((void*)(i));
-                t = 0;
+                m_len = len;
+                buf = (sbyte*)Module1.@new((uint)len);
+                m_data = ((void*)(buf));
+                inx = 0;
                 if (0 < m_len)
                 {
                     do
                     {
-                        *(i + t) = (sbyte)(a.GetChar(t));
-                        t = t + 1;
+                        *(buf + inx) = (sbyte)(str.GetChar(inx));
+                        inx = inx + 1;
                     }
-                    while (!(t >= m_len));
+                    while (!(inx >= m_len));
                 }
                 b_cleanup = true;
             }
@@ -1006,8 +1006,8 @@ namespace GpsToolsNET
             {
                 m_data = ((void*)0);
                 m_len = 0;
-                sbyte* i = (sbyte*)Module1.@new((uint)len);
-                m_data = ((void*)(i));
+                sbyte* buf = (sbyte*)Module1.@new((uint)len);
+                m_data = ((void*)(buf));
                 m_len = len;
                 b_cleanup = true;
             }
@@ -1026,22 +1026,22 @@ namespace GpsToolsNET
             {
                 m_data = ((void*)0);
                 m_len = 0;
-                sbyte* ct;
+                sbyte* dst;
                 sbyte* src;
                 int i;
-                sbyte* o = (sbyte*)Module1.@new((uint)len);
-                m_data = ((void*)(o));
+                sbyte* buf = (sbyte*)Module1.@new((uint)len);
+                m_data = ((void*)(buf));
                 m_len = len;
                 i = 0;
                 if (0 < len)
                 {
-                    ct = o;
+                    dst = buf;
                     src = (sbyte*)data;
                     do
                     {
-                        *ct = *src;
+                        *dst = *src;
                         i = i + 1;
-                        ct = ct + 1;
+                        dst = dst + 1;
                         src = src + 1;
                     }
                     while (!(i >= m_len));

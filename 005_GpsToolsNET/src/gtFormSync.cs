@@ -105,7 +105,7 @@ namespace GpsToolsNET
         /// Runs on the UI thread, once per Post. Each run takes only the oldest entry, so callbacks
         /// fire in posting order.
         /// </summary>
-        void m_main_thread(object arg0, EventArgs ea)
+        void m_main_thread(object sender, EventArgs ea)
         {
             EnterLock();
             gtObject to_sync;

@@ -191,14 +191,14 @@ namespace GpsToolsNET
 			// -1 makes Simple_Read block until data arrives or the handle is closed.
 			int timeout = -1;
 			int ret;
-			IntPtr t2;
+			IntPtr text;
 			bool stopped = false;
 
 
 
-			t2 = new IntPtr();
+			text = new IntPtr();
 
-			ret = Module1.Simple_Read(m_simple_handle, timeout, ref t2) ? 1 : 0;
+			ret = Module1.Simple_Read(m_simple_handle, timeout, ref text) ? 1 : 0;
 
 
 			// Catch shutdown signal
@@ -210,7 +210,7 @@ namespace GpsToolsNET
 					gtString str;
 
 
-					str = new gtString(Marshal.PtrToStringUni(t2));
+					str = new gtString(Marshal.PtrToStringUni(text));
 					gtDataObject sd = new gtDataObject(str);
 
 
@@ -235,7 +235,7 @@ namespace GpsToolsNET
 					}
 
 					// continue read
-					ret = Module1.Simple_Read(m_simple_handle, -1, ref t2) ? 1 : 0;
+					ret = Module1.Simple_Read(m_simple_handle, -1, ref text) ? 1 : 0;
 
 					// Catch shutdown signal
 					if (m_stop_ev.WaitTimeout(0))
