@@ -1104,7 +1104,7 @@ namespace GpsToolsNET
         }
         public void Open(gtObject callback, gtObject param)
         {
-            Thread a;
+            Thread thread;
             gtObject b, px1;
             if (m_native_thread == null)
             {
@@ -1132,10 +1132,10 @@ namespace GpsToolsNET
                 m_param = param;
                 // The thread runs m_thread_stub, which hands this thread and param to the
                 // callback's Callback method.
-                m_native_thread = a = new Thread(new ThreadStart(m_thread_stub));
+                m_native_thread = thread = new Thread(new ThreadStart(m_thread_stub));
                 // A worker never keeps the host process alive, e.g. when a parser is not disposed.
-                a.IsBackground = true;
-                a.Start();
+                thread.IsBackground = true;
+                thread.Start();
             }
         }
         public void Open(gtObject callback)
@@ -1209,10 +1209,10 @@ namespace GpsToolsNET
         {
             m_linked_list.Close();
         }
-        public void Insert(gtObject a)
+        public void Insert(gtObject item)
         {
             // -1 as the position appends at the end, so items leave in insertion order.
-            m_linked_list.Insert(a, -1, false);
+            m_linked_list.Insert(item, -1, false);
         }
         public gtObject Peek()
         {
@@ -1221,13 +1221,13 @@ namespace GpsToolsNET
         }
         public gtObject Get()
         {
-            gtObject a;
-            a = m_linked_list.First();
-            if (a != null)
+            gtObject item;
+            item = m_linked_list.First();
+            if (item != null)
             {
-                m_linked_list.Remove(a.GetHandle());
+                m_linked_list.Remove(item.GetHandle());
             }
-            return a;
+            return item;
         }
         public int Count()
         {

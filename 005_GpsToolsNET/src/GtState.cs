@@ -7,18 +7,18 @@ internal class gtComStatus : gtObject
     /// <summary>
     /// Copy constructor. A null source gives the cleared state that Close sets up.
     /// </summary>
-    public gtComStatus(gtComStatus a)
+    public gtComStatus(gtComStatus other)
     {
         bool local_bool = false;
         try
         {
-            if (a != null)
+            if (other != null)
             {
-                m_baud_rate = a.m_baud_rate;
-                m_com_port = a.m_com_port;
-                m_rtcm = a.m_rtcm;
-                m_valid_fix = a.m_valid_fix;
-                m_valid_nmea = a.m_valid_nmea;
+                m_baud_rate = other.m_baud_rate;
+                m_com_port = other.m_com_port;
+                m_rtcm = other.m_rtcm;
+                m_valid_fix = other.m_valid_fix;
+                m_valid_nmea = other.m_valid_nmea;
                 local_bool = true;
 
                 return;
@@ -141,9 +141,9 @@ public partial class ComStatus
     /// Wraps the given status without copying it, so the snapshot reflects whatever that object
     /// holds.
     /// </summary>
-    internal ComStatus(gtComStatus a)
+    internal ComStatus(gtComStatus status)
     {
-        m_pComStatus = a;
+        m_pComStatus = status;
     }
 
     public bool ValidNmea { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
