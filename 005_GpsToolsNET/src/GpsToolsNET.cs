@@ -627,7 +627,7 @@ namespace GpsToolsNET
         private bool m_checksum_mandatory;
         public gtNmeaParser()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 // Checksums are mandatory by default; SetChecksumMandatory(false) also accepts
@@ -638,11 +638,11 @@ namespace GpsToolsNET
                 m_buf_start = 0;
                 m_sentence_end = 0;
                 m_sentence_start = 0;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -860,7 +860,7 @@ namespace GpsToolsNET
         private int m_type;
         public gtEvent(int source_handle, int type)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_source = 0;
@@ -868,11 +868,11 @@ namespace GpsToolsNET
                 m_event = new ManualResetEvent(false);
                 m_source = source_handle;
                 m_type = type;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -880,17 +880,17 @@ namespace GpsToolsNET
         }
         public gtEvent()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_source = 0;
                 m_type = 0;
                 m_event = new ManualResetEvent(false);
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -958,7 +958,7 @@ namespace GpsToolsNET
         private int m_len;
         public unsafe gtDataObject(gtString str)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_data = ((void*)0);
@@ -986,11 +986,11 @@ namespace GpsToolsNET
                     }
                     while (!(inx >= m_len));
                 }
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1001,7 +1001,7 @@ namespace GpsToolsNET
         /// </summary>
         public unsafe gtDataObject(int len)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_data = ((void*)0);
@@ -1009,11 +1009,11 @@ namespace GpsToolsNET
                 sbyte* buf = (sbyte*)Module1.@new((uint)len);
                 m_data = ((void*)(buf));
                 m_len = len;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1021,7 +1021,7 @@ namespace GpsToolsNET
         }
         public unsafe gtDataObject(void* data, int len)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_data = ((void*)0);
@@ -1046,11 +1046,11 @@ namespace GpsToolsNET
                     }
                     while (!(i >= m_len));
                 }
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1084,19 +1084,19 @@ namespace GpsToolsNET
         private bool m_running;
         public gtThread()
         {
-            bool b_cleanup;
-            b_cleanup = false;
+            bool constructed;
+            constructed = false;
             try
             {
                 m_callback = null;
                 m_param = null;
                 m_running = false;
                 m_native_thread = null;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1190,16 +1190,16 @@ namespace GpsToolsNET
         private gtLinkedList m_linked_list;
         public gtFifoList()
         {
-            bool b_cleanup;
-            b_cleanup = false;
+            bool constructed;
+            constructed = false;
             try
             {
                 m_linked_list = new gtLinkedList();
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1253,7 +1253,7 @@ namespace GpsToolsNET
         private bool m_bool;
         public gtVariant([MarshalAs(UnmanagedType.U1)] bool a)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1267,11 +1267,11 @@ namespace GpsToolsNET
                 Close();
                 m_type = 5;
                 m_bool = a;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1279,7 +1279,7 @@ namespace GpsToolsNET
         }
         public unsafe gtVariant(sbyte* a)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1289,11 +1289,11 @@ namespace GpsToolsNET
                 m_bool = false;
                 m_type = 0;
                 SetString(a);
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1301,7 +1301,7 @@ namespace GpsToolsNET
         }
         public gtVariant(gtDataObject a)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1311,11 +1311,11 @@ namespace GpsToolsNET
                 m_bool = false;
                 m_type = 0;
                 SetDataObject(a);
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1323,7 +1323,7 @@ namespace GpsToolsNET
         }
         public gtVariant(double a)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1335,11 +1335,11 @@ namespace GpsToolsNET
                 Close();
                 m_type = 3;
                 m_double = a;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1347,7 +1347,7 @@ namespace GpsToolsNET
         }
         public gtVariant(int a)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1359,11 +1359,11 @@ namespace GpsToolsNET
                 Close();
                 m_type = 2;
                 m_int = a;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1371,7 +1371,7 @@ namespace GpsToolsNET
         }
         public gtVariant(gtString a)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1381,11 +1381,11 @@ namespace GpsToolsNET
                 m_bool = false;
                 m_type = 0;
                 SetString(a);
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -1393,7 +1393,7 @@ namespace GpsToolsNET
         }
         public gtVariant()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_string = null;
@@ -1402,11 +1402,11 @@ namespace GpsToolsNET
                 m_int = 0;
                 m_bool = false;
                 m_type = 0;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }

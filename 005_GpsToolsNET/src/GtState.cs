@@ -9,7 +9,7 @@ internal class gtComStatus : gtObject
     /// </summary>
     public gtComStatus(gtComStatus other)
     {
-        bool local_bool = false;
+        bool constructed = false;
         try
         {
             if (other != null)
@@ -19,17 +19,17 @@ internal class gtComStatus : gtObject
                 m_rtcm = other.m_rtcm;
                 m_valid_fix = other.m_valid_fix;
                 m_valid_nmea = other.m_valid_nmea;
-                local_bool = true;
+                constructed = true;
 
                 return;
             }
             Close();
-            local_bool = true;
+            constructed = true;
             return;
         }
         finally
         {
-            if (!local_bool) {
+            if (!constructed) {
                 Destroy();
             }
         }
@@ -37,17 +37,17 @@ internal class gtComStatus : gtObject
 
     public gtComStatus()
     {
-        bool local_bool = false;
+        bool constructed = false;
         try
         {
             Close();
-            local_bool = true;
+            constructed = true;
 
             return;
         }
         finally
         {
-            if (!local_bool) {
+            if (!constructed) {
                 Destroy();
             }
         }

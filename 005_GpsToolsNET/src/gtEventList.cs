@@ -10,15 +10,15 @@ namespace GpsToolsNET
         private gtLinkedList m_events;
         public gtEventList()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_events = new gtLinkedList();
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }

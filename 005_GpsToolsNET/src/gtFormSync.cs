@@ -15,7 +15,7 @@ namespace GpsToolsNET
         private Control m_sync_control;
         public gtFormSync()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_sync_list = new gtLinkedList();
@@ -23,11 +23,11 @@ namespace GpsToolsNET
                 m_dummy_param = new gtObject();
                 m_sync_control = null;
                 m_is_opened = false;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }

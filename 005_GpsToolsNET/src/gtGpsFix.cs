@@ -15,7 +15,7 @@ namespace GpsToolsNET
 
         public gtGpsFix(gtNmeaSentence sentence, short datum_inx, gtPosition last_position, gtDateTime last_utc)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_fix_type = 0;
@@ -65,11 +65,11 @@ namespace GpsToolsNET
                     m_utc.SetDate(last_utc);
                 if (m_position != null && last_position != null && sentence.GetCmd() != (int)NmeaCmd.GPGGA)
                     m_position.SetAltitude(last_position.GetAltitude(0), 0);
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                     Destroy();
             }
         }

@@ -12,7 +12,7 @@ namespace GpsToolsNET
         private int m_message_id;
         public gtMessage(gtObject src, gtObject param, int msg_id)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_source = null;
@@ -56,11 +56,11 @@ namespace GpsToolsNET
                 }
                 m_param = param;
                 m_message_id = msg_id;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -68,17 +68,17 @@ namespace GpsToolsNET
         }
         public gtMessage()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_source = null;
                 m_param = null;
                 m_message_id = 0;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }

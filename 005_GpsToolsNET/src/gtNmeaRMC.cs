@@ -18,21 +18,21 @@ namespace GpsToolsNET
         private gtNmeaSentence m_sentence;
         private bool m_sentence_dirty;
         /// <summary>
-        /// If m_init or SetSentence throws, b_cleanup stays false and the finally block calls Destroy on
+        /// If m_init or SetSentence throws, constructed stays false and the finally block calls Destroy on
         /// the half-built object before the exception leaves the constructor.
         /// </summary>
         public gtNmeaRMC(gtNmeaSentence p_sentence, short datum_inx)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_init();
                 SetSentence(p_sentence, datum_inx);
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -40,15 +40,15 @@ namespace GpsToolsNET
         }
         public gtNmeaRMC()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_init();
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }

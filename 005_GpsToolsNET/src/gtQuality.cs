@@ -13,17 +13,17 @@ namespace GpsToolsNET
         private double m_PDOP;
         public gtQuality()
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_HDOP = 0.0;
                 m_VDOP = 0.0;
                 m_PDOP = 0.0;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -35,7 +35,7 @@ namespace GpsToolsNET
         /// </summary>
         public gtQuality(gtQuality other)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 other.m_clear_err();
@@ -44,11 +44,11 @@ namespace GpsToolsNET
                 m_VDOP = other.m_VDOP;
                 other.m_clear_err();
                 m_PDOP = other.m_PDOP;
-                b_cleanup = true;
+                constructed = true;
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
@@ -60,7 +60,7 @@ namespace GpsToolsNET
         /// </summary>
         public gtQuality(gtNmeaSentence p_sentence)
         {
-            bool b_cleanup = false;
+            bool constructed = false;
             try
             {
                 m_PDOP = 0.0;
@@ -97,16 +97,16 @@ namespace GpsToolsNET
                             pdop.Destroy();
                         }
                     }
-                    b_cleanup = true;
+                    constructed = true;
                 }
                 else
                 {
-                    b_cleanup = true;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!b_cleanup)
+                if (!constructed)
                 {
                     Destroy();
                 }
