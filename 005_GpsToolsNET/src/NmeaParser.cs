@@ -471,7 +471,7 @@ namespace GpsToolsNET
 	public partial class NmeaParser : IDisposable
 	{
 		// Event delegate declarations
-private Generic Generic_Renamed;
+private Generic m_generic;
 
 		/// <summary>
 		/// Synchronized accessors lock on this instance, so add and remove cannot interleave with
@@ -482,141 +482,141 @@ private Generic Generic_Renamed;
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				Generic_Renamed = (Generic)System.Delegate.Combine(Generic_Renamed, value);
+				m_generic = (Generic)System.Delegate.Combine(m_generic, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				Generic_Renamed = (Generic)System.Delegate.Remove(Generic_Renamed, value);
+				m_generic = (Generic)System.Delegate.Remove(m_generic, value);
 			}
 		}
-private GGA GGA_Renamed;
+private GGA m_gga;
 
 		public event GGA GGA
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				GGA_Renamed = (GGA)System.Delegate.Combine(GGA_Renamed, value);
+				m_gga = (GGA)System.Delegate.Combine(m_gga, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				GGA_Renamed = (GGA)System.Delegate.Remove(GGA_Renamed, value);
+				m_gga = (GGA)System.Delegate.Remove(m_gga, value);
 			}
 		}
-private GLL GLL_Renamed;
+private GLL m_gll;
 
 		public event GLL GLL
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				GLL_Renamed = (GLL)System.Delegate.Combine(GLL_Renamed, value);
+				m_gll = (GLL)System.Delegate.Combine(m_gll, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				GLL_Renamed = (GLL)System.Delegate.Remove(GLL_Renamed, value);
+				m_gll = (GLL)System.Delegate.Remove(m_gll, value);
 			}
 		}
-private RMC RMC_Renamed;
+private RMC m_rmc;
 
 		public event RMC RMC
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				RMC_Renamed = (RMC)System.Delegate.Combine(RMC_Renamed, value);
+				m_rmc = (RMC)System.Delegate.Combine(m_rmc, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				RMC_Renamed = (RMC)System.Delegate.Remove(RMC_Renamed, value);
+				m_rmc = (RMC)System.Delegate.Remove(m_rmc, value);
 			}
 		}
-private OnGpsFix OnGpsFix_Renamed;
+private OnGpsFix m_on_gps_fix;
 
 		public event OnGpsFix OnGpsFix
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				OnGpsFix_Renamed = (OnGpsFix)System.Delegate.Combine(OnGpsFix_Renamed, value);
+				m_on_gps_fix = (OnGpsFix)System.Delegate.Combine(m_on_gps_fix, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				OnGpsFix_Renamed = (OnGpsFix)System.Delegate.Remove(OnGpsFix_Renamed, value);
+				m_on_gps_fix = (OnGpsFix)System.Delegate.Remove(m_on_gps_fix, value);
 			}
 		}
-private OnSatellites OnSatellites_Renamed;
+private OnSatellites m_on_satellites;
 
 		public event OnSatellites OnSatellites
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				OnSatellites_Renamed = (OnSatellites)System.Delegate.Combine(OnSatellites_Renamed, value);
+				m_on_satellites = (OnSatellites)System.Delegate.Combine(m_on_satellites, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				OnSatellites_Renamed = (OnSatellites)System.Delegate.Remove(OnSatellites_Renamed, value);
+				m_on_satellites = (OnSatellites)System.Delegate.Remove(m_on_satellites, value);
 			}
 		}
-private OnMovement OnMovement_Renamed;
+private OnMovement m_on_movement;
 
 		public event OnMovement OnMovement
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				OnMovement_Renamed = (OnMovement)System.Delegate.Combine(OnMovement_Renamed, value);
+				m_on_movement = (OnMovement)System.Delegate.Combine(m_on_movement, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				OnMovement_Renamed = (OnMovement)System.Delegate.Remove(OnMovement_Renamed, value);
+				m_on_movement = (OnMovement)System.Delegate.Remove(m_on_movement, value);
 			}
 		}
-private OnQuality OnQuality_Renamed;
+private OnQuality m_on_quality;
 
 		public event OnQuality OnQuality
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				OnQuality_Renamed = (OnQuality)System.Delegate.Combine(OnQuality_Renamed, value);
+				m_on_quality = (OnQuality)System.Delegate.Combine(m_on_quality, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				OnQuality_Renamed = (OnQuality)System.Delegate.Remove(OnQuality_Renamed, value);
+				m_on_quality = (OnQuality)System.Delegate.Remove(m_on_quality, value);
 			}
 		}
-private OnComStatus OnComStatus_Renamed;
+private OnComStatus m_on_com_status;
 
 		public event OnComStatus OnComStatus
 		{
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				OnComStatus_Renamed = (OnComStatus)System.Delegate.Combine(OnComStatus_Renamed, value);
+				m_on_com_status = (OnComStatus)System.Delegate.Combine(m_on_com_status, value);
 			}
 
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				OnComStatus_Renamed = (OnComStatus)System.Delegate.Remove(OnComStatus_Renamed, value);
+				m_on_com_status = (OnComStatus)System.Delegate.Remove(m_on_com_status, value);
 			}
 		}
 		/// <summary>
@@ -629,15 +629,15 @@ private OnComStatus OnComStatus_Renamed;
 
 		unsafe public NmeaParser()
 		{
-			Generic_Renamed = null;
-			GGA_Renamed = null;
-			GLL_Renamed = null;
-			RMC_Renamed = null;
-			OnGpsFix_Renamed = null;
-			OnSatellites_Renamed = null;
-			OnMovement_Renamed = null;
-			OnQuality_Renamed = null;
-			OnComStatus_Renamed = null;
+			m_generic = null;
+			m_gga = null;
+			m_gll = null;
+			m_rmc = null;
+			m_on_gps_fix = null;
+			m_on_satellites = null;
+			m_on_movement = null;
+			m_on_quality = null;
+			m_on_com_status = null;
 			m_shutting_down = false;
 			// The engine is created before the callbacks are assigned because each assignment is
 			// stored on it.
@@ -678,94 +678,94 @@ private OnComStatus OnComStatus_Renamed;
 		unsafe internal void CallbackGeneric(void* dummy, gtNmeaSentence p1)
 		{
 			// No wrapper is allocated when nobody is subscribed or when shutting down.
-			if (( ! (Generic_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_generic == null)) && (m_shutting_down == false))
 			{
 				NmeaSentence p = new NmeaSentence(p1);
 				// The delegate is copied to a local so that an unsubscribe between the check and
 				// the call cannot leave a null to invoke.
-				Generic _eventDelegate = Generic_Renamed;
+				Generic _eventDelegate = m_generic;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackGGA(void* dummy, gtNmeaSentence p1)
 		{
-			if (( ! (GGA_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_gga == null)) && (m_shutting_down == false))
 			{
 				// The sentence is parsed using the engine's current GPS datum, so a datum change
 				// affects later events only.
 				GpsToolsNET.NmeaGGA p = new NmeaGGA(new gtNmeaGGA(p1, m_pEngine.GetGpsDatum()));
-				GpsToolsNET.GGA _eventDelegate = GGA_Renamed;
+				GpsToolsNET.GGA _eventDelegate = m_gga;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackGLL(void* dummy, gtNmeaSentence p1)
 		{
-			if (( ! (GLL_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_gll == null)) && (m_shutting_down == false))
 			{
 				NmeaGLL p = new NmeaGLL(new gtNmeaGLL(p1, m_pEngine.GetGpsDatum()));
-				GpsToolsNET.GLL _eventDelegate = GLL_Renamed;
+				GpsToolsNET.GLL _eventDelegate = m_gll;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackRMC(void* dummy, gtNmeaSentence p1)
 		{
-			if (( ! (RMC_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_rmc == null)) && (m_shutting_down == false))
 			{
 				NmeaRMC p = new NmeaRMC(new gtNmeaRMC(p1, m_pEngine.GetGpsDatum()));
-				GpsToolsNET.RMC _eventDelegate = RMC_Renamed;
+				GpsToolsNET.RMC _eventDelegate = m_rmc;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackGpsFix(void* dummy, gtGpsFix p1)
 		{
-			if (( ! (OnGpsFix_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_on_gps_fix == null)) && (m_shutting_down == false))
 			{
 				GpsFix p = new GpsFix(p1);
-				OnGpsFix _eventDelegate = OnGpsFix_Renamed;
+				OnGpsFix _eventDelegate = m_on_gps_fix;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackSatellites(void* dummy, gtSatellites p1)
 		{
-			if (( ! (OnSatellites_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_on_satellites == null)) && (m_shutting_down == false))
 			{
 				Satellites p = new Satellites(p1);
-				OnSatellites _eventDelegate = OnSatellites_Renamed;
+				OnSatellites _eventDelegate = m_on_satellites;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackMovement(void* dummy, gtMovement p1)
 		{
-			if (( ! (OnMovement_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_on_movement == null)) && (m_shutting_down == false))
 			{
 				Movement p = new Movement(p1);
-				OnMovement _eventDelegate = OnMovement_Renamed;
+				OnMovement _eventDelegate = m_on_movement;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackQuality(void* dummy, gtQuality p1)
 		{
-			if (( ! (OnQuality_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_on_quality == null)) && (m_shutting_down == false))
 			{
 				Quality p = new Quality(p1);
-				OnQuality _eventDelegate = OnQuality_Renamed;
+				OnQuality _eventDelegate = m_on_quality;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
 
 		unsafe internal void CallbackComStatus(void* dummy, gtComStatus p1)
 		{
-			if (( ! (OnComStatus_Renamed == null)) && (m_shutting_down == false))
+			if (( ! (m_on_com_status == null)) && (m_shutting_down == false))
 			{
 				ComStatus p = new ComStatus(p1);
-				OnComStatus _eventDelegate = OnComStatus_Renamed;
+				OnComStatus _eventDelegate = m_on_com_status;
 				if (_eventDelegate != null) _eventDelegate(p);
 			}
 		}
@@ -807,47 +807,47 @@ private OnComStatus OnComStatus_Renamed;
 		/// </summary>
 		protected void raise_Generic(NmeaSentence i1)
 		{
-			Generic _eventDelegate = Generic_Renamed;
+			Generic _eventDelegate = m_generic;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_GGA(NmeaGGA i1)
 		{
-			GGA _eventDelegate = GGA_Renamed;
+			GGA _eventDelegate = m_gga;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_GLL(NmeaGLL i1)
 		{
-			GLL _eventDelegate = GLL_Renamed;
+			GLL _eventDelegate = m_gll;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_RMC(NmeaRMC i1)
 		{
-			RMC _eventDelegate = RMC_Renamed;
+			RMC _eventDelegate = m_rmc;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_OnGpsFix(GpsFix i1)
 		{
-			OnGpsFix _eventDelegate = OnGpsFix_Renamed;
+			OnGpsFix _eventDelegate = m_on_gps_fix;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_OnSatellites(Satellites i1)
 		{
-			OnSatellites _eventDelegate = OnSatellites_Renamed;
+			OnSatellites _eventDelegate = m_on_satellites;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_OnMovement(Movement i1)
 		{
-			OnMovement _eventDelegate = OnMovement_Renamed;
+			OnMovement _eventDelegate = m_on_movement;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_OnQuality(Quality i1)
 		{
-			OnQuality _eventDelegate = OnQuality_Renamed;
+			OnQuality _eventDelegate = m_on_quality;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 		protected void raise_OnComStatus(ComStatus i1)
 		{
-			OnComStatus _eventDelegate = OnComStatus_Renamed;
+			OnComStatus _eventDelegate = m_on_com_status;
 			if (_eventDelegate != null) _eventDelegate(i1);
 		}
 	}
