@@ -1559,7 +1559,7 @@ namespace GpsToolsNET
                                 break;
 
                             // This sentence feeds both quality and satellite data.
-                            case (int)NmeaCmd.GPQSV:
+                            case (int)NmeaCmd.GPGSA:
                                 m_Quality(sentence);
                                 m_Satellites(sentence);
                                 break;

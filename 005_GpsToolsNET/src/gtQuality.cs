@@ -68,7 +68,7 @@ namespace GpsToolsNET
                 m_HDOP = 0.0;
                 // Field 15 holds PDOP, 16 HDOP and 17 VDOP; a missing field leaves its value at
                 // 0.0.
-                if (p_sentence.GetCmd() == (int)NmeaCmd.GPQSV)
+                if (p_sentence.GetCmd() == (int)NmeaCmd.GPGSA)
                 {
                     gtString hdop = p_sentence.GetField(16);
                     if (hdop != null)
@@ -151,7 +151,7 @@ namespace GpsToolsNET
             m_clear_err();
             if (to_build != null)
             {
-                if (to_build.GetCmd() == (int)NmeaCmd.GPQSV)
+                if (to_build.GetCmd() == (int)NmeaCmd.GPGSA)
                 {
                     gtString hdop_tmp = new gtString(m_HDOP, 1);
                     to_build.SetField(16, hdop_tmp);

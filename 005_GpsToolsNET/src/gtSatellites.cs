@@ -137,7 +137,7 @@ public bool Build(gtNmeaSentence p_sentence) {
 	if (total_messages == m_next_message) return true;
 	++m_next_message;
 	return false;
-} else if (p_sentence.GetCmd() == (int)NmeaCmd.GPQSV) {
+} else if (p_sentence.GetCmd() == (int)NmeaCmd.GPGSA) {
 	// The GSA sentence: satellites not yet in the list are added,
 	// and every listed one is marked as used for fix.
 	gtString str;

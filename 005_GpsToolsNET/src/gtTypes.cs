@@ -1,8 +1,8 @@
 namespace GpsToolsNET
 {
 	/// <summary>
-	/// Sentence codes as gtNmeaSentence.GetCmd returns them; the talker is ignored. GPQSV is the
-	/// GSA sentence (DOP values and the PRNs used for the fix).
+	/// Sentence codes as gtNmeaSentence.GetCmd returns them; the talker is ignored. GPGSA carries
+	/// the DOP values and the PRNs used for the fix.
 	/// </summary>
 	internal enum NmeaCmd : int
 	{
@@ -10,7 +10,7 @@ namespace GpsToolsNET
 		GPGLL = 2,
 		GPGGA = 3,
 		GPGSV = 4,
-		GPQSV = 5,
+		GPGSA = 5,
 		GPVTG = 6,
 	}
 
