@@ -134,20 +134,20 @@ public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
 	// A gtDateTime is built even when field 1 is absent.
 	m_utc = new gtDateTime(utc_time);
 	if (utc_time != null && utc_time.ReleaseObject() == 0) utc_time.Dispose();
-	gtString c1 = m_sentence.GetField(2);
+	gtString lat = m_sentence.GetField(2);
 	// Latitude and longitude values come from fields 2 and 4, passed before their hemisphere
 	// fields 3 and 5.
-	gtString c2 = m_sentence.GetField(4);
-	gtString c3 = m_sentence.GetField(3);
-	gtString c4 = m_sentence.GetField(5);
+	gtString lon = m_sentence.GetField(4);
+	gtString hemi_lat = m_sentence.GetField(3);
+	gtString hemi_lon = m_sentence.GetField(5);
 	gtString alt = m_sentence.GetField(9);
 	gtString geoid_separation = m_sentence.GetField(11);
-	m_position = new gtPosition(c1, c2, c3, c4, alt, geoid_separation,
+	m_position = new gtPosition(lat, lon, hemi_lat, hemi_lon, alt, geoid_separation,
 		(Int16)datum_inx);
-	if (c1 != null && c1.ReleaseObject() == 0) c1.Dispose();
-	if (c2 != null && c2.ReleaseObject() == 0) c2.Dispose();
-	if (c3 != null && c3.ReleaseObject() == 0) c3.Dispose();
-	if (c4 != null && c4.ReleaseObject() == 0) c4.Dispose();
+	if (lat != null && lat.ReleaseObject() == 0) lat.Dispose();
+	if (lon != null && lon.ReleaseObject() == 0) lon.Dispose();
+	if (hemi_lat != null && hemi_lat.ReleaseObject() == 0) hemi_lat.Dispose();
+	if (hemi_lon != null && hemi_lon.ReleaseObject() == 0) hemi_lon.Dispose();
 	if (alt != null && alt.ReleaseObject() == 0) alt.Dispose();
 	if (geoid_separation != null && geoid_separation.ReleaseObject() == 0) geoid_separation.Dispose();
 	return;

@@ -100,17 +100,17 @@ public void SetSentence(gtNmeaSentence sentence, Int32 datum_inx) {
 	gtString utc_time = m_sentence.GetField(5);
 	m_utc = new gtDateTime(utc_time);
 	if (utc_time != null && utc_time.ReleaseObject() == 0) utc_time.Dispose();
-	gtString c1 = m_sentence.GetField(1);
-	gtString c2 = m_sentence.GetField(3);
-	gtString c3 = m_sentence.GetField(2);
-	gtString c4 = m_sentence.GetField(4);
+	gtString lat = m_sentence.GetField(1);
+	gtString lon = m_sentence.GetField(3);
+	gtString hemi_lat = m_sentence.GetField(2);
+	gtString hemi_lon = m_sentence.GetField(4);
 	// GLL carries no altitude, so both altitude arguments are null.
-	m_position = new gtPosition(c1, c2, c3, c4, null, null,
+	m_position = new gtPosition(lat, lon, hemi_lat, hemi_lon, null, null,
 		(Int16)datum_inx);
-	if (c1 != null && c1.ReleaseObject() == 0) c1.Dispose();
-	if (c2 != null && c2.ReleaseObject() == 0) c2.Dispose();
-	if (c3 != null && c3.ReleaseObject() == 0) c3.Dispose();
-	if (c4 != null && c4.ReleaseObject() == 0) c4.Dispose();
+	if (lat != null && lat.ReleaseObject() == 0) lat.Dispose();
+	if (lon != null && lon.ReleaseObject() == 0) lon.Dispose();
+	if (hemi_lat != null && hemi_lat.ReleaseObject() == 0) hemi_lat.Dispose();
+	if (hemi_lon != null && hemi_lon.ReleaseObject() == 0) hemi_lon.Dispose();
 	return;
 }
 
