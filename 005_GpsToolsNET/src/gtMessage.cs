@@ -20,15 +20,15 @@ namespace GpsToolsNET
                 {
                     src.AddReference();
                 }
-                gtObject oldpos2;
+                gtObject old_source;
                 if (m_source != null)
                 {
                     if (m_source.ReleaseObject() == 0)
                     {
-                        oldpos2 = m_source;
-                        if (oldpos2 != null)
+                        old_source = m_source;
+                        if (old_source != null)
                         {
-                            oldpos2.Destroy();
+                            old_source.Destroy();
                         }
                     }
                     m_source = null;
@@ -41,15 +41,15 @@ namespace GpsToolsNET
                 {
                     param.AddReference();
                 }
-                gtObject oldpos1;
+                gtObject old_param;
                 if (m_param != null)
                 {
                     if (m_param.ReleaseObject() == 0)
                     {
-                        oldpos1 = m_param;
-                        if (oldpos1 != null)
+                        old_param = m_param;
+                        if (old_param != null)
                         {
-                            oldpos1.Destroy();
+                            old_param.Destroy();
                         }
                     }
                     m_param = null;
@@ -86,28 +86,28 @@ namespace GpsToolsNET
         }
         public override void Close()
         {
-            gtObject oldpos2;
+            gtObject old_source;
             if (m_source != null)
             {
                 if (m_source.ReleaseObject() == 0)
                 {
-                    oldpos2 = m_source;
-                    if (oldpos2 != null)
+                    old_source = m_source;
+                    if (old_source != null)
                     {
-                        oldpos2.Destroy();
+                        old_source.Destroy();
                     }
                 }
                 m_source = null;
             }
-            gtObject oldpos1;
+            gtObject old_param;
             if (m_param != null)
             {
                 if (m_param.ReleaseObject() == 0)
                 {
-                    oldpos1 = m_param;
-                    if (oldpos1 != null)
+                    old_param = m_param;
+                    if (old_param != null)
                     {
-                        oldpos1.Destroy();
+                        old_param.Destroy();
                     }
                 }
                 m_param = null;
@@ -134,15 +134,15 @@ namespace GpsToolsNET
             {
                 v.AddReference();
             }
-            gtObject oldpos1;
+            gtObject old_source;
             if (m_source != null)
             {
                 if (m_source.ReleaseObject() == 0)
                 {
-                    oldpos1 = m_source;
-                    if (oldpos1 != null)
+                    old_source = m_source;
+                    if (old_source != null)
                     {
-                        oldpos1.Destroy();
+                        old_source.Destroy();
                     }
                 }
                 m_source = null;
@@ -163,15 +163,15 @@ namespace GpsToolsNET
             {
                 v.AddReference();
             }
-            gtObject oldpos1;
+            gtObject old_param;
             if (m_param != null)
             {
                 if (m_param.ReleaseObject() == 0)
                 {
-                    oldpos1 = m_param;
-                    if (oldpos1 != null)
+                    old_param = m_param;
+                    if (old_param != null)
                     {
-                        oldpos1.Destroy();
+                        old_param.Destroy();
                     }
                 }
                 m_param = null;
