@@ -1599,7 +1599,6 @@ namespace GpsToolsNET
         /// </summary>
         void m_release_buffered_objects()
         {
-            gtDateTime utc, utc1, utc2, utc3, utc4;
             EnterLock();
 
 // release cached objects
@@ -1623,9 +1622,8 @@ namespace GpsToolsNET
             m_com_status.Close();
             m_last_fix_ticks = 0;
 
-            utc = m_last_utc;
-            if (utc != null && utc.ReleaseObject() == 0)
-                utc.Destroy();
+            if (m_last_utc != null && m_last_utc.ReleaseObject() == 0)
+                m_last_utc.Destroy();
             m_last_utc = null;
 
             gtPosition position = m_last_position;
@@ -1637,24 +1635,20 @@ namespace GpsToolsNET
             if (event_fetch_list != null)
                 event_fetch_list.Close();
 
-            utc1 = m_last_gpsfix_utc;
-            if (utc1 != null && utc1.ReleaseObject() == 0)
-                utc1.Destroy();
+            if (m_last_gpsfix_utc != null && m_last_gpsfix_utc.ReleaseObject() == 0)
+                m_last_gpsfix_utc.Destroy();
             m_last_gpsfix_utc = null;
 
-            utc2 = m_last_movement_utc;
-            if (utc2 != null && utc2.ReleaseObject() == 0)
-                utc2.Destroy();
+            if (m_last_movement_utc != null && m_last_movement_utc.ReleaseObject() == 0)
+                m_last_movement_utc.Destroy();
             m_last_movement_utc = null;
 
-            utc3 = m_last_satellite_utc;
-            if (utc3 != null && utc3.ReleaseObject() == 0)
-                utc3.Destroy();
+            if (m_last_satellite_utc != null && m_last_satellite_utc.ReleaseObject() == 0)
+                m_last_satellite_utc.Destroy();
             m_last_satellite_utc = null;
 
-            utc4 = m_last_quality_utc;
-            if (utc4 != null && utc4.ReleaseObject() == 0)
-                utc4.Destroy();
+            if (m_last_quality_utc != null && m_last_quality_utc.ReleaseObject() == 0)
+                m_last_quality_utc.Destroy();
             m_last_quality_utc = null;
 
             ExitLock();
