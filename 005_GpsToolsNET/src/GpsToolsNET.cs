@@ -1105,7 +1105,7 @@ namespace GpsToolsNET
         public void Open(gtObject callback, gtObject param)
         {
             Thread thread;
-            gtObject b, px1;
+            gtObject old_param;
             if (m_native_thread == null)
             {
                 m_running = true;
@@ -1114,17 +1114,17 @@ namespace GpsToolsNET
                 {
                     param.AddReference();
                 }
-                px1 = m_param;
-                if (px1 != null)
+                old_param = m_param;
+                if (old_param != null)
                 {
                     // ReleaseObject returning 0 means this was the last reference, so the object
                     // is destroyed here.
-                    if (px1.ReleaseObject() == 0)
+                    if (old_param.ReleaseObject() == 0)
                     {
-                        b = m_param;
-                        if (b != null)
+                        old_param = m_param;
+                        if (old_param != null)
                         {
-                            b.Destroy();
+                            old_param.Destroy();
                         }
                     }
                 }
@@ -1144,23 +1144,23 @@ namespace GpsToolsNET
         }
         public override void Close()
         {
-            gtObject b, px1;
-            Thread px;
-            px = m_native_thread;
-            if (px != null)
+            gtObject old_param;
+            Thread thread;
+            thread = m_native_thread;
+            if (thread != null)
             {
-                px.Join();
+                thread.Join();
                 m_native_thread = null;
             }
-            px1 = m_param;
-            if (px1 != null)
+            old_param = m_param;
+            if (old_param != null)
             {
-                if (px1.ReleaseObject() == 0)
+                if (old_param.ReleaseObject() == 0)
                 {
-                    b = m_param;
-                    if (b != null)
+                    old_param = m_param;
+                    if (old_param != null)
                     {
-                        b.Destroy();
+                        old_param.Destroy();
                     }
                 }
             }
@@ -1416,30 +1416,30 @@ namespace GpsToolsNET
         {
             m_double = 0.0;
             m_int = 0;
-            gtDataObject px, px1;
-            gtString px2, px3;
-            px2 = m_string;
-            if (px2 != null)
+            gtDataObject old_data;
+            gtString old_string;
+            old_string = m_string;
+            if (old_string != null)
             {
-                if (px2.ReleaseObject() == 0)
+                if (old_string.ReleaseObject() == 0)
                 {
-                    px3 = m_string;
-                    if (px3 != null)
+                    old_string = m_string;
+                    if (old_string != null)
                     {
-                        px3.Destroy();
+                        old_string.Destroy();
                     }
                 }
                 m_string = null;
             }
-            px = m_data;
-            if (px != null)
+            old_data = m_data;
+            if (old_data != null)
             {
-                if (px.ReleaseObject() == 0)
+                if (old_data.ReleaseObject() == 0)
                 {
-                    px1 = m_data;
-                    if (px1 != null)
+                    old_data = m_data;
+                    if (old_data != null)
                     {
-                        px1.DestroyDataObject();
+                        old_data.DestroyDataObject();
                     }
                 }
                 m_data = null;
@@ -1453,11 +1453,9 @@ namespace GpsToolsNET
         }
         public gtString GetString()
         {
-            gtString a;
-            a = m_string;
-            if (a != null)
+            if (m_string != null)
             {
-                a.AddReference();
+                m_string.AddReference();
             }
             return m_string;
         }
@@ -1471,11 +1469,9 @@ namespace GpsToolsNET
         }
         public gtDataObject GetDataObject()
         {
-            gtDataObject a;
-            a = m_data;
-            if (a != null)
+            if (m_data != null)
             {
-                a.AddReference();
+                m_data.AddReference();
             }
             return m_data;
         }
@@ -1488,16 +1484,16 @@ namespace GpsToolsNET
         {
             Close();
             m_type = 1;
-            gtString px, px1;
-            px = m_string;
-            if (px != null)
+            gtString old_string;
+            old_string = m_string;
+            if (old_string != null)
             {
-                if (px.ReleaseObject() == 0)
+                if (old_string.ReleaseObject() == 0)
                 {
-                    px1 = m_string;
-                    if (px1 != null)
+                    old_string = m_string;
+                    if (old_string != null)
                     {
-                        px1.Destroy();
+                        old_string.Destroy();
                     }
                 }
                 m_string = null;
@@ -1512,17 +1508,16 @@ namespace GpsToolsNET
             {
                 v.AddReference();
             }
-            gtString px;
-            gtString px1;
-            px = m_string;
-            if (px != null)
+            gtString old_string;
+            old_string = m_string;
+            if (old_string != null)
             {
-                if (px.ReleaseObject() == 0)
+                if (old_string.ReleaseObject() == 0)
                 {
-                    px1 = m_string;
-                    if (px1 != null)
+                    old_string = m_string;
+                    if (old_string != null)
                     {
-                        px1.Destroy();
+                        old_string.Destroy();
                     }
                 }
                 m_string = null;
@@ -1549,17 +1544,16 @@ namespace GpsToolsNET
             {
                 v.AddReference();
             }
-            gtDataObject px;
-            gtDataObject px1;
-            px = m_data;
-            if (px != null)
+            gtDataObject old_data;
+            old_data = m_data;
+            if (old_data != null)
             {
-                if (px.ReleaseObject() == 0)
+                if (old_data.ReleaseObject() == 0)
                 {
-                    px1 = m_data;
-                    if (px1 != null)
+                    old_data = m_data;
+                    if (old_data != null)
                     {
-                        px1.DestroyDataObject();
+                        old_data.DestroyDataObject();
                     }
                 }
                 m_data = null;

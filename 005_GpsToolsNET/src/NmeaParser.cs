@@ -780,13 +780,13 @@ private OnComStatus m_on_com_status;
 			if ( ! m_disposed)
 			{
 				m_pEngine.Close();
-				gtEngine pWork = m_pEngine;
-				if (pWork != null)
+				gtEngine old_engine = m_pEngine;
+				if (old_engine != null)
 				{
-					if (pWork.ReleaseObject() == 0)
+					if (old_engine.ReleaseObject() == 0)
 					{
-						pWork = m_pEngine;
-						if (pWork != null) pWork.Destroy();
+						old_engine = m_pEngine;
+						if (old_engine != null) old_engine.Destroy();
 					}
 					m_pEngine = null;
 				}

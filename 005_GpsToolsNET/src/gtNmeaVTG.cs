@@ -60,13 +60,13 @@ namespace GpsToolsNET
 
 		override public void Close()
 		{
-			gtNmeaSentence pWork = m_sentence;
-			if (pWork != null)
+			gtNmeaSentence old_sentence = m_sentence;
+			if (old_sentence != null)
 			{
-				if (pWork.ReleaseObject() == 0)
+				if (old_sentence.ReleaseObject() == 0)
 				{
-					pWork = m_sentence;
-					if (pWork != null) pWork.Destroy();
+					old_sentence = m_sentence;
+					if (old_sentence != null) old_sentence.Destroy();
 				}
 				m_sentence = null;
 			}
@@ -228,13 +228,13 @@ namespace GpsToolsNET
 					// as 0 or false.
 					Close();
 
-					gtNmeaSentence pWork = m_sentence;
-					if (pWork != null)
+					gtNmeaSentence old_sentence = m_sentence;
+					if (old_sentence != null)
 					{
-						if (pWork.ReleaseObject() == 0)
+						if (old_sentence.ReleaseObject() == 0)
 						{
-							pWork = m_sentence;
-							if (pWork != null) pWork.Destroy();
+							old_sentence = m_sentence;
+							if (old_sentence != null) old_sentence.Destroy();
 						}
 						m_sentence = null;
 					}
